@@ -1,0 +1,20 @@
+using UnityEngine;
+using LitJson;
+
+public class AdtnlShelvesPricing : Singleton<AdtnlShelvesPricing> {
+
+	[SerializeField] protected TextAsset m_PricingJSON;
+
+	protected JsonData _pricingMap;
+
+	// Use this for initialization
+	void Start () {
+		_pricingMap = JsonMapper.ToObject<JsonData>( m_PricingJSON.text );
+	}
+
+	public float GetPrice (float width, float depth, string matType)
+	{
+		int val = (int)_pricingMap [width.ToString()] [depth.ToString()] [matType];
+		return val;
+	}
+}
