@@ -374,7 +374,7 @@ public class ProductBehaviour : MonoBehaviour
 		{
             if (wider)
             {
-                if (Singleton<RoomResize>.Instance.CameraFacing == RoomSize.Corner.Left)
+                if (Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.LeftCorner)
                 {
                     if (Info.SlidingDoorPos == ProductInfo.SlidingDoorPosition.Right ||
                         Info.SlidingDoorPos == ProductInfo.SlidingDoorPosition.Third)

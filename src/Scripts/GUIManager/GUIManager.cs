@@ -938,7 +938,7 @@ public class GUIManager : Singleton<GUIManager> {
 			else if(availSpace >= 600f) size = 600f;
 			else if(availSpace >= 450f) size = 450f;
 
-			ProductInfo info = new ProductInfo(ProductInfo.ProductFamily.HangingLoft, ProductInfo.ProductPosition.Top, ProductInfo.DoorType.Swinging, size);
+			ProductInfo info = new ProductInfo(ProductInfo.ProductFamily.HangingLoft, ProductInfo.ProductPosition.Top, ProductInfo.DoorType.Swinging, size, Singleton<ConfigManager>.Instance.TopSectionHeight, size > 750, false);
 			Singleton<ProductManager>.Instance.CreateTopProducts(null, info, false, 1f);
 			Singleton<ProductManager>.Instance.LoftsActive = true;
 

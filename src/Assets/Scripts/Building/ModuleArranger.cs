@@ -54,7 +54,7 @@ public class ModuleArranger : Singleton< ModuleArranger >
 		}
 	}
 
-	public void Arrange( ModuleBehaviour selectedModule, bool animated = true, bool rightSide = false )
+	public void Arrange( ModuleBehaviour selectedModule = null, bool animated = true, bool rightSide = false )
 	{
 		float posX;
 		float mulX = rightSide ? 1f : -1f;

@@ -190,7 +190,7 @@ public class DoorBehaviour : MonoBehaviour {
                 )
             );
         }
-        else if (DoorType == ModuleInfo.DoorType.Swing) {
+        else if (DoorType == ModuleInfo.DoorType.Swivel) {
             iTween.RotateTo(m_DoorObjL , iTween.Hash("z" , open ? 75f : 0f , "islocal" , true , "time" , 1f));
             if(DoubleDoor)
             iTween.RotateTo(m_DoorObjR , iTween.Hash("z" , open ? -75f : 0f , "islocal" , true , "time" , 1f));

@@ -84,7 +84,7 @@ public class MirrorManager : Singleton<MirrorManager>
 
             Singleton<ProductManager>.Instance.ShowAllInteriors(false);
 
-            if (firstSecWOMirror.Info.DoorStyle == ProductInfo.ProductDoorStyle.Hinged)
+            if (firstSecWOMirror.Info.DoorStyle == ProductInfo.DoorType.Swinging)
             {
                 if (firstSecWOMirror.Info.TwoDoor)
                 {

@@ -266,7 +266,8 @@ public class RoomResize : Singleton<RoomResize> {
 		Front = 1,
 		Right = 2,
 		LeftCorner = 3,
-		RightCorner = 4
+		RightCorner = 4,
+		Back = 5
 	}
 
 	public enum WallAnchor {

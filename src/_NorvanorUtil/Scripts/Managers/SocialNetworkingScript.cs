@@ -107,7 +107,7 @@ public class SocialNetworkingScript : Singleton<SocialNetworkingScript> {
                 GC.Collect();
     
                 NPBinding.Sharing.ShowView(mail_composer, OnFinishedSharing);
-                Singleton<AnalyticsManagerV3>.Instance.LogSocialShare(shareMedium);
+                Singleton<AnalyticsManagerV3>.Instance.LogSocialShare(shareMedium, "Share");
                 shareInProgress = false;
             }, true);
 		}

@@ -63,7 +63,7 @@ public class WardrobePriceCalculator : Singleton<WardrobePriceCalculator>
 
             if (section.Info.DoorStyle == ProductInfo.DoorType.Sliding)
             {
-                if (section.Info.SlidingDoorPos == ProductInfo.DoorPos.Left)
+                if (section.Info.SlidingDoorPos == ProductInfo.SlidingDoorPosition.Left)
                 {
                     m_TotalMarkedPrice += Singleton<WardrobePriceDetails>.Instance.GetSlidingSystemCost();
                 }

@@ -29,9 +29,9 @@ public class ProductArranger : Singleton<ProductArranger> {
 		Arrange(null);
 	}
 	
-	public void Arrange(ProductBehaviour selectedProduct) {
+	public void Arrange(ProductBehaviour selectedProduct = null) {
 		if(selectedProduct != null) {
-			if(selectedProduct.Info.Position == ProductInfo.ProductPosition.Default)
+			if(selectedProduct.Info.Position == ProductInfo.ProductPosition.Top)
 				ArrangeBottomModules(selectedProduct);
 			else if(selectedProduct.Info.Position == ProductInfo.ProductPosition.Bottom)
 				ArrangeBottomModules(selectedProduct);
@@ -71,7 +71,7 @@ public class ProductArranger : Singleton<ProductArranger> {
 
 		float curPos;
 		Vector3 direction = Vector3.right;
-		if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Default)
+		if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Left)
 			curPos = 0;
 		else if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Right) {
 			// reverse modules order
@@ -121,7 +121,7 @@ public class ProductArranger : Singleton<ProductArranger> {
 		ProductBehaviour[] tmpProducts1 = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
 		if(null == tmpProducts1 || tmpProducts1.Length < 1)
 			return;
-		if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Default) {
+		if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Left) {
 			tmpProducts1[0].transform.position = RoomResize.Instance.LeftCorner;
 			tmpProducts1[0].CWPosition = ProductBehaviour.CornerWardrobePosition.LeftCorner;
 		}
@@ -157,7 +157,7 @@ public class ProductArranger : Singleton<ProductArranger> {
 		
 		float curPos = 0;
 		Vector3 direction = Vector3.right;
-		if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Default) {
+		if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Left) {
 			Array.Sort(frontProducts, delegate(ProductBehaviour a, ProductBehaviour b) {
 				return a.transform.localPosition.x.CompareTo(b.transform.localPosition.x);
 			});
@@ -194,7 +194,7 @@ public class ProductArranger : Singleton<ProductArranger> {
 			else if(product.Info.DoorStyle == ProductInfo.DoorType.Sliding) {
 				bool isFront = (RoomResize.Instance.FrontWallAnchor != RoomResize.WallAnchor.Right || direction == Vector3.back);
 				if(isFront) {
-					if(product.Info.SlidingDoorPos == ProductInfo.SlidingDoorPosition.Default) {
+					if(product.Info.SlidingDoorPos == ProductInfo.SlidingDoorPosition.Left) {
 						product.Move(direction * (curPos + product.Info.Width * 0.5f * ConfigManager.Instance.MmToMtFactor), selectedProduct);
 						SlidingDoorInfo inf = product.GetComponent<SlidingDoorInfo>();
 						curPos += product.Info.Width * ConfigManager.Instance.MmToMtFactor * (inf.SiblingProducts.Length + 1);

@@ -235,7 +235,7 @@ public class ModuleBehaviour : MonoBehaviour {
     protected virtual void OnLongPress()
     {
         Debug.Log("Long Press Detected");
-        GuiInteractionManager.Instance.ShowOptionsPanel();
+        GuiInteractionManager.Instance.ShowOptionsPanel(true);
         SelectionManager.Instance.CurSelectedModule = this;
         GetComponent<Drag3D>().EnableDrag(false);
         ModuleArranger.Instance.Arrange();

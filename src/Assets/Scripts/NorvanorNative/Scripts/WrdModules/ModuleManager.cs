@@ -168,7 +168,7 @@ public class ModuleManager : Singleton<ModuleManager>
         module.UpdateCollider();
         MeasurementManager.Instance.ComputeDimensions();
        
-        GuiInteractionManager.Instance.ShowViewButton();
+        GuiInteractionManager.Instance.ShowViewButton(true);
 
         LastCreatedModule = module;
 

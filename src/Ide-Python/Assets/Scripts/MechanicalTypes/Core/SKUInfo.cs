@@ -122,7 +122,7 @@ public class SKUInfo : MonoBehaviour
 		text += "H1";
 		text += "D1";
 		text += Singleton<SKUCodeGenerator>.Instance.GetStudyTableWidthCode(info.Width.ToString());
-		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.Material.MDF) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
+		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(valueToSearch);
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(info));
 		UnityEngine.Debug.Log("Study wall unit SKU code : " + text);
@@ -139,7 +139,7 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetHeightCode("1800");
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(info.Depth.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetStudyTableWidthCode(info.Width.ToString());
-		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.Material.MDF) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
+		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(valueToSearch);
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(info));
 		UnityEngine.Debug.Log("Study table SKU code : " + text);
@@ -156,7 +156,7 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetBaseTVUnitHeightCode("600");
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode("500");
 		text += Singleton<SKUCodeGenerator>.Instance.GetBaseTVUnitWidthCode(info.Width.ToString());
-		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.Material.MDF) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
+		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(valueToSearch);
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(info));
 		UnityEngine.Debug.Log("TV wall unit SKU code : " + text);
@@ -173,7 +173,7 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetBaseTVUnitHeightCode(info.Height.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(info.Depth.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetBaseTVUnitWidthCode(info.Width.ToString());
-		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.Material.MDF) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
+		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(valueToSearch);
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(info));
 		UnityEngine.Debug.Log("Base TV Unit SKU code : " + text);
@@ -190,7 +190,7 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetHeightCode(info.Height.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(info.Depth.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetDresserWidthCode(info.Width.ToString());
-		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.Material.MDF) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
+		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(valueToSearch);
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(info));
 		UnityEngine.Debug.Log("Dresser SKU code : " + text);
@@ -207,7 +207,7 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetHeightCode(info.Height.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetBookshelfDepthCode(info.Depth.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetBookshelfWidthCode(info.Width.ToString());
-		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.Material.MDF) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
+		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB) ? (Singleton<FinishManager>.Instance.IsWardrobeFinish(product) ? "PLPB" : "MDF") : "Plywood";
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(valueToSearch);
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(info));
 		UnityEngine.Debug.Log("Bookshelf SKU code : " + text);
@@ -645,7 +645,7 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetHeightCode(info.Height.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(info.Depth.ToString());
 		text += "00";
-		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.Material.MDF) ? "MDF" : "Plywood";
+		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB) ? "MDF" : "Plywood";
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(valueToSearch);
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(info));
 		UnityEngine.Debug.Log("Exposed side SKU code : " + text);
@@ -919,7 +919,7 @@ public class SKUInfo : MonoBehaviour
 		text += GetLoftHeight(product.transform.localScale.y);
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(product.Info.Depth.ToString());
 		text += "00";
-		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.Material.MDF) ? "MDF" : "Plywood";
+		string valueToSearch = (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB) ? "MDF" : "Plywood";
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(valueToSearch);
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(product.Info));
 		UnityEngine.Debug.Log("Loft exposed side SKU code : " + text);

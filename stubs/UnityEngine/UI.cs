@@ -1,0 +1,291 @@
+// Stand-in for Unity's UI, events and event system: the controls keep their state and raise their events;
+// the host's EngineHost.Click plays the event system's part for a tap. Nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    // A call wired in the scene's data: a target object and a method name (re-pointed when copied).
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
+        public object m_Argument;
+        internal void Invoke(object[] eventArgs)
+        {
+            if (!m_Target) return;
+            for (var t = m_Target.GetType(); t != null; t = t.BaseType)
+            {
+                var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == m_MethodName);
+                if (m == null) continue;
+                int n = m.GetParameters().Length;
+                m.Invoke(m_Target, n == 0 ? null : m_Argument != null ? new[] { m_Argument } : eventArgs.Take(n).ToArray());
+                return;
+            }
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        public List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+        [NonSerialized] internal List<Delegate> m_Listeners = new List<Delegate>();
+        protected void AddDelegate(Delegate d) { (m_Listeners ?? (m_Listeners = new List<Delegate>())).Add(d); }
+        protected void RemoveDelegate(Delegate d) { m_Listeners?.Remove(d); }
+        public void RemoveAllListeners() { m_Listeners?.Clear(); }
+        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
+        protected void InvokeAll(params object[] args)
+        {
+            foreach (var p in m_PersistentCalls.ToList()) p.Invoke(args);
+            foreach (var d in (m_Listeners ?? new List<Delegate>()).ToList()) d.DynamicInvoke(args);
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) { AddDelegate(call); }
+        public void RemoveListener(UnityAction call) { RemoveDelegate(call); }
+        public void Invoke() { InvokeAll(); }
+    }
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
+        public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
+        public void Invoke(T0 arg0) { InvokeAll(arg0); }
+    }
+}
+
+namespace UnityEngine
+{
+    public class CanvasGroup : Component
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+        public bool ignoreParentGroups { get; set; }
+    }
+
+}
+
+namespace UnityEngine.EventSystems
+{
+    public enum PointerEventDataButton { Left, Right, Middle }
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    public class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        public virtual bool IsActive() { return isActiveAndEnabled; }
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+        public bool used { get; private set; }
+        public void Use() { used = true; }
+    }
+    public class PointerEventData : BaseEventData
+    {
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public Vector2 delta { get; set; }
+        public int pointerId { get; set; } = -1;
+        public int clickCount { get; set; }
+        public GameObject pointerPress { get; set; }
+        public bool dragging { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject { get; set; }
+        public float distance { get; set; }
+    }
+
+    public class BaseRaycaster : UIBehaviour { }
+
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
+        public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            var ped = new PointerEventData(this) { position = Input.mousePosition };
+            var results = new List<RaycastResult>();
+            foreach (var gr in FindObjectsOfType<UnityEngine.UI.GraphicRaycaster>()) gr.Raycast(ped, results);
+            return results.Count > 0;
+        }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : UIBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+        public bool raycastTarget { get; set; } = true;
+        public Material material { get; set; }
+        public virtual Texture mainTexture { get { return null; } }
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        // Where the graphic lies on the screen: its position in pixels and the size of its rect.
+        internal bool Contains(Vector2 p)
+        {
+            var rt = rectTransform;
+            if (rt == null) return false;
+            var s = rt.lossyScale; var c = rt.position; var size = rt.sizeDelta;
+            float x0 = c.x - rt.pivot.x * size.x * s.x, y0 = c.y - rt.pivot.y * size.y * s.y;
+            return p.x >= x0 && p.y >= y0 && p.x <= x0 + size.x * s.x && p.y <= y0 + size.y * s.y;
+        }
+    }
+    public class MaskableGraphic : Graphic { }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public class Text : MaskableGraphic
+    {
+        string m_Text = "";
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public int fontSize { get; set; } = 14;
+        public TextAnchor alignment { get; set; }
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public Sprite sprite { get; set; }
+        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
+        public float fillAmount { get; set; } = 1f;
+        public Type type { get; set; }
+        public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public override Texture mainTexture { get { return texture; } }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable { get; set; } = true;
+        public Graphic targetGraphic { get; set; }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ButtonClickedEvent : Events.UnityEvent { }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public void OnPointerClick(PointerEventData eventData) { if (interactable && isActiveAndEnabled) onClick.Invoke(); }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ToggleEvent : Events.UnityEvent<bool> { }
+        bool m_IsOn;
+        ToggleGroup m_Group;
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+        public Graphic graphic { get; set; }
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null) m_Group.UnregisterToggle(this);
+                m_Group = value;
+                if (value != null) { value.RegisterToggle(this); if (m_IsOn && isActiveAndEnabled) value.NotifyToggleOn(this); }
+            }
+        }
+        public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
+        void Set(bool value, bool send)
+        {
+            if (m_IsOn == value) return;
+            m_IsOn = value;
+            if (m_Group != null && isActiveAndEnabled)
+            {
+                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)) { m_IsOn = true; m_Group.NotifyToggleOn(this); }
+            }
+            if (send && m_IsOn == value) onValueChanged.Invoke(m_IsOn);
+        }
+        public void OnPointerClick(PointerEventData eventData) { if (interactable && isActiveAndEnabled) isOn = !isOn; }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        readonly List<Toggle> m_Toggles = new List<Toggle>();
+        public bool allowSwitchOff { get; set; }
+        public void RegisterToggle(Toggle t) { if (!m_Toggles.Contains(t)) m_Toggles.Add(t); }
+        public void UnregisterToggle(Toggle t) { m_Toggles.Remove(t); }
+        public void NotifyToggleOn(Toggle toggle) { foreach (var t in m_Toggles.ToList()) if (t != toggle) t.isOn = false; }
+        public bool AnyTogglesOn() { return m_Toggles.Any(t => t && t.isOn); }
+        public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t && t.isOn); }
+        public void SetAllTogglesOff() { bool old = allowSwitchOff; allowSwitchOff = true; foreach (var t in m_Toggles.ToList()) t.isOn = false; allowSwitchOff = old; }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : Events.UnityEvent<float> { }
+        float m_Value;
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+        public float minValue { get; set; }
+        public float maxValue { get; set; } = 1f;
+        public bool wholeNumbers { get; set; }
+        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
+        public float value
+        {
+            get { return m_Value; }
+            set
+            {
+                var v = Mathf.Clamp(value, minValue, maxValue);
+                if (wholeNumbers) v = Mathf.Round(v);
+                if (m_Value == v) return;
+                m_Value = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        [Serializable] public class SubmitEvent : Events.UnityEvent<string> { }
+        string m_Text = "";
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public SubmitEvent onValueChanged { get; set; } = new SubmitEvent();
+        public string text { get { return m_Text; } set { var v = value ?? ""; if (v == m_Text) return; m_Text = v; onValueChanged.Invoke(v); } }
+    }
+
+    public class Canvas : Behaviour { }
+
+    public class GraphicRaycaster : BaseRaycaster
+    {
+        public void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
+        {
+            foreach (var g in GetComponentsInChildren<Graphic>())
+                if (g.raycastTarget && g.enabled && g.Contains(eventData.position)) resultAppendList.Add(new RaycastResult { gameObject = g.gameObject });
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using Xunit;
+
+namespace AssemblyCSharp.Tests
+{
+    // C04: asset bundle names get the platform's suffix once.
+    public class AssetBundleTests
+    {
+        [Fact]
+        public void PlatformSuffixIsAddedBeforeTheExtensionOnce()
+        {
+            Assert.Equal("bundles/wardrobe_Android.unity3d", AssetBundleUtil.AddPlatformSuffix("bundles/wardrobe.unity3d"));
+            Assert.Equal("bundles/wardrobe_Android.unity3d", AssetBundleUtil.AddPlatformSuffix("bundles/wardrobe_Android.unity3d"));
+        }
+    }
+}
