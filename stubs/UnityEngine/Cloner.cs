@@ -81,6 +81,23 @@ namespace UnityEngine
             }
         }
 
+        // As Unity's serializer does for a new component: serialized fields that hold nothing get an empty value
+        // (strings, arrays, lists, serializable classes), never null.
+        internal static void InitSerialized(object obj, int depth = 0)
+        {
+            if (depth > 7) return;
+            for (var t = obj.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(Fields))
+                {
+                    if (f.IsLiteral || f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType)) continue;
+                    if (f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType) continue;
+                    var ft = f.FieldType;
+                    object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft, true);
+                    if (!(v is string) && !(v is IEnumerable)) InitSerialized(v, depth + 1);
+                    f.SetValue(obj, v);
+                }
+        }
+
         static bool Serializable(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;

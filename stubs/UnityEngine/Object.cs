@@ -111,6 +111,7 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(type);
             c.m_GameObject = this;
+            Cloner.InitSerialized(c);
             m_Components.Add(c);
             Runtime.OnComponentAdded(c);
             return c;

@@ -533,7 +533,7 @@ public class GuiInteractionManager : Singleton<GuiInteractionManager>
 
         if (_viewIn3D)
         {
-            Singleton<OrbitCamManager>.Instance.StartOrbitCam (null);
+            Singleton<OrbitCameraManager>.Instance.StartOrbitCam (null);
 
             Singleton<ConfigurationManager>.Instance.EnableInteraction (false);
             Singleton<ConfigurationManager>.Instance.CloseOtherDoors (null);
@@ -542,7 +542,7 @@ public class GuiInteractionManager : Singleton<GuiInteractionManager>
         }
         else
         {
-            Singleton<OrbitCamManager>.Instance.StopOrbitCam ();
+            Singleton<OrbitCameraManager>.Instance.StopOrbitCam ();
             Singleton<ConfigurationManager>.Instance.EnableInteraction (true);
 
             m_ViewText.text = "View";

@@ -1,0 +1,46 @@
+// Stands in for the Google Analytics V3 plug-in: keeps the hits it is given and sends nothing.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class GoogleAnalyticsV3 : MonoBehaviour
+{
+    public class Hit
+    {
+        public string Type;       // "screenview", "event" or "session"
+        public string Screen;     // the screen shown when it was sent
+        public string Category, Action, Label;
+        public long Value;
+        public override string ToString()
+        {
+            return Type == "event" ? "event " + Category + "/" + Action + "/" + Label + "/" + Value + " @" + Screen : Type + " " + Screen;
+        }
+    }
+
+    public string otherTrackingCode;
+    public readonly List<Hit> Hits = new List<Hit>();
+    public string CurrentScreen { get; private set; }
+    public bool SessionActive { get; private set; }
+
+    public void StartSession()
+    {
+        SessionActive = true;
+        Hits.Add(new Hit { Type = "session", Screen = "start" });
+    }
+
+    public void StopSession()
+    {
+        SessionActive = false;
+        Hits.Add(new Hit { Type = "session", Screen = "end" });
+    }
+
+    public void LogScreen(string title)
+    {
+        CurrentScreen = title;
+        Hits.Add(new Hit { Type = "screenview", Screen = title });
+    }
+
+    public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
+    {
+        Hits.Add(new Hit { Type = "event", Screen = CurrentScreen, Category = eventCategory, Action = eventAction, Label = eventLabel, Value = value });
+    }
+}
