@@ -92,10 +92,17 @@ namespace UnityEngine
                     if (f.IsLiteral || f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || !Serializable(f.FieldType)) continue;
                     if (f.GetValue(obj) != null || typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType.IsValueType) continue;
                     var ft = f.FieldType;
-                    object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : Activator.CreateInstance(ft, true);
+                    object v = ft == typeof(string) ? "" : ft.IsArray ? Array.CreateInstance(ft.GetElementType(), 0) : New(ft);
                     if (!(v is string) && !(v is IEnumerable)) InitSerialized(v, depth + 1);
                     f.SetValue(obj, v);
                 }
+        }
+
+        // As Unity's serializer does, a class with no parameterless constructor is made without running one.
+        static object New(Type t)
+        {
+            return t.IsValueType || t.GetConstructor(Fields, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
 
         static bool Serializable(Type t)
@@ -127,7 +134,7 @@ namespace UnityEngine
             }
             if (type.IsValueType && type.Assembly == typeof(Object).Assembly) return v;
             if (!type.IsDefined(typeof(SerializableAttribute))) return v;
-            var copy = Activator.CreateInstance(type, true);
+            var copy = New(type);
             CopyFields(v, copy, map, false);
             return copy;
         }

@@ -289,3 +289,41 @@ namespace UnityEngine.UI
         }
     }
 }
+
+namespace UnityEngine
+{
+    // The event system's part, for the host: a tap or a drag on a UI object sends the pointer events, each to the
+    // first object up the hierarchy that handles it, to all its active handlers, as Unity's event system does.
+    public static partial class EngineHost
+    {
+        public static void Tap(GameObject go)
+        {
+            var data = new PointerEventData(EventSystem.current) { position = MousePosition, pressPosition = MousePosition, pointerPress = go, clickCount = 1 };
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+            Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
+        }
+
+        public static void Drag(GameObject go, Vector2 from, Vector2 to)
+        {
+            var data = new PointerEventData(EventSystem.current) { position = from, pressPosition = from, pointerPress = go };
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+            Send<IBeginDragHandler>(go, h => h.OnBeginDrag(data));
+            data.position = to; data.delta = to - from; data.dragging = true;
+            Send<IDragHandler>(go, h => h.OnDrag(data));
+            Send<IEndDragHandler>(go, h => h.OnEndDrag(data));
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
+        }
+
+        static void Send<T>(GameObject go, Action<T> handle)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+            {
+                var handlers = t.GetComponents<T>().Where(h => !(h is Behaviour b) || b.isActiveAndEnabled).ToList();
+                if (handlers.Count == 0) continue;
+                foreach (var h in handlers) handle(h);
+                return;
+            }
+        }
+    }
+}
