@@ -211,6 +211,9 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 				{
 					Debug.Log("Access token request failed with error : " + www.error);
 					yield return new WaitForSeconds(1.0f);
+					WWWForm form = new WWWForm();
+					form.AddField("var1", "value1");
+					www = new WWW(APP_REG_URL, form);
 				}
 			}
 		}
@@ -262,6 +265,7 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 				{
 					Debug.Log("Request failed with error : " + www.error);
 					yield return new WaitForSeconds(5.0f);
+					www = new WWW(www.url);
 				}
 			}
 		}

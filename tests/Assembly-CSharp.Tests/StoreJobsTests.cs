@@ -1,0 +1,149 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Player;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace AssemblyCSharp.Tests
+{
+    // The jobs that talk to the shop's API, the render farm and the mailer (the server stand-in).
+    public class StoreJobsTests
+    {
+        // The bill behind the price label: every line of UsPriceCalculator's sum priced from the server's list.
+        static float CheckedBill(TestStore store)
+        {
+            var lines = Regex.Matches(UsPriceCalculator.Instance.PriceSumStr, @"SKU : (\S+), Price : ([\d.]+), Quantity : (\d+)");
+            Assert.NotEmpty(lines);
+            foreach (Match m in lines) Assert.Equal(store.Price(m.Groups[1].Value), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture));
+            return lines.Cast<Match>().Sum(m => float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) * int.Parse(m.Groups[3].Value));
+        }
+
+        // W01/W19: the price list comes from the server at start; the label shows the priced bill, and a change
+        // of option (soft-close hinges) changes the bill and the label.
+        [Fact]
+        public void W19_PriceLabelShowsTheBillPricedFromTheServer()
+        {
+            using (var store = new TestStore())
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(4f);
+                float total = CheckedBill(store);
+                Assert.True(total > 0f);
+                Assert.Equal(total, UsPriceCalculator.Instance.TotalPrice, 1);
+                Assert.Equal(string.Format("Rs. {0:##,##,###}", total), WardrobesScene.PriceLabel().text);
+
+                ((Toggle)EngineHost.Get(GUIManager.Instance, "m_HingesToggle")).isOn = true;
+                GUIManager.Instance.UpdateHinges();
+                EngineHost.RunSeconds(3f);
+                float withHinges = CheckedBill(store);
+                Assert.NotEqual(total, withHinges);
+                Assert.Equal(string.Format("Rs. {0:##,##,###}", withHinges), WardrobesScene.PriceLabel().text);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        // W01: with the shop not reachable at start, the app keeps asking, and prices it as soon as the shop answers.
+        [Fact]
+        public void W01_PriceListIsFetchedOnceTheShopAnswers()
+        {
+            using (var store = new TestStore(startServer: false))
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(3f);
+                Assert.Equal("Rs. ", WardrobesScene.PriceLabel().text);
+                using (store.StartServer())
+                {
+                    EngineHost.RunSeconds(10f);
+                    Assert.Equal(string.Format("Rs. {0:##,##,###}", CheckedBill(store)), WardrobesScene.PriceLabel().text);
+                }
+            }
+        }
+
+        // W20: Order now posts the room's SKUs as a new order, uploads the configuration manifest to the render farm
+        // and opens the checkout page in the web view; a second room is added to the same order as a line item and
+        // the cart is shown; clearing the cart forgets the order; closing hides the web view.
+        [Fact]
+        public void W20_OrderNowCreatesTheOrderUploadsTheManifestAndChecksOut()
+        {
+            using (var store = new TestStore())
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(11f);                          // the web view is made 10 s after start
+                var skus = ProductManager.Instance.GetCombinedSKUs();
+                GUIManager.Instance.OrderNowBtnTapped();
+                EngineHost.RunSeconds(2f);
+
+                var order = OrderPlacingManager.Instance;
+                Assert.Contains("\"number\":\"" + order.OrderNumber + "\"", File.ReadAllText(store.Files("orders", "R*.json").First()));
+                var firstRoom = File.ReadAllText(store.Files("orders", "*.json").Single(f => f.Contains("line_items")));
+                foreach (var sku in skus.Keys) Assert.Contains("\"" + sku + "\"", firstRoom);
+                var manifest = File.ReadAllText(store.Files("manifests", "*.json").First(f => !f.EndsWith(".form.json")));
+                Assert.Contains("\"Family\"", manifest);
+                var web = (UniWebView)EngineHost.Get(order, "_webView");
+                Assert.Contains(web.LoadedUrls, u => u.Contains("/webcheckout/registration_page?order_token=" + order.OrderTokenString + "&order_number=" + order.OrderNumber));
+                Assert.True(web.Visible);
+
+                GUIManager.Instance.NewRoomButtonTapped();
+                Assert.Equal("Room 2", ((Text)EngineHost.Get(GUIManager.Instance, "m_RoomNumberText")).text);
+                GUIManager.Instance.OrderNowBtnTapped();
+                EngineHost.RunSeconds(2f);
+                var lineItems = store.Files("orders", "*.json").Where(f => f.Contains("line_items")).ToArray();
+                Assert.Equal(2, lineItems.Length);
+                Assert.Contains("Room 2", File.ReadAllText(lineItems.Last()));
+                Assert.EndsWith("/cart", web.LoadedUrls.Last());
+
+                GUIManager.Instance.ClearCookiesBtnTapped();
+                DlgManager.Instance.OnConfirmDlgPosBtnTapped();
+                Assert.True(string.IsNullOrEmpty(order.OrderNumber));
+                GUIManager.Instance.CloseUniWebView();
+                Assert.False(web.Visible);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        // W21: Reach us takes the snapshots (interiors and exteriors of the walls in use), shows the contact form, and
+        // sends the configuration and the images to the mailer. Refusals: an invalid e-mail address (nothing is
+        // sent), an empty room (no form).
+        [Fact]
+        public void W21_ReachUsMailsTheConfigurationWithItsSnapshots()
+        {
+            using (var store = new TestStore())
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(1f);
+                var orderNow = OrderNow.Instance;
+                var dialog = (GameObject)EngineHost.Get(orderNow, "m_ContactUsDlg");
+                GUIManager.Instance.SubmitBtnTapped();
+                EngineHost.RunSeconds(8f);
+                Assert.True(dialog.activeSelf);
+                ((InputField)EngineHost.Get(orderNow, "m_Email")).text = "not-an-address";
+                orderNow.SubmitBtnTapped();
+                Assert.Equal("Invalid Email", ((Text)EngineHost.Get(DlgManager.Instance, "m_MsgDlgTitle")).text);
+                Assert.Empty(store.Files("mails"));
+
+                ((InputField)EngineHost.Get(orderNow, "m_Email")).text = "buyer@example.com";
+                ((InputField)EngineHost.Get(orderNow, "m_Phone")).text = "555-0100";
+                orderNow.SubmitBtnTapped();
+                EngineHost.RunSeconds(1f);
+                var mail = File.ReadAllText(store.Files("mails", "*.json").Single());
+                Assert.Contains("buyer@example.com", mail);
+                Assert.Contains("contact phone: 555-0100", mail);
+                Assert.Contains(ConfigManager.Instance.GetFullConfig().Substring(0, 20), mail);
+                var images = store.Files("mails", "*.png");
+                Assert.Equal(new[] { "1-img1.png", "1-img2.png" }, images.Select(Path.GetFileName));
+                var snap = new Texture2D(2, 2);
+                Assert.True(snap.LoadImage(File.ReadAllBytes(images[0])));
+                Assert.Equal(512, snap.width);                      // the screen grab, resized to the mail size
+                Assert.StartsWith("Information sent", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+
+                foreach (var p in ConfigManager.Instance.GetProductList()) ProductManager.Instance.DestroyProduct(p);
+                GUIManager.Instance.SubmitBtnTapped();
+                Assert.StartsWith("Plase add a section first", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+    }
+}
