@@ -52,7 +52,9 @@ namespace Player
             var camGo = Obj("Main Camera");
             camGo.tag = "MainCamera";
             camGo.AddComponent<Camera>();
-            camGo.transform.position = new Vector3(0f, 1.5f, -length * 0.5f + 0.4f);
+            // behind the open back of the room, looking down a little: the walls, the floor and its resize arrows in view
+            camGo.transform.position = new Vector3(0f, 1.6f, -length * 0.5f - 2.6f);
+            camGo.transform.rotation = Quaternion.Euler(10f, 0f, 0f);
             foreach (var c in new Behaviour[] { camGo.AddComponent<OrbitCam>(), camGo.AddComponent<OrbitCamKeys>(), camGo.AddComponent<OrbitCamMouse>() }) c.enabled = false;
             var orbit = camGo.AddComponent<OrbitCameraManager>();
 
@@ -71,7 +73,13 @@ namespace Player
                                           "m_FloorFinishPanel", "m_WallColorPanel", "m_InfoPanel", "m_HelpPanel", "m_View3DButton", "m_LeftSwitch" })
                 Set(gim, panel, Hidden(panel.Substring(2), canvas.transform));
             foreach (var animated in new[] { "m_InteriorUiParent", "m_DoorsUiParent" })
-                Set(gim, animated, UI(animated.Substring(2), canvas.transform).AddComponent<Animator>().gameObject);
+            {
+                // their controllers: the bool "set" slides the panel in (state "set") and out
+                var anim = UI(animated.Substring(2), canvas.transform).AddComponent<Animator>();
+                anim.StateAfterBool[("set", true)] = "set";
+                anim.StateAfterBool[("set", false)] = "unset";
+                Set(gim, animated, anim.gameObject);
+            }
             var cabinetOptions = (GameObject)EngineHost.Get(gim, "m_CabinetOptionsPanel");
             Set(gim, "m_BottomCabinetOptionList", new[] { UI("BottomOption1", cabinetOptions.transform), UI("BottomOption2", cabinetOptions.transform) });
             Set(gim, "m_TopCabinetOptionList", new[] { UI("TopOption1", cabinetOptions.transform) });
@@ -82,18 +90,21 @@ namespace Player
             var room = roomGo.AddComponent<ResizeRoom>();
             var floor = Box("Floor", roomGo.transform, new Vector3(0f, -0.01f, 0f), new Vector3(width, 0.02f, length), Mat("Floor"));
             var frontWall = Box("FrontWall", roomGo.transform, new Vector3(0f, WallHeight * 0.5f, (length + WallThickness) * 0.5f), new Vector3(width + 2f * WallThickness, WallHeight, WallThickness), Mat("Wall"));
-            var leftWall = Box("LeftWall", roomGo.transform, new Vector3(-(width + WallThickness) * 0.5f, WallHeight * 0.5f, 0f), new Vector3(WallThickness, WallHeight, length + 2f * WallThickness), Mat("Wall"));
-            var rightWall = Box("RightWall", roomGo.transform, new Vector3((width + WallThickness) * 0.5f, WallHeight * 0.5f, 0f), new Vector3(WallThickness, WallHeight, length + 2f * WallThickness), Mat("Wall"));
+            // the side walls take no pointer: a drag of a resize arrow goes through them onto the ground outside
+            var leftWall = Box("LeftWall", roomGo.transform, new Vector3(-(width + WallThickness) * 0.5f, WallHeight * 0.5f, 0f), new Vector3(WallThickness, WallHeight, length + 2f * WallThickness), Mat("Wall"), false);
+            var rightWall = Box("RightWall", roomGo.transform, new Vector3((width + WallThickness) * 0.5f, WallHeight * 0.5f, 0f), new Vector3(WallThickness, WallHeight, length + 2f * WallThickness), Mat("Wall"), false);
+            var ground = Box("Ground", null, new Vector3(0f, -0.03f, 0f), new Vector3(40f, 0.02f, 40f), Mat("Ground"));
             var camDefault = Obj("CameraDefault", roomGo.transform);
             camDefault.transform.position = camGo.transform.position;
+            camDefault.transform.rotation = camGo.transform.rotation;
             var camLeft = Obj("CameraLeft", roomGo.transform);
             camLeft.transform.position = new Vector3(-width * 0.5f + 0.4f, 1.5f, 0f);
             camLeft.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
             var arrows = Obj("Arrows", roomGo.transform);
             arrows.SetActive(false);
-            Arrow("ArrowLeft", arrows.transform, ResizeRoom.Direction.left, new Vector3(-width * 0.5f, 0.05f, 0f));
-            Arrow("ArrowRight", arrows.transform, ResizeRoom.Direction.right, new Vector3(width * 0.5f, 0.05f, 0f));
-            Arrow("ArrowBack", arrows.transform, ResizeRoom.Direction.back, new Vector3(0f, 0.05f, -length * 0.5f));
+            Set(room, "m_ArrowLeft", Arrow("ArrowLeft", arrows.transform, ResizeRoom.Direction.left, new Vector3(-width * 0.5f, 0.05f, 0f)));
+            Set(room, "m_ArrowRight", Arrow("ArrowRight", arrows.transform, ResizeRoom.Direction.right, new Vector3(width * 0.5f, 0.05f, 0f)));
+            Set(room, "m_ArrowBack", Arrow("ArrowBack", arrows.transform, ResizeRoom.Direction.back, new Vector3(0f, 0.05f, -length * 0.5f)));
 
             // the walls that hold the modules: x runs along the wall, -z faces into the room
             var wardrobe = Obj("WardrobeParent");
@@ -118,8 +129,8 @@ namespace Player
             Set(room, "m_NewWidth", RoomWidthFt);
             Set(room, "m_NewLength", RoomLengthFt);
 
-            // a tap on the floor or a wall is a tap on the background
-            foreach (var bg in new[] { floor, frontWall, leftWall, rightWall })
+            // a tap on the floor, the front wall or the ground outside is a tap on the background
+            foreach (var bg in new[] { floor, frontWall, ground })
             {
                 var tapper = bg.AddComponent<BgTapper>();
                 ((UnityEvent)EngineHost.Get(tapper, "bgTapped")).m_PersistentCalls.Add(new PersistentCall { m_Target = gim, m_MethodName = "BgTapped" });
@@ -304,10 +315,11 @@ namespace Player
             b.onClick.m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = method });
         }
 
-        static void Arrow(string name, Transform parent, ResizeRoom.Direction dir, Vector3 pos)
+        static Transform Arrow(string name, Transform parent, ResizeRoom.Direction dir, Vector3 pos)
         {
             var go = Box(name, parent, pos, new Vector3(0.3f, 0.05f, 0.3f), Mat("Arrow"));
             Set(go.AddComponent<ArrowHandler>(), "m_Direction", dir);
+            return go.transform;
         }
 
         // A row of a wall: its modules' backs against the wall, their fronts depth metres into the room.

@@ -10,10 +10,12 @@ namespace Player
 {
     public static class SceneBuilder
     {
-        // The folder of the app's Resources (src/Assets/Resources), found from the working or the program's folder.
+        // The folder of the app's Resources (src/Assets/Resources), found from the working or the program's folder,
+        // or from where this program was built.
         public static string ResourcesFolder()
         {
-            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+            var built = typeof(SceneBuilder).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().FirstOrDefault(a => a.Key == "SourceFolder");
+            foreach (var start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, built?.Value ?? "." })
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                 {
                     var p = Path.Combine(d.FullName, "src", "Assets", "Resources");

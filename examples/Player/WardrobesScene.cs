@@ -40,6 +40,7 @@ namespace Player
         public static void Load()
         {
             BeginLoad();
+            s_Composites.Clear();                                   // the last load's prefabs went with its scene
             s_Canvas = UI("Canvas", null).transform;
             s_Canvas.gameObject.AddComponent<Canvas>();
             s_Canvas.gameObject.AddComponent<GraphicRaycaster>();
@@ -83,6 +84,8 @@ namespace Player
             Set(roomResize, "m_NewRoomRightWall", Obj("RightWall", newRoom).transform);
             Set(roomResize, "m_NewRoomProps", Obj("Props", newRoom).transform);
             Wire(roomResize, s_Canvas);
+            // the room's baked lightmap, slot 0; LightmapsManager adds the products' lightmaps after it
+            LightmapSettings.lightmaps = new[] { new LightmapData { lightmapFar = new Texture2D(4, 4) { name = "Lightmap-0_comp_light" } } };
 
             // product parents: bottom ones on the floor, top ones at the bottom sections' height (GUIManager moves them)
             Transform Parent(Transform wall, string name) { return Obj(name, wall).transform; }
@@ -125,6 +128,18 @@ namespace Player
             var roomFloor = floor.GetComponent<Renderer>();
             Set(UnityEngine.Object.FindObjectOfType<FloorMaterialManager>(), "m_FloorMeshRenderer", roomFloor);
             Set(UnityEngine.Object.FindObjectOfType<FloorMaterialManager>(), "m_FloorMatList", Materials("Floor", 3).ToList());
+            Set(UnityEngine.Object.FindObjectOfType<WallMaterialManager>(), "m_WallMeshRendererList", new[] { front, back, left, right }.Select(w => w.GetComponent<Renderer>()).ToList());
+            Set(UnityEngine.Object.FindObjectOfType<WallMaterialManager>(), "m_WallMatList", Materials("Wall", 3).ToList());
+            var dimsParents = UnityEngine.Object.FindObjectOfType<DimsManager>();
+            Set(dimsParents, "m_WardrobeParent", room); Set(dimsParents, "m_LeftWallParent", leftParent);
+            Set(dimsParents, "m_FrontWallParent", frontParent); Set(dimsParents, "m_RightWallParent", rightParent);
+            // each wall's surface, facing the room, pans the camera along the wall when dragged (InteractionManager)
+            foreach (var w in new[] { (front, 0f), (left, -90f), (right, 90f) })
+            {
+                var bg = Obj(w.Item1.name + "BG", w.Item1); bg.transform.localEulerAngles = new Vector3(0f, w.Item2, 0f);
+                Trigger(bg, EventTriggerType.BeginDrag, UnityEngine.Object.FindObjectOfType<InteractionManager>(), "OnWallBeginDrag");
+                Trigger(bg, EventTriggerType.Drag, UnityEngine.Object.FindObjectOfType<InteractionManager>(), "OnWallDrag");
+            }
 
             // every reference the scene wires and that is not built above: a plain object named after the field
             foreach (var c in managers.GetComponentsInChildren<MonoBehaviour>(true)) Wire(c, s_Canvas);
@@ -142,11 +157,22 @@ namespace Player
             ev.m_PersistentCalls.Add(new PersistentCall { m_Target = target, m_MethodName = method, m_Argument = arg });
         }
 
+        // An EventTrigger entry, as the scene wires a pointer event of an object to a manager.
+        static void Trigger(GameObject go, EventTriggerType id, UnityEngine.Object target, string method, object arg = null)
+        {
+            var entry = new EventTrigger.Entry { eventID = id };
+            Call(entry.callback, target, method, arg);
+            (go.GetComponent<EventTrigger>() ?? go.AddComponent<EventTrigger>()).triggers.Add(entry);
+        }
+
+        // A size button of the static size panels: a toggle that shows the selection (GUIManager sets it) and a button
+        // wired to the handler.
         static Toggle SizeToggle(Transform parent, string name, GUIManager gui, string method, object value)
         {
-            var t = UI(name, parent).AddComponent<Toggle>();
+            var go = UI(name, parent);
+            var t = go.AddComponent<Toggle>();
             t.group = parent.GetComponent<ToggleGroup>() ?? parent.gameObject.AddComponent<ToggleGroup>();
-            Call(t.onValueChanged, gui, method, value);
+            Call(go.AddComponent<Button>().onClick, gui, method, value);
             return t;
         }
 
@@ -210,15 +236,19 @@ namespace Player
             toast.AddComponent<Animator>();
             Set(dlg, "m_ToastMsgDlg", toast);
 
-            var mirror = Obj("DraggableMirror");
+            var mirror = UI("DraggableMirror", null);
             mirror.AddComponent<MeshRenderer>();
             Wire(mirror.AddComponent<MirrorDrag>(), mirror.transform);
+            Trigger(mirror, EventTriggerType.PointerDown, mirror.GetComponent<MirrorDrag>(), "OnMouseBtnPressed", true);
+            Trigger(mirror, EventTriggerType.PointerUp, mirror.GetComponent<MirrorDrag>(), "OnMouseBtnPressed", false);
             Set(UnityEngine.Object.FindObjectOfType<MirrorManager>(), "m_DraggableMirror", mirror);
             mirror.SetActive(false);
 
             var decal = UI("DecalDraggable", s_Canvas);
             decal.AddComponent<RawImage>();
             Wire(decal.AddComponent<DecalDrag>(), decal.transform);
+            Trigger(decal, EventTriggerType.PointerDown, decal.GetComponent<DecalDrag>(), "OnMouseBtnPressed", true);
+            Trigger(decal, EventTriggerType.PointerUp, decal.GetComponent<DecalDrag>(), "OnMouseBtnPressed", false);
             decals.decalDraggable = Inactive<DecalDrag>(decal);
             decals.quadPrefab = Prefab("DecalQuad", g => g.AddComponent<MeshRenderer>());
             var decalElem = CompPrefab<DecalGridElem>("DecalGridElem", g => g.AddComponent<Button>());
@@ -226,13 +256,24 @@ namespace Player
             Set(decals, "m_DecalsPrefab", decalElem);
 
             var shelves = UnityEngine.Object.FindObjectOfType<AdtnlShelvesManager>();
-            var shelf = Obj("DraggableShelf");
+            var shelf = UI("DraggableShelf", null);
             shelf.AddComponent<MeshRenderer>();
-            Wire(shelf.AddComponent<AdtnlShelfDrag>(), shelf.transform);
+            var shelfDrag = shelf.AddComponent<AdtnlShelfDrag>();
+            var shelfModel = Obj("AdtnlShelf");                     // the 3D shelf, following the draggable
+            shelfModel.AddComponent<MeshRenderer>();
+            Set(shelfModel.AddComponent<CopyTransform>(), "m_CopyFrom", shelf.transform);
+            Set(shelfModel.GetComponent<CopyTransform>(), "m_OnlyPosition", true);
+            shelfModel.SetActive(false);
+            Set(shelfDrag, "m_ShelvObj", shelfModel.transform);
+            Wire(shelfDrag, shelf.transform);
+            Trigger(shelf, EventTriggerType.PointerDown, shelfDrag, "OnMouseBtnPressed", true);
+            Trigger(shelf, EventTriggerType.PointerUp, shelfDrag, "OnMouseBtnPressed", false);
             Set(shelves, "m_DraggableShelf", shelf);
             shelf.SetActive(false);
             Set(shelves, "m_AdntlShelfIndicator", SceneBuilder.UIPrefab("AdtnlShelfIndicator", g => g.AddComponent<Image>()));
-            Set(shelves, "m_AdntlShelfDelete", CompPrefab<AdtnlShelfDelete>("AdtnlShelfDelete", g => g.AddComponent<Image>()));
+            var shelfDelete = CompPrefab<AdtnlShelfDelete>("AdtnlShelfDelete", g => { g.AddComponent<Image>(); g.AddComponent<Button>(); });
+            Call(shelfDelete.GetComponent<Button>().onClick, shelfDelete.GetComponent<AdtnlShelfDelete>(), "OnDeleteBtn");
+            Set(shelves, "m_AdntlShelfDelete", shelfDelete);
             Set(shelves, "m_ActiveShelfColor", Color.green);
 
             Set(finishes, "m_FinishesGridElemParentPrefab", SceneBuilder.UIPrefab("FinishCategory", g => UI("Title", UI("Header", g.transform).transform).AddComponent<Text>()));
@@ -242,8 +283,16 @@ namespace Player
             Set(dims, "m_DimPrefab", CompPrefab<DimsHandler>("Dim"));
             Set(dims, "m_RoomDimPrefab", CompPrefab<DimsHandler>("RoomDim"));
 
-            var load = CompPrefab<LoadElementUI>("LoadElementUI");
-            Set(UnityEngine.Object.FindObjectOfType<UsSaveGameManager>(), "m_LoadElementUIPrefab", load);
+            // the load panel (hidden): a list with its row template (inactive), the row's buttons wired to it
+            var loadPanel = UI("LoadGamePanel", s_Canvas);
+            var load = UI("LoadElementUI", UI("List", loadPanel.transform).transform);
+            var loadUi = load.AddComponent<LoadElementUI>();
+            Wire(loadUi, load.transform);
+            Call(UI("LoadBtn", load.transform).AddComponent<Button>().onClick, loadUi, "BtnTapped");
+            Call(UI("DelBtn", load.transform).AddComponent<Button>().onClick, loadUi, "DelBtnTapped");
+            load.SetActive(false); loadPanel.SetActive(false);
+            var saves = UnityEngine.Object.FindObjectOfType<UsSaveGameManager>();
+            Set(saves, "m_LoadGamePanel", loadPanel); Set(saves, "m_LoadElementUIPrefab", load);
         }
 
         // One ProductInfoComponent per family, each naming its inactive model template; and the interiors table.
@@ -303,7 +352,6 @@ namespace Player
             go.AddComponent<BoxCollider>();
             go.AddComponent<SKUInfo>();
             go.AddComponent<Drag3D>();
-            if (family == ProductInfo.ProductFamily.Wardrobe) go.AddComponent<SlidingDoorInfo>();
             var pb = (ProductBehaviour)go.AddComponent(behaviour);
             GameObject Part(string name, Transform p, bool renderer = true, bool child = false)
             {

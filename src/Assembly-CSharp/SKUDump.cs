@@ -39,6 +39,7 @@ public class SKUDump : MonoBehaviour {
 					foreach (float depth in availDepths) {
 						foreach (int interiorIndex in chosenInteriors) {
 							info = new ProductInfo(family, position, doorType, width, height, isTwoDoor, false, curFinish, interiorIndex);
+							info.Depth = depth;
 							prodBehaviour = gameObject.AddComponent<ProductBehaviour>();
 							prodBehaviour.Info = info;
 							SKUInfo sku = gameObject.AddComponent<SKUInfo>();

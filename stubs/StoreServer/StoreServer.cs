@@ -12,6 +12,7 @@
 // request holds several) each with <n>.form.json (all form fields), mails/<n>.json (+ <n>-imgK.png, base64-decoded).
 // Counters (orders, line items, uploads, manifests, mails) go on from the highest number already in the folder.
 // Optional: <data>/client_configuration.json, a JSON object whose keys override the "data" of /api/client_configurations.
+// Any other GET of a path that names a file under the data folder sends that file (e.g. asset bundles).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -149,6 +150,7 @@ internal sealed class Store
             else if (path == "/contact/sendMailV3.php" && method == "POST") await SendMail(ctx);
             else if (path == "/webcheckout/registration_page" && method == "GET") await RegistrationPage(ctx);
             else if (path == "/cart" && method == "GET") await Cart(ctx);
+            else if (method == "GET" && DataFile(path) != null) await ctx.Response.SendFileAsync(DataFile(path));
             else throw new Fail(404, "no route for " + method + " " + path);
         }
         catch (Exception e)
@@ -444,6 +446,13 @@ internal sealed class Store
     private static Task Json(HttpContext ctx, int status, JsonNode body)
     {
         return Text(ctx, status, "application/json", body.ToJsonString(Plain));
+    }
+
+    // A file that the data folder holds (e.g. <data>/bundles/x.unity3d for GET /bundles/x.unity3d), else null.
+    private string DataFile(string path)
+    {
+        string file = Path.GetFullPath(Path.Combine(data, path.TrimStart('/')));
+        return file.StartsWith(data + Path.DirectorySeparatorChar) && File.Exists(file) ? file : null;
     }
 
     private static Task Text(HttpContext ctx, int status, string type, string body)

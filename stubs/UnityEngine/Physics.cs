@@ -30,14 +30,15 @@ namespace UnityEngine
             }
         }
 
-        // The ray is taken into the box's local space, where the box is axis-aligned.
+        // The ray is taken into the box's local space, where the box is axis-aligned. As in Unity, a ray that
+        // starts inside the box does not hit it.
         public override bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
             var toLocal = transform.worldToLocalMatrix;
             var localRay = new Ray(toLocal.MultiplyPoint3x4(ray.origin), toLocal.MultiplyVector(ray.direction));
             float d;
-            if (!new Bounds(center, size).IntersectRay(localRay, out d)) return false;
+            if (!new Bounds(center, size).IntersectRay(localRay, out d) || new Bounds(center, size).Contains(localRay.origin)) return false;
             var point = transform.localToWorldMatrix.MultiplyPoint3x4(localRay.GetPoint(d));
             float dist = Vector3.Distance(ray.origin, point);
             if (dist > maxDistance) return false;

@@ -312,7 +312,9 @@ namespace UnityEngine
         public List<string> Triggers { get; } = new List<string>();
         public void SetTrigger(string name) { Triggers.Add(name); if (StateAfterTrigger.TryGetValue(name, out var s)) CurrentState = s; }
         public void ResetTrigger(string name) { Triggers.Remove(name); }
-        public void SetBool(string name, bool value) { }
+        // The controller's transitions on a bool parameter, taken at once: (parameter, value) -> the state it leads to.
+        public readonly Dictionary<(string, bool), string> StateAfterBool = new Dictionary<(string, bool), string>();
+        public void SetBool(string name, bool value) { if (StateAfterBool.TryGetValue((name, value), out var s)) CurrentState = s; }
         public void Play(string stateName) { CurrentState = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = CurrentState }; }
     }

@@ -126,6 +126,22 @@ namespace UnityEngine.EventSystems
 
     public class BaseRaycaster : UIBehaviour { }
 
+    // The EventTrigger component: the calls wired in the scene for each pointer event it gets.
+    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, BeginDrag = 13, EndDrag = 14 }
+    public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
+    {
+        [Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
+        [Serializable] public class Entry { public EventTriggerType eventID = EventTriggerType.PointerClick; public TriggerEvent callback = new TriggerEvent(); }
+        public List<Entry> triggers = new List<Entry>();
+        void Execute(EventTriggerType id, BaseEventData data) { foreach (var e in triggers.ToList()) if (e.eventID == id) e.callback.Invoke(data); }
+        public virtual void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+        public virtual void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+        public virtual void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
+        public virtual void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
+        public virtual void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
+        public virtual void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
+    }
+
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
@@ -302,6 +318,18 @@ namespace UnityEngine
             Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
             Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
             Send<IPointerClickHandler>(go, h => h.OnPointerClick(data));
+        }
+
+        // A press held on a UI object, and its release (with no click): what a long press sends.
+        public static void PointerDown(GameObject go)
+        {
+            var data = new PointerEventData(EventSystem.current) { position = MousePosition, pressPosition = MousePosition, pointerPress = go };
+            Send<IPointerDownHandler>(go, h => h.OnPointerDown(data));
+        }
+        public static void PointerUp(GameObject go)
+        {
+            var data = new PointerEventData(EventSystem.current) { position = MousePosition, pressPosition = MousePosition, pointerPress = go };
+            Send<IPointerUpHandler>(go, h => h.OnPointerUp(data));
         }
 
         public static void Drag(GameObject go, Vector2 from, Vector2 to)

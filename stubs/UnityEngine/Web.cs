@@ -1,8 +1,9 @@
 // Stand-in for Unity's WWW, WWWForm, asset bundles, Caching, Resources and Application.
 // WWW makes a real HTTP request through HttpClient when it is created (its answer is there when the constructor
-// returns); UNITY_WWW_REDIRECT ("from=to;from2=to2") maps the hosts the code names to this machine.
+// returns; it reports done EngineHost.DownloadFrames frames later, at once by default); UNITY_WWW_REDIRECT
+// ("from=to;from2=to2") maps the hosts the code names to this machine.
 // Resources reads TextAssets from files under EngineHost.ResourcesFolder; art that is not here comes back as a
-// blank placeholder named after its path.
+// blank placeholder named after its path, unless the host gives it in EngineHost.ResourceAssets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,6 +61,7 @@ namespace UnityEngine
         static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         byte[] m_Bytes = new byte[0];
         AssetBundle m_Bundle;
+        readonly int m_StartFrame = Time.frameCount, m_Frames = EngineHost.DownloadFrames;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -107,8 +109,8 @@ namespace UnityEngine
 
         public string url { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
+        public bool isDone { get { return Time.frameCount >= m_StartFrame + m_Frames; } }
+        public float progress { get { return isDone ? 1f : (Time.frameCount - m_StartFrame) / (float)m_Frames; } }
         public float uploadProgress { get { return 1f; } }
         public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
@@ -124,6 +126,14 @@ namespace UnityEngine
         public byte[] Bytes { get; internal set; }
         public bool Unloaded { get; private set; }
         public void Unload(bool unloadAllLoadedObjects) { Unloaded = true; }
+    }
+
+    public static partial class EngineHost
+    {
+        // How many frames a WWW takes to report done (0: done when made), so that downloads can overlap.
+        public static int DownloadFrames;
+        // Art that the host gives at a Resources path (e.g. a baked prefab's component): Resources.Load returns it.
+        public static readonly Dictionary<string, Object> ResourceAssets = new Dictionary<string, Object>();
     }
 
     public static class Caching
@@ -144,6 +154,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type type)
         {
+            if (EngineHost.ResourceAssets.TryGetValue(path, out var given) && type.IsInstanceOfType(given)) return given;
             var folder = EngineHost.ResourcesFolder;
             if (folder != null && (type == typeof(Object) || type == typeof(TextAsset)))
                 foreach (var ext in TextExtensions)

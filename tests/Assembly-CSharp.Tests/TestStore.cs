@@ -60,7 +60,7 @@ namespace AssemblyCSharp.Tests
 
         public static string RepoRoot()
         {
-            foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+            foreach (var start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), Player.SceneBuilder.ResourcesFolder() })
                 for (var d = new DirectoryInfo(start); d != null; d = d.Parent)
                     if (File.Exists(Path.Combine(d.FullName, "Assembly-CSharp.csproj"))) return d.FullName;
             throw new DirectoryNotFoundException("Assembly-CSharp.csproj");

@@ -1,5 +1,5 @@
 // Base of the analytics wrappers (AnalyticsImpliOSGUA): one per analytics SDK, made with the tracking id.
-// The base logs nothing; it is what runs where no SDK is wired in.
+// The base does nothing; a wrapper overrides what its SDK offers.
 public class AnalyticsBase
 {
     public AnalyticsBase(string trackingId)

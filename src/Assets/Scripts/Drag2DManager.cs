@@ -21,7 +21,7 @@ public class Drag2DManager : Singleton<Drag2DManager>
 
         if (m_Canvas == drag2d.parent)
         {
-            drag2d.localPosition = posOnCanvas;
+            drag2d.localPosition = initLocalPos + posOnCanvas;
             if (restrictYAxis)
             {
                 (drag2d as RectTransform).anchoredPosition = new Vector2((drag2d as RectTransform).anchoredPosition.x, originalYAnchoredPos);

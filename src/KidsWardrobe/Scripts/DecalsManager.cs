@@ -400,7 +400,7 @@ public class DecalsManager : Singleton<DecalsManager>
 		doorGO.transform.position = pos;
 		doorGO.transform.rotation = rot;
 
-		if (currentSelectedProduct.Info.TwoDoor) {
+		if (currentSelectedProduct.Info.TwoDoor && doorGO == currentSelectedProduct.RightDoorObject) {
 			currentSelectedProduct.rightDecal.SaveTextureAlignment(decalImage,alignment);
 
 		}

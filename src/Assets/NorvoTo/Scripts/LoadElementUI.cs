@@ -27,11 +27,13 @@ public class LoadElementUI : MonoBehaviour
 
     public void BtnTapped()
     {
+        if (Singleton<UsSaveGameManager>.Instance != null) { Singleton<UsSaveGameManager>.Instance.LoadTapped(m_LoadName.text); return; }
         Singleton<SaveGameManager>.Instance.LoadTapped(m_LoadName.text);
     }
 
     public void DelBtnTapped()
     {
+        if (Singleton<UsSaveGameManager>.Instance != null) { Singleton<UsSaveGameManager>.Instance.DelBtnTapped(m_LoadName.text); return; }
         Singleton<SaveGameManager>.Instance.DelBtnTapped(m_LoadName.text);
     }
 }

@@ -28,6 +28,12 @@ public class ResizeRoom : Singleton<ResizeRoom>
     [SerializeField]
     protected GameObject m_Arrows;
     [SerializeField]
+    protected Transform m_ArrowLeft;
+    [SerializeField]
+    protected Transform m_ArrowRight;
+    [SerializeField]
+    protected Transform m_ArrowBack;
+    [SerializeField]
     protected float m_MinSize;      // feet
     [SerializeField]
     protected float m_MaxSize;      // feet
@@ -123,6 +129,11 @@ public class ResizeRoom : Singleton<ResizeRoom>
         // the modules stand along the inner faces of the front and right walls
         m_FrontWallParent.localPosition = new Vector3(0f, m_FrontWallParent.localPosition.y, length * 0.5f);
         m_RightWallParent.localPosition = new Vector3(width * 0.5f, m_RightWallParent.localPosition.y, 0f);
+
+        // the resize arrows stay on the edges of the floor
+        m_ArrowLeft.localPosition = new Vector3(-width * 0.5f, m_ArrowLeft.localPosition.y, 0f);
+        m_ArrowRight.localPosition = new Vector3(width * 0.5f, m_ArrowRight.localPosition.y, 0f);
+        m_ArrowBack.localPosition = new Vector3(0f, m_ArrowBack.localPosition.y, -length * 0.5f);
 
         Singleton<ModuleArranger>.Instance.Arrange(null, false);
     }

@@ -83,7 +83,7 @@ public class GuiInteractionManager : Singleton<GuiInteractionManager>
 	{
 		m_CamOnSideView = !m_CamOnSideView;
 
-		Singleton<ModuleManager>.Instance.CurrentSide = m_CamOnSideView ? ModuleInfo.SideType.Right : ModuleInfo.SideType.Left;
+		Singleton<ModuleManager>.Instance.CurrentSide = m_CamOnSideView ? ModuleInfo.SideType.Right : ModuleInfo.SideType.Front;
 
 		UpdateSwitches();
 
@@ -486,7 +486,7 @@ public class GuiInteractionManager : Singleton<GuiInteractionManager>
         {
             Singleton<SelectionManager>.Instance.CurSelectedModule = null;
 
-            if (!m_OptionsPanel.activeSelf)
+            if (m_OptionsPanel.activeSelf)
             {
                 m_OptionsPanel.SetActive(false);
                 m_FinishesPanel.SetActive(false);

@@ -89,6 +89,7 @@ public class SocialNetworkingScript : Singleton<SocialNetworkingScript> {
                 if(!isNum20)
                 {
                     //Merge the pictures together for iOS
+                    m_CombinedImage = new Texture2D(Singleton<EmailSnaps>.Instance.Image3.width * 2, Singleton<EmailSnaps>.Instance.Image3.height * 2);
                     m_CombinedImage.SetPixels(Singleton<EmailSnaps>.Instance.Image3.width, 0, Singleton<EmailSnaps>.Instance.Image3.width, Singleton<EmailSnaps>.Instance.Image3.height, Singleton<EmailSnaps>.Instance.Image3.GetPixels());
                     DestroyImmediate(Singleton<EmailSnaps>.Instance.Image3);
                     

@@ -34,7 +34,7 @@ public class KidsWardrobeBehaviour : ProductBehaviour {
         DecalInfo right = Singleton<DecalsManager>.Instance.GetDoorDecal(m_RightDoor);
         if(Info.TwoDoor == false) {
             if(right != null) {
-                if(rightDecal != null) {
+                if(rightDecal != null && left != null) {
                     rightDecal.SaveTextureAlignment(right.GetTexture(), right.decalAlignment);
                     right.SetTexture(left.GetTexture());
                     if(left.decalAlignment == DecalsManager.DecalAlignment.BottomLeft) {

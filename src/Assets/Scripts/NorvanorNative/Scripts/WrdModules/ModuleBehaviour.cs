@@ -130,6 +130,7 @@ public class ModuleBehaviour : MonoBehaviour {
 		set {
             Info.Door = value ? ModuleInfo.DoorType.Slide : ModuleInfo.DoorType.Swivel;
 
+			m_MainModule.DoorType = _moduleInfo.Door;
 			m_MainModule.Slide = _moduleInfo.Door == ModuleInfo.DoorType.Slide;
 		}
 	}

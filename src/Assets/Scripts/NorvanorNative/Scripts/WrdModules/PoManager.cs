@@ -17,7 +17,6 @@ public class PoManager : Singleton<PoManager>
 
         string modelString = string.Format("You have chosen {0} wardrobe with {1} modules of total width {2} and height {3} {4}",
         "Standard", modulesString,
-        Singleton<ConfigurationManager>.Instance.TotalWidthFrontTop,
         Singleton<ConfigurationManager>.Instance.TotalWidthFrontBottom,
         Singleton<ModuleManager>.Instance.CurHeight, Singleton<ConfigurationManager>.Instance.HasLoft  ? " with lofts." : "."); 
 
