@@ -330,20 +330,6 @@ namespace Player
             return row.transform;
         }
 
-        // A prefab of the UI (a RectTransform at its root).
-        static GameObject UIPrefab(string name, Action<GameObject> build)
-        {
-            bool was = EngineHost.CreatingAssets;
-            EngineHost.CreatingAssets = true;
-            try
-            {
-                var go = new GameObject(name, typeof(RectTransform));
-                build(go);
-                return go;
-            }
-            finally { EngineHost.CreatingAssets = was; }
-        }
-
         // A module's prefab: the module's collider (stretched round its model), its drag along the wall, its overlay.
         static GameObject ModulePrefab(Transform row, ModuleInfo.SideType side, GameObject btnPrefab, GameObject canvas)
         {

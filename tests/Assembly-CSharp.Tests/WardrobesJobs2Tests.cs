@@ -419,6 +419,5 @@ namespace AssemblyCSharp.Tests
             Assert.Equal((1, 2), (WallMaterialManager.Instance.CurrentMatIndex, FloorMaterialManager.Instance.CurrentMatIndex));
             Assert.Empty(EngineHost.Exceptions);
         }
-
     }
 }
