@@ -4,8 +4,6 @@
    libGUA.so, which the host registers for "__Internal" (examples/Player/Device.cs). */
 #include <stdarg.h>
 #include <stdio.h>
-#include <stdlib.h>
-#include <string.h>
 
 static char s_Calls[1 << 16];
 static size_t s_Used;
@@ -25,15 +23,12 @@ static void Keep(const char *format, ...)
 void _initGUA(const char *trackerId) { Keep("initGUA %s", S(trackerId)); }
 void _logScreen(const char *screenName) { Keep("logScreen %s", S(screenName)); }
 void _startScreen(const char *screenName) { Keep("startScreen %s", S(screenName)); }
-void _logEvent(const char *category, const char *action, const char *label) { Keep("logEvent %s/%s/%s", S(category), S(action), S(label)); }
 void _logEventVal(const char *category, const char *action, const char *label, long long val) { Keep("logEvent %s/%s/%s/%lld", S(category), S(action), S(label), val); }
 void _logTimedEvent(const char *category, float time, const char *name, const char *label) { Keep("logTimedEvent %s/%s/%s/%g", S(category), S(name), S(label), time); }
 void _logSocial(const char *network, const char *action, const char *target) { Keep("logSocial %s/%s/%s", S(network), S(action), S(target)); }
 void _startSession(void) { Keep("startSession"); }
 void _endSession(void) { Keep("endSession"); }
 void _logCampaign(const char *campaignUrl) { Keep("logCampaign %s", S(campaignUrl)); }
-/* a returned string is freed by the caller's marshaller (free) */
-const char *_getBundleVersion(void) { return strdup("1.0"); }
 
 /* for the host: every call so far, one per line */
 const char *_guaCalls(void) { return s_Calls; }

@@ -11,7 +11,7 @@
 // orders/<number>/line_items/<id>.json, manifests/<n>.json and uploads/<n>.png (the uploaded file; <n>-<k>.<ext> when a
 // request holds several) each with <n>.form.json (all form fields), mails/<n>.json (+ <n>-imgK.png, base64-decoded).
 // Counters (orders, line items, uploads, manifests, mails) go on from the highest number already in the folder.
-// Optional: <data>/client_configuration.json, a JSON object whose keys override the "data" of /api/client_configurations.
+// Beside the price list: client_configuration.json, the shop's settings for the app (the "data" of /api/client_configurations).
 // Any other GET of a path that names a file under the data folder sends that file (e.g. asset bundles).
 using System;
 using System.Collections.Generic;
@@ -138,9 +138,7 @@ internal sealed class Store
         try
         {
             Match m = Regex.Match(path, "^/api/orders/([^/]+)/line_items/?$");
-            if (path == "/" && method == "GET") await Text(ctx, 200, "text/plain", "StoreServer stand-in is running: "
-                + Directory.GetFiles(Path.Combine(data, "orders")).Length + " order(s), " + ReadPrices().Count + " priced SKU(s)\n");
-            else if (path == "/api/app_registration" && method == "POST") await Register(ctx);
+            if (path == "/api/app_registration" && method == "POST") await Register(ctx);
             else if (path == "/api/client_configurations" && method == "GET") await ClientConfig(ctx);
             else if (path == "/api/wardrobes/components" && method == "GET") await Components(ctx);
             else if (path == "/api/orders" && method == "POST") await CreateOrder(ctx);
@@ -167,10 +165,9 @@ internal sealed class Store
 
     private async Task Register(HttpContext ctx)
     {
-        IFormCollection form = ctx.Request.HasFormContentType ? await ctx.Request.ReadFormAsync() : null;
         string token = Convert.ToHexString(RandomNumberGenerator.GetBytes(24)).ToLowerInvariant();
         lock (gate) if (tokens.Add(token)) File.AppendAllText(Path.Combine(data, "tokens.txt"), token + "\n");
-        await Json(ctx, 200, new JsonObject { ["spree_api_key"] = token, ["form_fields"] = form == null ? 0 : form.Count });
+        await Json(ctx, 200, new JsonObject { ["spree_api_key"] = token });
     }
 
     private void RequireToken(HttpContext ctx)
@@ -183,11 +180,9 @@ internal sealed class Store
     private async Task ClientConfig(HttpContext ctx)
     {
         RequireToken(ctx);
-        JsonObject cfg = new JsonObject { ["client"] = (string)ctx.Request.Query["client"], ["wardrobe_WCUST0001_id"] = 11472, ["phone"] = "+1-555-0100" };
-        string file = Path.Combine(data, "client_configuration.json");
-        if (File.Exists(file))
-            foreach (KeyValuePair<string, JsonNode> kv in JsonNode.Parse(File.ReadAllText(file)).AsObject())
-                cfg[kv.Key] = kv.Value?.DeepClone();
+        // the shop's settings for the client: client_configuration.json beside the price list
+        JsonObject cfg = JsonNode.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(priceFile), "client_configuration.json"))).AsObject();
+        cfg["client"] = (string)ctx.Request.Query["client"];
         await Json(ctx, 200, new JsonObject { ["status"] = "success", ["data"] = cfg });
     }
 

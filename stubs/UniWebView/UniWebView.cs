@@ -1,6 +1,7 @@
 // Stands in for the UniWebView plug-in: a web view with no screen, fetching its pages through the engine's WWW.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public enum UniWebViewTransitionEdge { None, Top, Left, Bottom, Right }
@@ -34,14 +35,13 @@ public class UniWebView : MonoBehaviour
     public string url;
     public bool backButtonEnable = true;
 
-    // What the view holds: the last page asked for, the pages fetched, the last page's text, and the cookies
-    // its pages set, by host. These are kept, not sent: the engine's WWW already keeps and sends cookies itself.
+    // What the view holds: the last page asked for, the pages fetched, the last page's text, and the cookies its
+    // pages set, by host, which it sends back to that host as a browser does.
     public string currentUrl { get; private set; }
     public readonly List<string> LoadedUrls = new List<string>();
     public string PageText { get; private set; }
-    public readonly Dictionary<string, Dictionary<string, string>> Cookies = new Dictionary<string, Dictionary<string, string>>();
+    readonly Dictionary<string, Dictionary<string, string>> m_Cookies = new Dictionary<string, Dictionary<string, string>>();
     public bool Visible { get; private set; }
-    public bool ShowSpinnerWhenLoading { get; private set; } = true;
     int m_LoadId;
 
     // Fetches at once; a Stop or a new Load from an OnLoadBegin handler drops this load.
@@ -55,7 +55,11 @@ public class UniWebView : MonoBehaviour
         if (string.IsNullOrEmpty(aUrl)) PageText = "";
         else
         {
-            var www = new WWW(aUrl);
+            Dictionary<string, string> jar;
+            var headers = new Dictionary<string, string>();
+            if (m_Cookies.TryGetValue(Host(aUrl), out jar) && jar.Count > 0)
+                headers["Cookie"] = string.Join("; ", jar.Select(c => c.Key + "=" + c.Value));
+            var www = new WWW(aUrl, null, headers);
             KeepCookies(aUrl, www);
             LoadedUrls.Add(aUrl);
             PageText = www.text;
@@ -78,7 +82,7 @@ public class UniWebView : MonoBehaviour
         finishAction?.Invoke();
     }
 
-    public void SetShowSpinnerWhenLoading(bool show) { ShowSpinnerWhenLoading = show; }
+    public void SetShowSpinnerWhenLoading(bool show) { }
 
     public void CleanCache()
     {
@@ -89,8 +93,8 @@ public class UniWebView : MonoBehaviour
     // A null key removes every cookie; else the cookie of that name, on every host.
     public void CleanCookie(string key)
     {
-        if (key == null) Cookies.Clear();
-        else foreach (var jar in Cookies.Values) jar.Remove(key);
+        if (key == null) m_Cookies.Clear();
+        else foreach (var jar in m_Cookies.Values) jar.Remove(key);
     }
 
     static string Host(string aUrl)
@@ -105,7 +109,7 @@ public class UniWebView : MonoBehaviour
         string header;
         if (!www.responseHeaders.TryGetValue("SET-COOKIE", out header)) return;
         Dictionary<string, string> jar;
-        if (!Cookies.TryGetValue(Host(aUrl), out jar)) Cookies[Host(aUrl)] = jar = new Dictionary<string, string>();
+        if (!m_Cookies.TryGetValue(Host(aUrl), out jar)) m_Cookies[Host(aUrl)] = jar = new Dictionary<string, string>();
         foreach (var part in header.Split(','))
         {
             var pair = part.Split(';')[0];

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
         public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
     }
@@ -47,26 +46,16 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider { }
-
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody rigidbody { get { return null; } }
     }
-
-    public class Rigidbody : Component { public bool isKinematic { get; set; } }
 
     public struct LayerMask
     {
         static readonly List<string> s_Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-        public int value { get; set; }
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         // The project's own layers are those its code names; each gets the next user layer from 8 on.
         public static int NameToLayer(string layerName)
         {
@@ -75,28 +64,19 @@ namespace UnityEngine
             s_Names.Add(layerName);
             return s_Names.Count - 1;
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < s_Names.Count ? s_Names[layer] : ""; }
-        public static int GetMask(params string[] names) { int m = 0; foreach (var n in names) m |= 1 << NameToLayer(n); return m; }
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~4;
-        public const int AllLayers = ~0;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             var hits = RaycastAll(ray, maxDistance, layerMask);
             hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
             return hits.Length > 0;
         }
-        public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h); }
-        public static bool Raycast(Ray ray, float maxDistance) { RaycastHit h; return Raycast(ray, out h, maxDistance); }
-        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { RaycastHit h; return Raycast(ray, out h, maxDistance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance); }
-        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
@@ -109,8 +89,6 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
@@ -118,19 +96,13 @@ namespace UnityEngine
         public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float depth { get; set; }
-        public int cullingMask { get; set; } = -1;
-        public Color backgroundColor { get; set; }
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public RenderTexture targetTexture { get; set; }
-        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public float aspect { get { return m_Aspect > 0f ? m_Aspect : pixelWidth / (float)pixelHeight; } set { m_Aspect = value; } }
         float m_Aspect;
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
         public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera")); } }
-        public static Camera current { get { return main; } }
         public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
 
         Matrix4x4? m_Projection;
@@ -139,9 +111,6 @@ namespace UnityEngine
             get { return m_Projection ?? Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); }
             set { m_Projection = value; }
         }
-        public void ResetProjectionMatrix() { m_Projection = null; }
-        public void Render() { }
-        public void ResetAspect() { m_Aspect = 0f; }
 
         // A point of the screen (pixels, z = distance along the view) and the camera's local view space.
         Vector3 ScreenToLocal(Vector3 p, float z)
@@ -157,7 +126,6 @@ namespace UnityEngine
             if (orthographic) return new Ray(transform.position + transform.rotation * new Vector3(l.x, l.y, 0f), transform.forward);
             return new Ray(transform.position, transform.rotation * l);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return transform.position + transform.rotation * ScreenToLocal(position, position.z); }
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             var l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
@@ -166,7 +134,5 @@ namespace UnityEngine
             else { float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); hx = t * aspect * l.z; hy = t * l.z; }
             return new Vector3((l.x / hx + 1f) * 0.5f * pixelWidth, (l.y / hy + 1f) * 0.5f * pixelHeight, l.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 position) { var s = WorldToScreenPoint(position); return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
-        public Ray ViewportPointToRay(Vector3 p) { return ScreenPointToRay(new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z)); }
     }
 }

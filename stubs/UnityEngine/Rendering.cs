@@ -8,10 +8,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -29,10 +26,8 @@ namespace UnityEngine
         public void SetColor(string prop, Color c) { m_Props[prop] = c; }
         public Color GetColor(string prop) { return Get(prop, Color.white); }
         public void SetFloat(string prop, float f) { m_Props[prop] = f; }
-        public float GetFloat(string prop) { return Get(prop, 0f); }
         public void SetVector(string prop, Vector4 v) { m_Props[prop] = v; }
         public Vector4 GetVector(string prop) { return Get(prop, Vector4.zero); }
-        public bool HasProperty(string prop) { return true; }
         public void CopyPropertiesFromMaterial(Material mat) { foreach (var p in mat.m_Props) m_Props[p.Key] = p.Value; }
         internal override Object CloneAsset() { return new Material(this); }
     }
@@ -59,7 +54,6 @@ namespace UnityEngine
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
     public static class ColorUtility
     {
@@ -82,19 +76,12 @@ namespace UnityEngine
         }
     }
 
-    public class Mesh : Object { public Bounds bounds { get; set; } }
-    public class MeshFilter : Component { public Mesh mesh { get; set; } public Mesh sharedMesh { get { return mesh; } set { mesh = value; } } }
-
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
     }
 
     public class Texture2D : Texture
@@ -116,15 +103,8 @@ namespace UnityEngine
         public override int width { get { return base.width; } set { } }
         public override int height { get { return base.height; } set { } }
 
-        public Color GetPixel(int x, int y) { return m_Pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
         public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = c; }
         public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            var r = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) r[j * blockWidth + i] = m_Pixels[(y + j) * width + x + i];
-            return r;
-        }
         public void SetPixels(Color[] colors) { SetPixels(0, 0, width, height, colors); }
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -132,12 +112,8 @@ namespace UnityEngine
                 throw new ArgumentException("Texture rectangle is out of bounds");
             for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) m_Pixels[(y + j) * width + x + i] = colors[j * blockWidth + i];
         }
-        public Color32[] GetPixels32() { return m_Pixels.Select(c => (Color32)c).ToArray(); }
-        public void SetPixels32(Color32[] colors) { m_Pixels = colors.Select(c => (Color)c).ToArray(); }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public bool Resize(int w, int h) { Alloc(w, h); return true; }
-        public bool Resize(int w, int h, TextureFormat format, bool hasMipMap) { this.format = format; Alloc(w, h); return true; }
         // A grab of the screen: there is no renderer, so the pixels read are blank.
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, false); }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
@@ -147,7 +123,6 @@ namespace UnityEngine
         internal override Object CloneAsset() { var t = new Texture2D(width, height, format, false); t.m_Pixels = GetPixels(); return t; }
 
         public byte[] EncodeToPNG() { return Png.Encode(width, height, m_Pixels); }
-        public byte[] EncodeToJPG() { return EncodeToPNG(); }
         public bool LoadImage(byte[] data)
         {
             int w, h;
@@ -244,35 +219,24 @@ namespace UnityEngine
         static int Get(byte[] a, int i) { return a[i] << 24 | a[i + 1] << 16 | a[i + 2] << 8 | a[i + 3]; }
     }
 
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth) { base.width = width; base.height = height; }
-        public static RenderTexture active { get; set; }
-    }
+    public class RenderTexture : Texture { }
     public class Cubemap : Texture { }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; set; }
-        public Rect rect { get; set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" }; }
     }
 
     public class TextAsset : Object
     {
-        public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; set; } = "";
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
         public override string ToString() { return text; }
     }
 
     public sealed class LightmapData
     {
         public Texture2D lightmapFar { get; set; }
-        public Texture2D lightmapNear { get; set; }
-        public Texture2D lightmapColor { get { return lightmapFar; } set { lightmapFar = value; } }
-        public Texture2D lightmapDir { get { return lightmapNear; } set { lightmapNear = value; } }
     }
     public static class LightmapSettings
     {
@@ -284,7 +248,6 @@ namespace UnityEngine
     {
         public Texture customBakedTexture { get; set; }
         public Vector3 size { get; set; } = new Vector3(10f, 10f, 10f);
-        public Texture bakedTexture { get; set; }
         public int timesRendered { get; private set; }
         public int RenderProbe() { return ++timesRendered; }
     }
@@ -295,7 +258,6 @@ namespace UnityEngine
         public static string[] names { get; } = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         public static int masterTextureLimit { get; set; }
         public static int GetQualityLevel() { return s_Level; }
-        public static void SetQualityLevel(int index) { s_Level = index; }
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) { s_Level = index; }
     }
 
@@ -311,11 +273,9 @@ namespace UnityEngine
         public string CurrentState { get; set; } = "";
         public List<string> Triggers { get; } = new List<string>();
         public void SetTrigger(string name) { Triggers.Add(name); if (StateAfterTrigger.TryGetValue(name, out var s)) CurrentState = s; }
-        public void ResetTrigger(string name) { Triggers.Remove(name); }
         // The controller's transitions on a bool parameter, taken at once: (parameter, value) -> the state it leads to.
         public readonly Dictionary<(string, bool), string> StateAfterBool = new Dictionary<(string, bool), string>();
         public void SetBool(string name, bool value) { if (StateAfterBool.TryGetValue((name, value), out var s)) CurrentState = s; }
-        public void Play(string stateName) { CurrentState = stateName; }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = CurrentState }; }
     }
 
@@ -337,6 +297,5 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     // A call wired in the scene's data: a target object and a method name (re-pointed when copied).
     [Serializable]
@@ -41,7 +40,6 @@ namespace UnityEngine.Events
         protected void AddDelegate(Delegate d) { (m_Listeners ?? (m_Listeners = new List<Delegate>())).Add(d); }
         protected void RemoveDelegate(Delegate d) { m_Listeners?.Remove(d); }
         public void RemoveAllListeners() { m_Listeners?.Clear(); }
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
         protected void InvokeAll(params object[] args)
         {
             foreach (var p in m_PersistentCalls.ToList()) p.Invoke(args);
@@ -60,7 +58,6 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveDelegate(call); }
         public void Invoke(T0 arg0) { InvokeAll(arg0); }
     }
 }
@@ -79,12 +76,10 @@ namespace UnityEngine
 
 namespace UnityEngine.EventSystems
 {
-    public enum PointerEventDataButton { Left, Right, Middle }
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
@@ -92,19 +87,12 @@ namespace UnityEngine.EventSystems
 
     public class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake() { }
-        protected virtual void OnEnable() { }
         protected virtual void Start() { }
-        protected virtual void OnDisable() { }
-        protected virtual void OnDestroy() { }
-        public virtual bool IsActive() { return isActiveAndEnabled; }
     }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
     public class PointerEventData : BaseEventData
     {
@@ -112,7 +100,6 @@ namespace UnityEngine.EventSystems
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
         public Vector2 delta { get; set; }
-        public int pointerId { get; set; } = -1;
         public int clickCount { get; set; }
         public GameObject pointerPress { get; set; }
         public bool dragging { get; set; }
@@ -121,13 +108,12 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject { get; set; }
-        public float distance { get; set; }
     }
 
     public class BaseRaycaster : UIBehaviour { }
 
     // The EventTrigger component: the calls wired in the scene for each pointer event it gets.
-    public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, BeginDrag = 13, EndDrag = 14 }
+    public enum EventTriggerType { PointerDown = 2, PointerUp, PointerClick, Drag, BeginDrag = 13, EndDrag = 14 }
     public class EventTrigger : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler, IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         [Serializable] public class TriggerEvent : Events.UnityEvent<BaseEventData> { }
@@ -153,8 +139,6 @@ namespace UnityEngine.EventSystems
             foreach (var gr in FindObjectsOfType<UnityEngine.UI.GraphicRaycaster>()) gr.Raycast(ped, results);
             return results.Count > 0;
         }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject go) { currentSelectedGameObject = go; }
     }
 }
 
@@ -179,37 +163,27 @@ namespace UnityEngine.UI
     }
     public class MaskableGraphic : Graphic { }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
     public class Text : MaskableGraphic
     {
         string m_Text = "";
         public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public int fontSize { get; set; } = 14;
-        public TextAnchor alignment { get; set; }
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
-        public float fillAmount { get; set; } = 1f;
-        public Type type { get; set; }
         public override Texture mainTexture { get { return sprite == null ? null : sprite.texture; } }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
         public override Texture mainTexture { get { return texture; } }
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -225,7 +199,6 @@ namespace UnityEngine.UI
         bool m_IsOn;
         ToggleGroup m_Group;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-        public Graphic graphic { get; set; }
         public ToggleGroup group
         {
             get { return m_Group; }
@@ -258,8 +231,6 @@ namespace UnityEngine.UI
         public void UnregisterToggle(Toggle t) { m_Toggles.Remove(t); }
         public void NotifyToggleOn(Toggle toggle) { foreach (var t in m_Toggles.ToList()) if (t != toggle) t.isOn = false; }
         public bool AnyTogglesOn() { return m_Toggles.Any(t => t && t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t && t.isOn); }
-        public void SetAllTogglesOff() { bool old = allowSwitchOff; allowSwitchOff = true; foreach (var t in m_Toggles.ToList()) t.isOn = false; allowSwitchOff = old; }
     }
 
     public class Slider : Selectable
@@ -270,7 +241,6 @@ namespace UnityEngine.UI
         public float minValue { get; set; }
         public float maxValue { get; set; } = 1f;
         public bool wholeNumbers { get; set; }
-        public float normalizedValue { get { return Mathf.InverseLerp(minValue, maxValue, value); } set { this.value = Mathf.Lerp(minValue, maxValue, value); } }
         public float value
         {
             get { return m_Value; }
@@ -289,7 +259,6 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SubmitEvent : Events.UnityEvent<string> { }
         string m_Text = "";
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public SubmitEvent onValueChanged { get; set; } = new SubmitEvent();
         public string text { get { return m_Text; } set { var v = value ?? ""; if (v == m_Text) return; m_Text = v; onValueChanged.Invoke(v); } }
     }

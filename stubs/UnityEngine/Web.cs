@@ -21,8 +21,6 @@ namespace UnityEngine
 
         public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
         public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
         {
             m_Files.Add(Tuple.Create(fieldName, contents, fileName ?? fieldName + ".dat", mimeType ?? "application/octet-stream"));
@@ -58,14 +56,14 @@ namespace UnityEngine
 
     public class WWW : IDisposable
     {
-        static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+        // like Unity's WWW, it keeps no cookies: a web view sends its own
+        static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseCookies = false }) { Timeout = TimeSpan.FromSeconds(30) };
         byte[] m_Bytes = new byte[0];
         AssetBundle m_Bundle;
         readonly int m_StartFrame = Time.frameCount, m_Frames = EngineHost.DownloadFrames;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-        public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
@@ -112,10 +110,8 @@ namespace UnityEngine
         public bool isDone { get { return Time.frameCount >= m_StartFrame + m_Frames; } }
         public float progress { get { return isDone ? 1f : (Time.frameCount - m_StartFrame) / (float)m_Frames; } }
         public float uploadProgress { get { return 1f; } }
-        public byte[] bytes { get { return m_Bytes; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
-        public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(m_Bytes); return t; } }
         public AssetBundle assetBundle { get { return error != null ? null : m_Bundle ?? (m_Bundle = new AssetBundle { name = url, Bytes = m_Bytes }); } }
         public void Dispose() { }
     }
@@ -124,8 +120,6 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         public byte[] Bytes { get; internal set; }
-        public bool Unloaded { get; private set; }
-        public void Unload(bool unloadAllLoadedObjects) { Unloaded = true; }
     }
 
     public static partial class EngineHost
@@ -165,7 +159,6 @@ namespace UnityEngine
             return Placeholder(path, type);
         }
         public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest { asset = Load<T>(path) }; }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(); }
         public static void UnloadAsset(Object assetToUnload) { }
 
@@ -191,8 +184,7 @@ namespace UnityEngine
         }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -206,17 +198,10 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath { get { return Directory.GetCurrentDirectory(); } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
         public static bool isWebPlayer { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static int targetFrameRate { get; set; } = -1;
         public static void Quit() { EngineHost.QuitCalled = true; }
-        public static void OpenURL(string url) { EngineHost.Write("OpenURL", url); }
         public static void ExternalEval(string script) { EngineHost.Write("ExternalEval", script); }
-        public static void ExternalCall(string functionName, params object[] args) { EngineHost.Write("ExternalCall", functionName); }
     }
 }

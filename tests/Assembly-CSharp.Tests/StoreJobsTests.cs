@@ -45,7 +45,8 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W01: with the shop not reachable at start, the app keeps asking, and prices it as soon as the shop answers.
+        // W01: with the shop not reachable at start, and then without its price list, the app keeps asking, and
+        // prices the room as soon as the shop answers.
         [Fact]
         public void W01_PriceListIsFetchedOnceTheShopAnswers()
         {
@@ -54,8 +55,13 @@ namespace AssemblyCSharp.Tests
                 WardrobesScene.Load();
                 EngineHost.RunSeconds(3f);
                 Assert.Equal("Rs. ", WardrobesScene.PriceLabel().text);
-                using (store.StartServer())
+                var shop = Directory.CreateDirectory(Path.Combine(store.AppData, "..", "shop")).FullName;
+                File.Copy(Path.Combine(Path.GetDirectoryName(store.PriceFile), "client_configuration.json"), Path.Combine(shop, "client_configuration.json"));
+                using (store.StartServer(Path.Combine(shop, "prices.csv")))
                 {
+                    EngineHost.RunSeconds(10f);                 // registered, but the price list request fails
+                    Assert.Equal("Rs. ", WardrobesScene.PriceLabel().text);
+                    File.Copy(store.PriceFile, Path.Combine(shop, "prices.csv"));
                     EngineHost.RunSeconds(10f);
                     Assert.Equal(string.Format("Rs. {0:##,##,###}", CheckedBill(store)), WardrobesScene.PriceLabel().text);
                 }
@@ -94,10 +100,13 @@ namespace AssemblyCSharp.Tests
                 Assert.Equal(2, lineItems.Length);
                 Assert.Contains("Room 2", File.ReadAllText(lineItems.Last()));
                 Assert.EndsWith("/cart", web.LoadedUrls.Last());
+                Assert.Contains("Room 2", web.PageText);               // the cart of this order, known by its cookies
 
                 GUIManager.Instance.ClearCookiesBtnTapped();
                 DlgManager.Instance.OnConfirmDlgPosBtnTapped();
                 Assert.True(string.IsNullOrEmpty(order.OrderNumber));
+                web.Load("https://www.welnenia.example/cart");           // the cart, opened again
+                Assert.Contains("Your cart is empty", web.PageText);
                 GUIManager.Instance.CloseUniWebView();
                 Assert.False(web.Visible);
                 Assert.Empty(EngineHost.Exceptions);

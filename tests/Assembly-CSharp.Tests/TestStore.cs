@@ -28,7 +28,7 @@ namespace AssemblyCSharp.Tests
         }
 
         public int Port { get; }
-        public StoreServer.Handle StartServer() { return StoreServer.Start(Port, Data, PriceFile); }
+        public StoreServer.Handle StartServer(string priceFile = null) { return StoreServer.Start(Port, Data, priceFile ?? PriceFile); }
 
         public float Price(string sku)
         {

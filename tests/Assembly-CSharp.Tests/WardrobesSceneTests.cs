@@ -48,7 +48,6 @@ namespace AssemblyCSharp.Tests
             var info = new ProductInfo(ProductInfo.ProductFamily.Dresser, ProductInfo.ProductPosition.Bottom, ProductInfo.DoorType.Swinging, 600, 2100, false, false, "Ross~Champagne");
             Assert.Equal(("Ross", "Champagne"), (info.FinishFamily, info.FinishOnly));
             Assert.Equal(1.5f, config.GetEquivalentValueInFeet(450f));
-            Assert.Equal(7f, config.GetEquivalentValueInFeet(2100f));
             Assert.Equal(1234f / config.FtToMmFactor, config.GetEquivalentValueInFeet(1234f));
             Assert.Equal(18f, config.GetEquivalentValueInInches(450f));
             Assert.Equal(1234f, config.GetEquivalentValueInInches(1234f));

@@ -8,21 +8,21 @@ public class SingleTap : MonoBehaviour
     [SerializeField]
     protected float m_MaxTapTime = 0.5f;
     [SerializeField]
-    private float m_MaxPixelsMovementAllowed = 20;
+    protected float m_MaxPixelsMovementAllowed = 20;
 
-    private float m_PressTime;
-    private Vector2 m_PressPos;
+    protected float _pressTime;
+    protected Vector2 _pressPos;
 
     private void OnMouseDown()
     {
-        m_PressTime = Time.time;
-        m_PressPos = PointerPosition();
+        _pressTime = Time.time;
+        _pressPos = PointerPosition();
     }
 
     private void OnMouseUp()
     {
-        if ((Time.time - m_PressTime) <= m_MaxTapTime &&
-            Vector2.Distance(m_PressPos, PointerPosition()) < m_MaxPixelsMovementAllowed)
+        if ((Time.time - _pressTime) <= m_MaxTapTime &&
+            Vector2.Distance(_pressPos, PointerPosition()) < m_MaxPixelsMovementAllowed)
         {
             gameObject.SendMessage("OnSingleTap", SendMessageOptions.DontRequireReceiver);
         }

@@ -35,25 +35,6 @@ namespace UnityEngine
 
         public void Encapsulate(Vector3 point) => SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
 
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
-        }
-
-        public void Expand(float amount) => m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-        public void Expand(Vector3 amount) => m_Extents += amount * 0.5f;
-
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aLo = min, aHi = max, bLo = bounds.min, bHi = bounds.max;
-            return aLo.x <= bHi.x && aHi.x >= bLo.x && aLo.y <= bHi.y && aHi.y >= bLo.y && aLo.z <= bHi.z && aHi.z >= bLo.z;
-        }
-
-        public Vector3 ClosestPoint(Vector3 point) => Vector3.Min(Vector3.Max(point, min), max);
-
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
-
         // Slab method; distance is 0 when the origin is inside.
         public bool IntersectRay(Ray ray, out float distance)
         {
@@ -77,9 +58,6 @@ namespace UnityEngine
             distance = Math.Max(tNear, 0f);
             return true;
         }
-
-        public static bool operator ==(Bounds a, Bounds b) => a.m_Center == b.m_Center && a.m_Extents == b.m_Extents;
-        public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 
         public override bool Equals(object other) => other is Bounds b && m_Center.Equals(b.m_Center) && m_Extents.Equals(b.m_Extents);
         public override int GetHashCode() => HashCode.Combine(m_Center, m_Extents);
