@@ -18,29 +18,26 @@ public class GoogleAnalyticsV3 : MonoBehaviour
 
     public string otherTrackingCode;
     public readonly List<Hit> Hits = new List<Hit>();
-    public string CurrentScreen { get; private set; }
-    public bool SessionActive { get; private set; }
+    string m_CurrentScreen;
 
     public void StartSession()
     {
-        SessionActive = true;
         Hits.Add(new Hit { Type = "session", Screen = "start" });
     }
 
     public void StopSession()
     {
-        SessionActive = false;
         Hits.Add(new Hit { Type = "session", Screen = "end" });
     }
 
     public void LogScreen(string title)
     {
-        CurrentScreen = title;
+        m_CurrentScreen = title;
         Hits.Add(new Hit { Type = "screenview", Screen = title });
     }
 
     public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
     {
-        Hits.Add(new Hit { Type = "event", Screen = CurrentScreen, Category = eventCategory, Action = eventAction, Label = eventLabel, Value = value });
+        Hits.Add(new Hit { Type = "event", Screen = m_CurrentScreen, Category = eventCategory, Action = eventAction, Label = eventLabel, Value = value });
     }
 }

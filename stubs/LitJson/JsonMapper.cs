@@ -15,7 +15,6 @@ namespace LitJson
         // Reading skips JSON nulls, so members keep their defaults and setters never see null.
         private static readonly JsonSerializerSettings readSettings = Settings(NullValueHandling.Ignore);
 
-        public static JsonData ToObject(string json) => ToObject<JsonData>(json);
 
         public static T ToObject<T>(string json) => JsonConvert.DeserializeObject<T>(json, readSettings);
 

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace VoxelBusters.NativePlugins
 {
-    public enum eShareResult { CLOSED, CANCELLED, FAILED }
+    public enum eShareResult { CLOSED }
 
     public class MailAttachment
     {

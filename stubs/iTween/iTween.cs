@@ -5,24 +5,17 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType
-    {
-        linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-        easeInExpo, easeOutExpo, easeInOutExpo
-    }
+    public enum EaseType { easeOutQuad, easeOutExpo }
 
     const string Move = "move", Rotate = "rotate";
 
     Hashtable m_Args;
     bool m_Over;
-    public string type { get; private set; }
-    public bool isLocal { get; private set; }
-    public float duration { get; private set; }
-    public float elapsed { get; private set; }
-    public EaseType easeType { get; private set; } = EaseType.easeOutExpo;
-    public Vector3 from { get; private set; }
-    public Vector3 to { get; private set; }
-    public bool isRunning { get { return !m_Over; } }
+    string type;
+    bool isLocal;
+    float duration, elapsed;
+    EaseType easeType = EaseType.easeOutExpo;     // iTween's own default
+    Vector3 from, to;
 
     public static Hashtable Hash(params object[] args)
     {
@@ -83,9 +76,7 @@ public class iTween : MonoBehaviour
         if (speed > 0f) duration = (move ? (end - start).magnitude : AngleDelta(start, end).magnitude) / speed;
         else duration = args.Contains("time") ? Mathf.Max(0f, Number(args["time"])) : 1f;
 
-        var ease = args["easetype"];
-        if (ease is EaseType e) easeType = e;
-        else if (ease is string s && Enum.TryParse(s, true, out EaseType parsed)) easeType = parsed;
+        if (args["easetype"] is EaseType e) easeType = e;
     }
 
     static float Number(object value) { return Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture); }
@@ -130,23 +121,10 @@ public class iTween : MonoBehaviour
         if (receiver) receiver.SendMessage(method, m_Args["oncompleteparams"], SendMessageOptions.DontRequireReceiver);
     }
 
-    public static float Ease(EaseType ease, float t)
+    static float Ease(EaseType ease, float t)
     {
         t = Mathf.Clamp01(t);
-        switch (ease)
-        {
-            case EaseType.easeInQuad: return t * t;
-            case EaseType.easeOutQuad: return 1f - (1f - t) * (1f - t);
-            case EaseType.easeInOutQuad: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-            case EaseType.easeInCubic: return t * t * t;
-            case EaseType.easeOutCubic: return 1f - (1f - t) * (1f - t) * (1f - t);
-            case EaseType.easeInOutCubic: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-            case EaseType.easeInExpo: return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
-            case EaseType.easeOutExpo: return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-            case EaseType.easeInOutExpo:
-                if (t <= 0f || t >= 1f) return t;
-                return t < 0.5f ? Mathf.Pow(2f, 20f * t - 10f) / 2f : 1f - Mathf.Pow(2f, 10f - 20f * t) / 2f;
-            default: return t;
-        }
+        if (ease == EaseType.easeOutQuad) return 1f - (1f - t) * (1f - t);
+        return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
     }
 }

@@ -364,7 +364,7 @@ namespace AssemblyCSharp.Tests
 
             string caption = Field<Text>(DialogManager.Instance, "m_MsgDlgCaption").text;
             string name = caption.Substring("Config saved as ".Length);
-            var saved = JsonMapper.ToObject(File.ReadAllText(Path.Combine(folder, name + ".txt")));
+            var saved = JsonMapper.ToObject<JsonData>(File.ReadAllText(Path.Combine(folder, name + ".txt")));
             Assert.Equal("Sink", (string)saved["RightBottomModuleIdList"][0]);
             Assert.Equal(3, saved["FrontTopModuleIdList"].Count);
             Assert.Equal(new[] { 3, 1, 2 }, new[] { (int)saved["FinishIndex"], (int)saved["FloorMatIndex"], (int)saved["WallMatIndex"] });
