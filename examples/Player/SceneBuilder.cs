@@ -54,27 +54,18 @@ namespace Player
         }
 
         // A prefab: an asset object, outside the scene.
-        public static GameObject Prefab(string name, Action<GameObject> build)
-        {
-            bool was = EngineHost.CreatingAssets;
-            EngineHost.CreatingAssets = true;
-            try
-            {
-                var go = new GameObject(name);
-                build(go);
-                return go;
-            }
-            finally { EngineHost.CreatingAssets = was; }
-        }
+        public static GameObject Prefab(string name, Action<GameObject> build) { return Prefab(name, build, new Type[0]); }
 
         // A prefab of the UI: its root has a RectTransform.
-        public static GameObject UIPrefab(string name, Action<GameObject> build)
+        public static GameObject UIPrefab(string name, Action<GameObject> build) { return Prefab(name, build, typeof(RectTransform)); }
+
+        static GameObject Prefab(string name, Action<GameObject> build, params Type[] components)
         {
             bool was = EngineHost.CreatingAssets;
             EngineHost.CreatingAssets = true;
             try
             {
-                var go = new GameObject(name, typeof(RectTransform));
+                var go = new GameObject(name, components);
                 build(go);
                 return go;
             }

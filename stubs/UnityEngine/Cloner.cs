@@ -31,7 +31,7 @@ namespace UnityEngine
                 copy = CopyObject(srcGo, map);
                 copy.name = srcGo.name + "(Clone)";
                 foreach (var pair in map.ToList())
-                    if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, pair.Value, map, sc.GetType().Assembly == typeof(Object).Assembly);
+                    if (pair.Key is Component sc && !(sc is Transform)) CopyFields(sc, pair.Value, map);
                 var t = copy.transform;
                 if (hasParent) t.SetParent(parent, worldPositionStays);
                 if (hasPose) { t.position = pos; t.rotation = rot; }
@@ -67,7 +67,7 @@ namespace UnityEngine
             return dst;
         }
 
-        static void CopyFields(object src, object dst, Dictionary<object, object> map, bool engineType)
+        static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             for (var t = src.GetType(); t != null && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
@@ -135,7 +135,7 @@ namespace UnityEngine
             if (type.IsValueType && type.Assembly == typeof(Object).Assembly) return v;
             if (!type.IsDefined(typeof(SerializableAttribute))) return v;
             var copy = New(type);
-            CopyFields(v, copy, map, false);
+            CopyFields(v, copy, map);
             return copy;
         }
     }

@@ -184,9 +184,8 @@ namespace UnityEngine
             set
             {
                 if (m_Enabled == value) return;
-                bool before = isActiveAndEnabled;
                 m_Enabled = value;
-                if (this is MonoBehaviour mb) Runtime.OnEnabledChanged(mb, before);
+                if (this is MonoBehaviour mb) Runtime.OnEnabledChanged(mb);
             }
         }
         public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
