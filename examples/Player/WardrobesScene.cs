@@ -39,6 +39,7 @@ namespace Player
 
         public static void Load()
         {
+            Device.Register();                                      // AnalyticsManager's hooks on the device
             BeginLoad();
             s_Composites.Clear();                                   // the last load's prefabs went with its scene
             s_Canvas = UI("Canvas", null).transform;
@@ -112,7 +113,7 @@ namespace Player
             foreach (var t in new[] { typeof(ProductArranger), typeof(InteractionManager), typeof(UsPriceCalculator), typeof(OrderNow), typeof(EmailSnaps),
                                       typeof(SocialNetworkingScript), typeof(UsSaveGameManager), typeof(DimsManager), typeof(MirrorManager), typeof(AdtnlShelvesManager),
                                       typeof(LightmapsManager), typeof(WardrobeFrameManager), typeof(DlgManager), typeof(DialogManager),
-                                      typeof(AnalyticsManagerV3), typeof(NorvanorUtil), typeof(LightingManager), typeof(ScreenShotManager), typeof(SkuLogging),
+                                      typeof(AnalyticsManager), typeof(AnalyticsManagerV3), typeof(NorvanorUtil), typeof(LightingManager), typeof(ScreenShotManager), typeof(SkuLogging),
                                       typeof(InteriorsManager), typeof(WallMaterialManager), typeof(FloorMaterialManager) })
                 Obj(t.Name, managers).AddComponent(t);
 

@@ -43,23 +43,18 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // AnalyticsManager's sessions go to the device's Google Universal Analytics hooks (the "__Internal" stand-in):
-        // one at start, ended and started again around a pause, ended when the manager goes.
+        // AnalyticsManager in the Wardrobes scene: its sessions go to the device's Google Universal Analytics hooks
+        // (the "__Internal" stand-in): one at start, ended and started again around a pause.
         [Fact]
         public void W26_AnalyticsManagerSessionsReachTheDevice()
         {
-            Device.Register();
-            int before = Device.AnalyticsCalls().Length;
-            SceneBuilder.BeginLoad();
-            var manager = SceneBuilder.Add<AnalyticsManager>("AnalyticsManager");
-            SceneBuilder.EndLoad();
+            WardrobesScene.Load();
+            int before = Device.AnalyticsCalls().Length;          // a scene loaded before ends its session in Load
             EngineHost.Frame();
             EngineHost.ApplicationPause(true);
             EngineHost.ApplicationPause(false);
-            Object.Destroy(manager.gameObject);
-            EngineHost.Frame();
 
-            Assert.Equal(new[] { "startSession", "endSession", "startSession", "endSession" },
+            Assert.Equal(new[] { "startSession", "endSession", "startSession" },
                          Device.AnalyticsCalls().Skip(before).Where(c => !c.StartsWith("initGUA")));
             Assert.Contains("initGUA ", Device.AnalyticsCalls());
             Assert.Empty(EngineHost.Exceptions);

@@ -183,7 +183,8 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M06: a tap on a module opens its doors (the oven's drawer comes out); selecting another closes them;
+        // M06: a tap on a module opens its doors (the oven's drawer comes out); a tap on another opens its doors and
+        // closes the first; Accessories still opens them all; selecting one closes the others;
         // Interiors opens and closes the selected one's doors (swing 75 degrees each way); after Slide the doors slide
         // half the module's width instead.
         [Fact]
@@ -198,6 +199,13 @@ namespace AssemblyCSharp.Tests
 
             EngineHost.Tap(Field<GameObject>(Module("KitchenOven"), "m_ModuleBtn"));
             EngineHost.RunSeconds(1.5f);
+            Assert.Equal(-0.45f, oven.m_DoorObjL.transform.localPosition.y, 3);
+            EngineHost.Tap(Field<GameObject>(sink, "m_ModuleBtn"));
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(75f, left.localEulerAngles.z, 1);
+            Assert.Equal(0.05823857f, oven.m_DoorObjL.transform.localPosition.y, 3);
+            Step(Gui.AccessoriesMainTapped, 1.5f);
+            Assert.All(Config.GetModuleList(), m => Assert.True(Field<bool>(m, "_doorOpen")));
             Assert.Equal(-0.45f, oven.m_DoorObjL.transform.localPosition.y, 3);
             LongPress(sink);
             EngineHost.RunSeconds(1f);

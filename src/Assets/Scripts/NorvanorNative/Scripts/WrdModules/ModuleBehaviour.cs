@@ -291,6 +291,8 @@ public class ModuleBehaviour : MonoBehaviour {
             CloseDoor();
         else
             OpenDoor();
+        if (_doorOpen)
+            transform.parent.parent.parent.GetComponent<ModuleParent>().ModuleOpenedDoor(this);
     }
 
     public void OpenDoor()

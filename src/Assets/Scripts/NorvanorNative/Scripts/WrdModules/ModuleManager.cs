@@ -150,6 +150,7 @@ public class ModuleManager : Singleton<ModuleManager>
         obj.transform.SetParent(prefab.transform.parent, false);
         obj.name = prefab.name; // Renaming to remove the unwanted "(Clone)" text.
         ModuleBehaviour module = obj.GetComponent<ModuleBehaviour>();
+        obj.transform.parent.parent.parent.GetComponent<ModuleParent>().AddModule(module);
         module.Info = modInfo;
         if (Singleton<ModuleManager>.Instance.CurrentSide == ModuleInfo.SideType.Front)
         {
