@@ -56,7 +56,7 @@ namespace Player
             camGo.transform.position = new Vector3(0f, 1.6f, -length * 0.5f - 2.6f);
             camGo.transform.rotation = Quaternion.Euler(10f, 0f, 0f);
             foreach (var c in new Behaviour[] { camGo.AddComponent<OrbitCam>(), camGo.AddComponent<OrbitCamKeys>(), camGo.AddComponent<OrbitCamMouse>() }) c.enabled = false;
-            var orbit = camGo.AddComponent<OrbitCameraManager>();
+            camGo.AddComponent<OrbitCamManager>();
 
             // ---- UI ----
             var canvas = UI("Canvas", null);
@@ -135,13 +135,6 @@ namespace Player
                 var tapper = bg.AddComponent<BgTapper>();
                 ((UnityEvent)EngineHost.Get(tapper, "bgTapped")).m_PersistentCalls.Add(new PersistentCall { m_Target = gim, m_MethodName = "BgTapped" });
             }
-
-            // the orbit targets of the 3D view
-            Set(orbit, "m_LeftViewTarget", Obj("LeftViewTarget", roomGo.transform).transform);
-            Set(orbit, "m_FrontViewTarget", Obj("FrontViewTarget", roomGo.transform).transform);
-            Set(orbit, "m_RightViewTarget", Obj("RightViewTarget", roomGo.transform).transform);
-            Set(orbit, "m_LeftRotationAngle", -60f);
-            Set(orbit, "m_RightRotationAngle", 60f);
 
             // ---- the module prefabs, one per wall and row (inactive scene objects; ModuleManager copies them in place) ----
             var btnPrefab = UIPrefab("ModuleBtn", go =>

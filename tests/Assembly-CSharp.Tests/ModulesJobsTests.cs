@@ -288,6 +288,8 @@ namespace AssemblyCSharp.Tests
 
         // M09: the switch (or C) turns the camera to the right wall, where new modules go, packed into the corner
         // beside the front rows and their corner counter; switching back brings new modules to the front again.
+        // View in 3D closes the doors and stops the modules' interaction; the camera orbits the room's centre from
+        // where it stood (arrow keys to the room's limit, mouse drag); Edit brings it back to its pose.
         [Fact]
         public void M09_SideViewAddsToTheRightWall()
         {
@@ -313,6 +315,30 @@ namespace AssemblyCSharp.Tests
             Step(Gui.OnAddStoveBtnTapped, 2f);
             Assert.Equal("Cabinet-3-2-2-V1,KitchenOven,Sink,KitchenOven", Ids("Bottom", "Front"));
             Assert.Equal("Sink", Ids("Bottom", "Right"));
+
+            var cam = Camera.main.transform;
+            Vector3 pose = cam.position, forward = cam.forward;
+            float distance = Vector3.Distance(pose, room.transform.position);
+            EngineHost.Tap(Field<GameObject>(Module("Sink"), "m_ModuleBtn"));
+            Step(Gui.ViewIn3D, 1.2f);
+            Assert.Equal("Edit", Field<Text>(Gui, "m_ViewText").text);
+            Assert.True(cam.GetComponent<OrbitCam>().enabled);
+            Assert.All(Config.GetModuleList(), m => Assert.True(m.InteractionDisabled && !Field<bool>(m, "_doorOpen")));
+            for (int i = 0; i < 60; i++) { EngineHost.PressKey(KeyCode.LeftArrow); EngineHost.RunFrames(1); }
+            Assert.Equal(360f - 10f * room.RoomWidth, cam.eulerAngles.y, 2);       // held to the rotation limit
+            Assert.Equal(0f, Vector3.Distance(room.transform.position - cam.forward * distance, cam.position), 3);
+            float tilt = cam.eulerAngles.x;
+            EngineHost.MousePosition = new Vector3(600, 300); EngineHost.SetMouseButton(0, true); EngineHost.RunFrames(1);
+            EngineHost.MousePosition = new Vector3(700, 340); EngineHost.RunFrames(1);
+            EngineHost.SetMouseButton(0, false); EngineHost.RunFrames(1);
+            Assert.Equal(380f - 10f * room.RoomWidth, cam.eulerAngles.y, 2);
+            Assert.Equal(tilt - 4f, cam.eulerAngles.x, 2);
+            Assert.Equal(0f, Vector3.Distance(room.transform.position - cam.forward * distance, cam.position), 3);
+            Step(Gui.ViewIn3D, 1.2f);
+            Assert.Equal("View", Field<Text>(Gui, "m_ViewText").text);
+            Assert.Equal(pose, cam.position);
+            Assert.Equal(0f, Vector3.Angle(forward, cam.forward), 2);
+            Assert.False(Module("Sink").InteractionDisabled);
             Assert.Empty(EngineHost.Exceptions);
         }
 

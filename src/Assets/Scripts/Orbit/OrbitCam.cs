@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The orbit camera of the 3D view: keeps a rotation (yaw), tilt (pitch) and distance, each clamped to
-// the limits that OrbitCameraManager sets, and in LateUpdate places its camera at
+// the limits that OrbitCameraManager (or OrbitCamManager) sets, and in LateUpdate places its camera at
 // target + rotation * (0, 0, -distance), looking at the target. OrbitCamKeys and OrbitCamMouse turn it.
 public class OrbitCam : MonoBehaviour
 {

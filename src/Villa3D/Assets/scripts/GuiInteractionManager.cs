@@ -533,7 +533,7 @@ public class GuiInteractionManager : Singleton<GuiInteractionManager>
 
         if (_viewIn3D)
         {
-            Singleton<OrbitCameraManager>.Instance.StartOrbitCam (null);
+            Singleton<OrbitCamManager>.Instance.StartOrbitCam (null);
 
             Singleton<ConfigurationManager>.Instance.EnableInteraction (false);
             Singleton<ConfigurationManager>.Instance.CloseOtherDoors (null);
@@ -542,7 +542,7 @@ public class GuiInteractionManager : Singleton<GuiInteractionManager>
         }
         else
         {
-            Singleton<OrbitCameraManager>.Instance.StopOrbitCam ();
+            Singleton<OrbitCamManager>.Instance.StopOrbitCam ();
             Singleton<ConfigurationManager>.Instance.EnableInteraction (true);
 
             m_ViewText.text = "View";
