@@ -21,8 +21,8 @@ namespace AssemblyCSharp.Tests
             return lines.Cast<Match>().Sum(m => float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) * int.Parse(m.Groups[3].Value));
         }
 
-        // W01/W19: the price list comes from the server at start; the label shows the priced bill, and a change
-        // of option (soft-close hinges) changes the bill and the label.
+        // W01/W19: the price list comes from the server at start; the label shows the priced bill, and the
+        // soft-close options (hinges, then channels) raise the bill and the label.
         [Fact]
         public void W19_PriceLabelShowsTheBillPricedFromTheServer()
         {
@@ -39,8 +39,15 @@ namespace AssemblyCSharp.Tests
                 GUIManager.Instance.UpdateHinges();
                 EngineHost.RunSeconds(3f);
                 float withHinges = CheckedBill(store);
-                Assert.NotEqual(total, withHinges);
+                Assert.True(withHinges > total);
                 Assert.Equal(string.Format("Rs. {0:##,##,###}", withHinges), WardrobesScene.PriceLabel().text);
+
+                ((Toggle)EngineHost.Get(GUIManager.Instance, "m_ChannelsToggle")).isOn = true;
+                GUIManager.Instance.UpdateChannels();
+                EngineHost.RunSeconds(3f);
+                float withChannels = CheckedBill(store);
+                Assert.True(withChannels > withHinges);
+                Assert.Equal(string.Format("Rs. {0:##,##,###}", withChannels), WardrobesScene.PriceLabel().text);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }

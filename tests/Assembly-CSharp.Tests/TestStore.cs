@@ -30,10 +30,12 @@ namespace AssemblyCSharp.Tests
         public int Port { get; }
         public StoreServer.Handle StartServer(string priceFile = null) { return StoreServer.Start(Port, Data, priceFile ?? PriceFile); }
 
+        // the list's price of a SKU; a SKU that the list lacks fails the test
         public float Price(string sku)
         {
             var line = File.ReadLines(PriceFile).FirstOrDefault(l => l.StartsWith(sku + ","));
-            return line == null ? 0f : float.Parse(line.Substring(sku.Length + 1));
+            Xunit.Assert.True(line != null, sku + " has no price in prices.csv");
+            return float.Parse(line.Substring(sku.Length + 1));
         }
 
         public string[] Files(string folder, string pattern = "*")
