@@ -35,19 +35,16 @@ namespace AssemblyCSharp.Tests
                 Assert.Equal(total, UsPriceCalculator.Instance.TotalPrice, 1);
                 Assert.Equal(string.Format("Rs. {0:##,##,###}", total), WardrobesScene.PriceLabel().text);
 
-                ((Toggle)EngineHost.Get(GUIManager.Instance, "m_HingesToggle")).isOn = true;
-                GUIManager.Instance.UpdateHinges();
-                EngineHost.RunSeconds(3f);
-                float withHinges = CheckedBill(store);
-                Assert.True(withHinges > total);
-                Assert.Equal(string.Format("Rs. {0:##,##,###}", withHinges), WardrobesScene.PriceLabel().text);
-
-                ((Toggle)EngineHost.Get(GUIManager.Instance, "m_ChannelsToggle")).isOn = true;
-                GUIManager.Instance.UpdateChannels();
-                EngineHost.RunSeconds(3f);
-                float withChannels = CheckedBill(store);
-                Assert.True(withChannels > withHinges);
-                Assert.Equal(string.Format("Rs. {0:##,##,###}", withChannels), WardrobesScene.PriceLabel().text);
+                foreach (var (toggle, update) in new (string, System.Action)[] { ("m_HingesToggle", GUIManager.Instance.UpdateHinges), ("m_ChannelsToggle", GUIManager.Instance.UpdateChannels) })
+                {
+                    ((Toggle)EngineHost.Get(GUIManager.Instance, toggle)).isOn = true;
+                    update();
+                    EngineHost.RunSeconds(3f);
+                    float softClose = CheckedBill(store);
+                    Assert.True(softClose > total, toggle);
+                    Assert.Equal(string.Format("Rs. {0:##,##,###}", softClose), WardrobesScene.PriceLabel().text);
+                    total = softClose;
+                }
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
