@@ -16,7 +16,6 @@ namespace Player
             string scene = args.Length > 0 ? args[0] : "Wardrobes";
             float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 5f;
             if (Environment.GetEnvironmentVariable("UNITY_LOG") == "1") EngineHost.LogWriter = Console.Error;
-            Device.Register();
             Func<string> describe;
             Func<MonoBehaviour> gui;
             if (scene == "Wardrobes") { WardrobesScene.Load(); describe = WardrobesScene.Describe; gui = () => GUIManager.Instance; }

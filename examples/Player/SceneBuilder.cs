@@ -26,6 +26,7 @@ namespace Player
 
         public static void BeginLoad()
         {
+            Device.Register();                                      // the device's hooks, before the scene runs
             EngineHost.Reset();
             EngineHost.ResourcesFolder = ResourcesFolder();
             EngineHost.BeginLoad();

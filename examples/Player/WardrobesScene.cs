@@ -39,7 +39,6 @@ namespace Player
 
         public static void Load()
         {
-            Device.Register();                                      // AnalyticsManager's hooks on the device
             BeginLoad();
             s_Composites.Clear();                                   // the last load's prefabs went with its scene
             s_Canvas = UI("Canvas", null).transform;
