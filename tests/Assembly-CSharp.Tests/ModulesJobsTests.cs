@@ -162,6 +162,17 @@ namespace AssemblyCSharp.Tests
             Step(() => Gui.HeightTapped(3f));
             Assert.Equal(3f, MeasurementManager.Instance.Dimensions.y);
             Assert.Equal("77,000", Price());
+
+            // with the front in view, a module of the right wall is rebuilt there, with the interior chosen for it
+            Step(Gui.OnSwitchTapped, 2f);
+            Step(Gui.OnAddSinkBtnTapped);
+            LongPress(Row("Bottom", "Right")[0]);
+            Gui.InteriorSelected(new GameObject("2").AddComponent<Button>());
+            Step(Gui.BgTapped);
+            Step(Gui.OnSwitchTapped, 2f);
+            Step(() => Gui.HeightTapped(2.5f));
+            Assert.Equal("Cabinet-3-2-2-V1,KitchenOven,Sink", Ids("Bottom", "Front"));
+            Assert.Equal(2, Assert.Single(Row("Bottom", "Right")).InteriorIndex);
             Assert.Empty(EngineHost.Exceptions);
         }
 
@@ -224,6 +235,13 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(ModuleInfo.DoorType.Slide, sink.Info.Door);
             Assert.Equal(0f, left.localEulerAngles.z, 1);
             Assert.Equal(rest.x - sink.Info.Width * 0.5f, left.localPosition.x, 3);
+
+            // a single door stands in the same place in its module on the right wall as on the front
+            Step(Gui.BgTapped);
+            Step(Gui.OnSwitchTapped, 2f);
+            Step(Gui.OnAddTopModuleBtnTapped);
+            var shelfDoor = Row("Top", "Right")[0].GetComponentInChildren<DoorBehaviour>().m_DoorObjL.transform;
+            Assert.Equal(Row("Top", "Front")[0].GetComponentInChildren<DoorBehaviour>().m_DoorObjL.transform.localPosition.x, shelfDoor.localPosition.x, 3);
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -84,10 +84,10 @@ namespace AssemblyCSharp.Tests
         static string RowName(LoadElementUI row) { return ((Text)EngineHost.Get(row, "m_LoadName")).text; }
         static void TapRow(LoadElementUI row, string button) { EngineHost.Tap(row.transform.Find(button).gameObject); }
 
-        // W23: Save writes the room as JSON under savegames/ (the front and left walls' products, the room width); Load
-        // lists the saves newest first, each row with its name and its thumbnail if there is one; a row's Delete
-        // removes the save and its thumbnail and lists the rest; Clear removes them all. (A row's Load reads the save,
-        // then rebuilds the Modules scene's room, which this scene does not hold.)
+        // W23: Save writes the room as JSON under savegames/ (the front and left walls' products, the floor and wall,
+        // the room width); Load lists the saves newest first, each row with its name and its thumbnail if there is one;
+        // a row's Delete removes the save and its thumbnail and lists the rest; Clear removes them all. (A row's Load
+        // reads the save, then rebuilds the Modules scene's room, which this scene does not hold.)
         [Fact]
         public void W23_SaveListLoadDeleteAndClearConfigurations()
         {
@@ -96,6 +96,8 @@ namespace AssemblyCSharp.Tests
                 WardrobesScene.Load();
                 EngineHost.RunSeconds(1f);
                 var saves = UsSaveGameManager.Instance;
+                GUIManager.Instance.OnFloorMaterialTapped(1);
+                GUIManager.Instance.OnWallMaterialTapped(2);
                 saves.SaveGame();
                 var folder = Path.Combine(store.AppData, "savegames");
                 var file = Assert.Single(Directory.GetFiles(folder));
@@ -105,6 +107,7 @@ namespace AssemblyCSharp.Tests
                 Assert.Equal("Wardrobe", front.GetProperty("Type").GetString());
                 Assert.Equal((1200f, 2100f, "Daintree~Walnut"), (front.GetProperty("Width").GetSingle(), front.GetProperty("Height").GetSingle(), front.GetProperty("Finish").GetString()));
                 Assert.Empty(json.GetProperty("LeftModuleIdList").EnumerateArray());
+                Assert.Equal((1, 2), (json.GetProperty("FloorMatIndex").GetInt32(), json.GetProperty("WallMatIndex").GetInt32()));
                 Assert.Equal(RoomResize.Instance.RoomWidth, json.GetProperty("RoomWidth").GetSingle());
 
                 // an earlier save, with its thumbnail

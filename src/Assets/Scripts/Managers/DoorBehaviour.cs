@@ -80,20 +80,20 @@ public class DoorBehaviour : MonoBehaviour {
             _doubleDoor = value;
             m_DoorObjR.SetActive(_doubleDoor);
 			if (!_doubleDoor && !_isLoft) {
-				Vector3 pos =  m_DoorObjL.transform.position;
+				Vector3 pos =  m_DoorObjL.transform.localPosition;
 				pos.x = 0.3f;
-				m_DoorObjL.transform.position = pos;
+				m_DoorObjL.transform.localPosition = pos;
 			}
 			if (_isLoft) {
 				if (_doubleDoor) {
-					Vector3 pos =  m_DoorObjL.transform.position;
+					Vector3 pos =  m_DoorObjL.transform.localPosition;
 					pos.x = 0.6f;
-					m_DoorObjL.transform.position = pos;
+					m_DoorObjL.transform.localPosition = pos;
 				}
 				else {
-					Vector3 pos =  m_DoorObjL.transform.position;
+					Vector3 pos =  m_DoorObjL.transform.localPosition;
 					pos.x = -0f;
-					m_DoorObjL.transform.position = pos;
+					m_DoorObjL.transform.localPosition = pos;
 				}
 			}
         }

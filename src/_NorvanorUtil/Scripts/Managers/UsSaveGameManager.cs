@@ -53,6 +53,8 @@ public class UsSaveGameManager : Singleton<UsSaveGameManager> {
 		saveInfo.FrontModuleIdList = Array.ConvertAll( GetModulesForWall(ProductInfo.ProductPlacement.Front), x => x.Info);
 
 		saveInfo.LeftModuleIdList = Array.ConvertAll( GetModulesForWall(ProductInfo.ProductPlacement.Left), x => x.Info);
+		saveInfo.FloorMatIndex = Singleton<FloorMaterialManager>.Instance.CurrentMatIndex;
+		saveInfo.WallMatIndex = Singleton<WallMaterialManager>.Instance.CurrentMatIndex;
 
         saveInfo.RoomWidth = Singleton<RoomResize>.Instance.RoomWidth;
 

@@ -352,7 +352,7 @@ public class ModuleBehaviour : MonoBehaviour {
     {
         if (transform.localPosition.z != _origZoffset)
         {
-            Vector3 pos = gameObject.transform.position;
+            Vector3 pos = gameObject.transform.localPosition;
             pos.z = _origZoffset;
             iTween.MoveTo(gameObject, iTween.Hash(
                 "position", pos,
@@ -385,7 +385,7 @@ public class ModuleBehaviour : MonoBehaviour {
     {
         yield return new WaitForEndOfFrame();
         Vector3 v = m_ModuleBtn.transform.position;
-        m_ModuleBtn.transform.InverseTransformPoint(v);
+        v = m_ModuleBtn.transform.parent.InverseTransformPoint(v);
         m_ModuleBtn.transform.localPosition = v;
         Vector3 sca = new Vector3();
         sca.x = Info.Width;

@@ -51,15 +51,19 @@ public class ModuleManager : Singleton<ModuleManager>
 
 
                 ModuleInfo[] modInfoList = new ModuleInfo[moduleList.Length];
+                ModuleInfo.SideType[] sideList = new ModuleInfo.SideType[moduleList.Length];
+                int[] interiorList = new int[moduleList.Length];
                 for (int i= 0; i < moduleList.Length; i++ )
                 {
                     modInfoList[i] = moduleList[i].Info;
+                    sideList[i] = moduleList[i].Side;
+                    interiorList[i] = moduleList[i].InteriorIndex;
                     DestroyModule(moduleList[i]);
                 }
 
                 var typeInfo = moduleList.Length > 0 ? GetModuleTypeInfo(moduleList[0].Info) : default(ModuleTypeInfo);
 
-                StartCoroutine(CreateModules(modInfoList));
+                StartCoroutine(CreateModules(modInfoList, sideList, interiorList));
             }
 
         }
@@ -76,13 +80,17 @@ public class ModuleManager : Singleton<ModuleManager>
 
     #region "Internal"
 
-    IEnumerator CreateModules(ModuleInfo[] modInfoList)
+    IEnumerator CreateModules(ModuleInfo[] modInfoList, ModuleInfo.SideType[] sideList, int[] interiorList)
     {
         yield return new WaitForSeconds(0.2f);
+        ModuleInfo.SideType curSide = _currentSide;
         for (int i = 0; i < modInfoList.Length; i++)
         {
-            CreateModule(modInfoList[i].Id);
+            _currentSide = sideList[i];
+            if (CreateModule(modInfoList[i].Id))
+                LastCreatedModule.InteriorIndex = interiorList[i];
         }
+        _currentSide = curSide;
         Singleton<PriceCalculator>.Instance.UpdatePrice();
     }
 
