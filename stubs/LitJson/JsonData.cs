@@ -55,6 +55,7 @@ namespace LitJson
         }
 
         public bool IsObject => value is OrderedDictionary;
+        public bool IsDouble => value is double;
 
         public int Count => value switch
         {

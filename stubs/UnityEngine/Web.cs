@@ -3,7 +3,8 @@
 // returns; it reports done EngineHost.DownloadFrames frames later, at once by default); UNITY_WWW_REDIRECT
 // ("from=to;from2=to2") maps the hosts the code names to this machine.
 // Resources reads TextAssets from files under EngineHost.ResourcesFolder; art that is not here comes back as a
-// blank placeholder named after its path, unless the host gives it in EngineHost.ResourceAssets.
+// blank placeholder named after its path, unless the host gives it (or null, for art that is missing) in
+// EngineHost.ResourceAssets.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -126,7 +127,8 @@ namespace UnityEngine
     {
         // How many frames a WWW takes to report done (0: done when made), so that downloads can overlap.
         public static int DownloadFrames;
-        // Art that the host gives at a Resources path (e.g. a baked prefab's component): Resources.Load returns it.
+        // Art that the host gives at a Resources path (e.g. a baked prefab's component): Resources.Load returns it;
+        // a path given as null is art that is missing, and Resources.Load returns null for it.
         public static readonly Dictionary<string, Object> ResourceAssets = new Dictionary<string, Object>();
     }
 
@@ -148,7 +150,7 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static Object Load(string path, Type type)
         {
-            if (EngineHost.ResourceAssets.TryGetValue(path, out var given) && type.IsInstanceOfType(given)) return given;
+            if (EngineHost.ResourceAssets.TryGetValue(path, out var given) && (given is null || type.IsInstanceOfType(given))) return given;
             var folder = EngineHost.ResourcesFolder;
             if (folder != null && (type == typeof(Object) || type == typeof(TextAsset)))
                 foreach (var ext in TextExtensions)

@@ -335,7 +335,7 @@ namespace AssemblyCSharp.Tests
 
         // C03: the price and data tables that callers ask, read from their files under Resources: new offerings'
         // prices by family, option, size, finish and material; the price of an additional shelf; soft-close hinges and
-        // channels; texture tiling; and the older wardrobe price model with its adjacency discount.
+        // channels; texture tiling, whole or fractional; and the older wardrobe price model with its adjacency discount.
         [Fact]
         public void C03_TablesGivePricesAndCounts()
         {
@@ -346,7 +346,7 @@ namespace AssemblyCSharp.Tests
             var offerings = tables.AddComponent<NewOfferingsPriceDetails>();
             Set(offerings, "m_FamilyAssetsMap", new[] { ProductInfo.ProductFamily.Dresser, ProductInfo.ProductFamily.Bookshelf }
                 .Select(f => new NewOfferingsPriceDetails.FamilyPriceAsset { family = f, textAsset = Text("NewOfferingsPrices/" + f) }).ToArray());
-            var shelves = Table<AdtnlShelvesPricing>(tables, "m_PricingJSON", "AdtnlShelvesPricing");
+            var shelves = Table<AdtlShelvesPricing>(tables, "m_PricingJSON", "AdtnlShelvesPricing");
             var softClose = Table<SoftCloseManager>(tables, "m_SoftCloseJSON", "SoftClose");
             var wardrobePrices = Table<WardrobePriceDetails>(tables, "m_PricingJSON", "WardrobePrices");
             Set(wardrobePrices, "m_WardrobeDiscount", 1500f);
@@ -367,6 +367,9 @@ namespace AssemblyCSharp.Tests
             softClose.GetNumHingesAndChannels(wardrobe, ref hinges, ref channels);
             Assert.Equal((8, 4), (hinges, channels));
             Assert.Equal(2f, TextureTilingManager.Instance.GetTilingX(wardrobe.Info));
+            Set(TextureTilingManager.Instance, "m_TextureTilingJSON", new TextAsset("{\"Wardrobe\": {\"Daintree\": {\"Walnut\": 1.5}}}"));
+            TextureTilingManager.Instance.SendMessage("Awake");
+            Assert.Equal(1.5f, TextureTilingManager.Instance.GetTilingX(wardrobe.Info));
 
             calculator.CalculatePrice();
             Assert.Equal(30000f, calculator.TotalPrice);

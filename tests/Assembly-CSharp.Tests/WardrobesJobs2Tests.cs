@@ -53,8 +53,8 @@ namespace AssemblyCSharp.Tests
 
         // W10: Add mirror shows the mirror over the free (right) door of the selected wardrobe; dropped on the left
         // door it becomes the left mirror (the bill swaps a shutter for a mirror shutter); a second one dropped where
-        // it is shown fills the right door; Remove mirror takes the left one off again. A sliding wardrobe's door
-        // takes the mirror straight from the button, and gives it back.
+        // it is shown fills the right door; Remove mirror takes the left one off again, in the product's info too. A
+        // sliding wardrobe's door takes the mirror straight from the button, and gives it back.
         [Fact]
         public void W10_MirrorDroppedOnADoorAndRemoved()
         {
@@ -82,6 +82,7 @@ namespace AssemblyCSharp.Tests
             Select(w);
             Gui.RemoveMirrorBtnTapped();
             Assert.Equal((1, false, true), (w.NumMirrors, w.HasLeftMirror, w.HasRightMirror));
+            Assert.Equal((false, true), (w.Info.HasLeftMirror, w.Info.HasRightMirror));
             Assert.Equal((1, 1), (Count(Shutter), Count(MirrorShutter)));
 
             Gui.OnSlidingDoorBtnTapped();
@@ -94,7 +95,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal((1, 1), (Count("WRSLDOH300W4PBN1"), Count("WRSLDOH300W4PBB1")));
             Select(s);
             Gui.RemoveMirrorBtnTapped();
-            Assert.Equal(0, s.NumMirrors);
+            Assert.Equal((0, false, false), (s.NumMirrors, s.HasLeftMirror, s.Info.HasLeftMirror));
             Assert.Equal((2, 0), (Count("WRSLDOH300W4PBN1"), Count("WRSLDOH300W4PBB1")));
             Assert.Empty(EngineHost.Exceptions);
         }

@@ -204,28 +204,37 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // A baked lightmap-info prefab as the art holds it under Resources/LMPrefabs: renderer path, lightmap, offset.
-        static void Baked(string name, params (string path, int index, Vector4 scaleOffset)[] renderers)
+        // A baked lightmap-info prefab as the art holds it under Resources/LMPrefabs/<family>: renderer path, lightmap
+        // (-1: none), offset; with no renderers, one that the art lacks.
+        static void Baked(string family, string name, params (string path, int index, Vector4 scaleOffset)[] renderers)
         {
             var info = SceneBuilder.Prefab(name + "_saved_LMInfo", g => g.AddComponent<LmInfoComp>()).GetComponent<LmInfoComp>();
             foreach (var r in renderers)
                 info.SavedLmInfoList.Add(new LmInfoComp.SavedLmInfo { NameInHierarchy = r.path, LightmapIndex = r.index, LightmapScaleOffset = r.scaleOffset });
-            EngineHost.ResourceAssets["LMPrefabs/Wardrobe/" + name + "_saved_LMInfo"] = info;
+            EngineHost.ResourceAssets["LMPrefabs/" + family + "/" + name + "_saved_LMInfo"] = renderers.Length > 0 ? info : null;
         }
 
         // W25: a product built gets its lightmaps appended after the room's (exterior, then interior), their slots kept
         // in LMInfoOffsetIndex_Ext / LMInfoOffsetIndex, and its baked info copied onto the model and applied at those
-        // slots; a resize loads the new size's lightmaps into the same slots and applies its info; deleting the
-        // product empties its slots.
+        // slots (a renderer baked without a lightmap keeps none); a resize loads the new size's lightmaps into the same
+        // slots and applies its info; deleting the product empties its slots. A size whose exterior info the art lacks
+        // still gets its interior's: a wardrobe, a dresser, a TV unit (which then gets its wall unit).
         [Fact]
         public void W25_RuntimeLightmapsFollowBuildResizeAndDelete()
         {
             WardrobesScene.Load();
             Vector4 a = new Vector4(0.5f, 0.5f, 0f, 0f), b = new Vector4(0.5f, 0.5f, 0.5f, 0f), c = new Vector4(0.25f, 0.25f, 0f, 0.5f);
-            Baked("1200W-2100H-500D_0", ("", 0, a));
-            Baked("1200W-2100H-500D", ("WardrobeShell(Clone)", 0, b), ("LeftDoorParent/WardrobeLeftDoor(Clone)", 0, c));
-            Baked("1200W-1950H-500D_0", ("", 0, c));
-            Baked("1200W-1950H-500D", ("WardrobeShell(Clone)", 0, a));
+            Baked("Wardrobe", "1200W-2100H-500D_0", ("", 0, a));
+            Baked("Wardrobe", "1200W-2100H-500D", ("WardrobeShell(Clone)", 0, b), ("LeftDoorParent/WardrobeLeftDoor(Clone)", 0, c),
+                  ("RightDoorParent/WardrobeRightDoor(Clone)", -1, Vector4.zero));
+            Baked("Wardrobe", "1200W-1950H-500D_0", ("", 0, c));
+            Baked("Wardrobe", "1200W-1950H-500D", ("WardrobeShell(Clone)", 0, a));
+            Baked("Wardrobe", "1200W-1800H-500D_0", ("", 0, b));
+            Baked("Wardrobe", "1200W-1800H-500D");
+            Baked("Dresser", "600W-1800H-500D_0", ("", 0, a));
+            Baked("Dresser", "600W-1800H-500D_Ext0");
+            Baked("BaseTVUnit", "1050W-600H-500D_0", ("", 0, c));
+            Baked("BaseTVUnit", "1050W-600H-500D_Ext0");
             EngineHost.RunSeconds(1f);
             var product = Assert.Single(ConfigManager.Instance.GetProductList());
             Renderer R(string field) { return ((GameObject)EngineHost.Get(product, field)).GetComponent<Renderer>(); }
@@ -243,10 +252,23 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(new[] { "Lightmap-0_comp_light", "1200W-1950H-500D", "1200W-1950H-500D_0" }, Slots());
             Assert.Equal((2, c), (R("m_Interior").lightmapIndex, R("m_Interior").lightmapScaleOffset));
             Assert.Equal((1, a), (R("m_Shell").lightmapIndex, R("m_Shell").lightmapScaleOffset));
+            GUIManager.Instance.OnHeightBtnTapped(1800f);
+            EngineHost.Frame();
+            Assert.Equal((2, b), (R("m_Interior").lightmapIndex, R("m_Interior").lightmapScaleOffset));
 
             ProductManager.Instance.DestroyProduct(product);
             EngineHost.Frame();
             Assert.Equal(new[] { "Lightmap-0_comp_light", null, null }, Slots());
+
+            GUIManager.Instance.AddDresser();
+            GUIManager.Instance.AddTVUnit();
+            EngineHost.RunSeconds(2f);
+            var dresser = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.Dresser).Single();
+            var tv = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.BaseTVUnit).Single();
+            Renderer Interior(ProductBehaviour p) { return ((GameObject)EngineHost.Get(p, "m_Interior")).GetComponent<Renderer>(); }
+            Assert.Equal((dresser.LMInfoOffsetIndex, a), (Interior(dresser).lightmapIndex, Interior(dresser).lightmapScaleOffset));
+            Assert.Equal((tv.LMInfoOffsetIndex, c), (Interior(tv).lightmapIndex, Interior(tv).lightmapScaleOffset));
+            Assert.NotNull(tv.WallUnitModelObj);
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Saved lightmap info of a model: for each renderer below the object (by its path in the hierarchy), the lightmap
 /// it was baked into and where on it. Apply puts it back, with the lightmap index moved by LmIndexOffset, the slot
-/// that LightmapsManager gave the model's lightmap at runtime.
+/// that LightmapsManager gave the model's lightmap at runtime; a renderer baked without a lightmap (-1) keeps none.
 /// </summary>
 public class LmInfoComp : MonoBehaviour
 {
@@ -62,7 +62,7 @@ public class LmInfoComp : MonoBehaviour
                 Debug.LogWarning("LmInfoComp: no renderer at " + info.NameInHierarchy + " below " + name);
                 continue;
             }
-            rend.lightmapIndex = info.LightmapIndex + m_LmIndexOffset;
+            rend.lightmapIndex = info.LightmapIndex < 0 ? info.LightmapIndex : info.LightmapIndex + m_LmIndexOffset;
             rend.lightmapScaleOffset = info.LightmapScaleOffset;
         }
     }

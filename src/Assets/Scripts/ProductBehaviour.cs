@@ -1194,8 +1194,8 @@ print("LMprefab path: " +  resourcesLmPrefabPath );
 print("LMprefab path: " +  resourcesExterLmPrefabPath );
                 LmInfoComp lmExterPrefab = Resources.Load<LmInfoComp>(resourcesExterLmPrefabPath);
 
-                if (Info.Family == ProductInfo.ProductFamily.Loft || 
-                    Info.Family == ProductInfo.ProductFamily.HangingLoft)
+                if (lmExterPrefab != null && (Info.Family == ProductInfo.ProductFamily.Loft || 
+                    Info.Family == ProductInfo.ProductFamily.HangingLoft))
                 {
                     lmExterPrefab = UpdateLMInfoCompValues(lmExterPrefab);
                 }
@@ -1203,7 +1203,8 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
                 LmInfoComp exteriorLmInfo = null;
                 DestroyImmediate(gameObject.GetComponent<LmInfoComp>());
                 exteriorLmInfo = gameObject.AddComponent<LmInfoComp>();
-                lmExterPrefab.CopyTo( exteriorLmInfo );
+                if (lmExterPrefab != null)
+                    lmExterPrefab.CopyTo( exteriorLmInfo );
                 exteriorLmInfo.LmIndexOffset = LMInfoOffsetIndex_Ext;
                 exteriorLmInfo.Apply();
             }
@@ -1584,8 +1585,8 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
                 {
                     if (_hasRightMirror || _hasLeftMirror)
                     {
-                        _hasLeftMirror = true;
-                        _hasRightMirror = true;
+                        HasLeftMirror = true;
+                        HasRightMirror = true;
                         m_NumMirrors = 2;
                         m_LeftDoor.GetComponentsInChildren<Renderer>(true)[0].material = m_MirrorMaterial;
                         m_RightDoor.GetComponent<Renderer>().material = m_MirrorMaterial;
@@ -1735,7 +1736,7 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
             {
                 if (m_NumMirrors == 2)
                 {
-                    _hasLeftMirror = false;
+                    HasLeftMirror = false;
 
                     m_LeftDoor.GetComponent<Renderer>().material = defaultDoorMaterial;
                     RemoveLeftFrame();
@@ -1745,13 +1746,13 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
                 {
                     if (_hasLeftMirror)
                     {
-                        _hasLeftMirror = false;
+                        HasLeftMirror = false;
                         m_LeftDoor.GetComponent<Renderer>().material = defaultDoorMaterial;
                         RemoveLeftFrame();
                     }
                     else
                     {
-                        _hasRightMirror = false;
+                        HasRightMirror = false;
                         if (Info.Width == 1050)
                         {
                             if (Info.Height == 1800 || Info.Height == 1950)
@@ -1778,8 +1779,8 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
             {
                 if (m_NumMirrors > 0)
                 {
-                    _hasLeftMirror = false;
-                    _hasRightMirror = false;
+                    HasLeftMirror = false;
+                    HasRightMirror = false;
                     m_LeftDoor.GetComponentsInChildren<Renderer>(true)[0].material = defaultDoorMaterial;
                     m_RightDoor.GetComponentsInChildren<Renderer>(true)[0].material = defaultDoorMaterial;
                     RemoveLeftFrame();
@@ -1792,7 +1793,7 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
         {
             if (m_NumMirrors > 0)
             {
-                _hasRightMirror = false;
+                HasLeftMirror = false;
                 m_SlidingDoor.GetComponent<Renderer>().material = defaultDoorMaterial;
                 done = true;
             }
@@ -1807,8 +1808,8 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
             else
             {
                 m_NumMirrors = 0;
-                _hasLeftMirror = false;
-                _hasRightMirror = false;
+                HasLeftMirror = false;
+                HasRightMirror = false;
             }
             Singleton<UsPriceCalculator>.Instance.CalculatePrice();
         }

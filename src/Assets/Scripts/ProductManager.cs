@@ -520,7 +520,10 @@ public class ProductManager : Singleton<ProductManager>
             return false;
         }
 
-        ProductManager.Instance.CreateProduct(ProductInfo.ProductFamily.CornerWardrobe, 450.0f);
+        if (!ProductManager.Instance.CreateProduct(ProductInfo.ProductFamily.CornerWardrobe, 450.0f))
+        {
+            return false;
+        }
 
         if(ConfigManager.Instance.DoesWallHaveLoft(ProductInfo.ProductPlacement.Left) || ConfigManager.Instance.DoesWallHaveLoft(ProductInfo.ProductPlacement.Front) || ConfigManager.Instance.DoesWallHaveLoft(ProductInfo.ProductPlacement.Right))
         {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using LitJson;
 
-public class AdtnlShelvesPricing : Singleton<AdtnlShelvesPricing> {
+public class AdtlShelvesPricing : Singleton<AdtlShelvesPricing> {
 
 	[SerializeField] protected TextAsset m_PricingJSON;
 

@@ -47,6 +47,10 @@ public class VillaLightmapBehaviour : MonoBehaviour
 		if ( m_LowPolyDayLmInfo != null ) DestroyImmediate( m_LowPolyDayLmInfo );
 		m_LowPolyDayLmInfo = LowPolyParent.gameObject.AddComponent<LmInfoComp>();
 		m_LowPolyDayLmInfo.SaveInfo( LowPolyParent.gameObject );
+		if ( m_LowerPolyDayLmInfo != null ) DestroyImmediate( m_LowerPolyDayLmInfo );
+		if ( LowerPolyParent == null ) return;
+		m_LowerPolyDayLmInfo = LowerPolyParent.gameObject.AddComponent<LmInfoComp>();
+		m_LowerPolyDayLmInfo.SaveInfo( LowerPolyParent.gameObject );
 	}
 
 	public void		Switch( bool night )

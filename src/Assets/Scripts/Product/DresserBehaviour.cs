@@ -50,6 +50,8 @@ public class DresserBehaviour : ProductBehaviour
             NorvanorUtil.SetLayerRecursively(tf_interior.gameObject, LayerMask.NameToLayer("Default"));
             m_Interior = tf_interior.gameObject;
         }
+        else
+            m_Interior = null;
 
 
         m_RightDoorParent = m_RightDoor;
@@ -103,7 +105,8 @@ public class DresserBehaviour : ProductBehaviour
             DestroyImmediate(_parentModelObj.GetComponent<LmInfoComp>());
                 exterior_lmInfo = _parentModelObj.AddComponent<LmInfoComp>();
 
-            ext_lmInfo.CopyTo(exterior_lmInfo);
+            if (ext_lmInfo != null)
+                ext_lmInfo.CopyTo(exterior_lmInfo);
 
             exterior_lmInfo.LmIndexOffset = LMInfoOffsetIndex_Ext;
             exterior_lmInfo.Apply();

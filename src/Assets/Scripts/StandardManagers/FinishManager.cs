@@ -251,6 +251,7 @@ public class FinishManager : Singleton<FinishManager> {
 						if (existingParent == null) {
 							existingParent = new FinishParent ();
 							existingParent.FinishParentName = parent.FinishParentName;
+							existingParent.FinishOrder = parent.FinishOrder;
 							existingParent.Finishes = new FinishInfo[0];
 							filteredList.Add (existingParent);
 						}
@@ -278,6 +279,7 @@ public class FinishManager : Singleton<FinishManager> {
 						if (existingParent == null) {
 							existingParent = new FinishParent ();
 							existingParent.FinishParentName = parent.FinishParentName;
+							existingParent.FinishOrder = parent.FinishOrder;
 							existingParent.Finishes = new FinishInfo[0];
 							filteredList.Add (existingParent);
 						}

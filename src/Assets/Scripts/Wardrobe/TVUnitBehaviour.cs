@@ -109,7 +109,8 @@ public class TVUnitBehaviour : ProductBehaviour
 			LmInfoComp lmInfoCompExtCloned = null;
 			DestroyImmediate(_parentModelObj.GetComponent<LmInfoComp>());
 			lmInfoCompExtCloned = _parentModelObj.AddComponent<LmInfoComp>();
-			lmInfoCompExt.CopyTo(lmInfoCompExtCloned);
+			if (lmInfoCompExt != null)
+				lmInfoCompExt.CopyTo(lmInfoCompExtCloned);
 			lmInfoCompExtCloned.LmIndexOffset = LMInfoOffsetIndex_Ext;
 			lmInfoCompExtCloned.Apply();
 			lmInfoComp.CopyTo(lmInfoCompInt);

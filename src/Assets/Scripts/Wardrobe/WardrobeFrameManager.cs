@@ -33,8 +33,8 @@ public class WardrobeFrameManager : Singleton<WardrobeFrameManager> {
 		if (product != null)
 		{
 			FamilyPairInfo familyPairInfo = Array.Find (m_FamilyPairInfo, x => x.Family == product.Info.Family);
-			WidthPairInfo widthPairInfo = Array.Find (familyPairInfo.WidthPairList, x => x.Widht == product.Info.Width);
-			HeightPairInfo heightPairInfo = Array.Find (widthPairInfo.HeightPairList, x => x.Height == product.Info.Height);
+			WidthPairInfo widthPairInfo = familyPairInfo == null ? null : Array.Find (familyPairInfo.WidthPairList, x => x.Widht == product.Info.Width);
+			HeightPairInfo heightPairInfo = widthPairInfo == null ? null : Array.Find (widthPairInfo.HeightPairList, x => x.Height == product.Info.Height);
 
 			if (heightPairInfo != null)
 				return heightPairInfo;

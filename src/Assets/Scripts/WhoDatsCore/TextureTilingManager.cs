@@ -22,9 +22,9 @@ public class TextureTilingManager : Singleton<TextureTilingManager>
 			// types
 			var typeMap = _textureTilingMap [family];
 			var posMap = typeMap [Info.FinishFamily];
-			JsonData val = (float)((long)posMap [Info.FinishOnly]);
+			JsonData val = posMap [Info.FinishOnly];
 			Debug.LogError (val.GetType ());
-			tilingX = (long)posMap [Info.FinishOnly];
+			tilingX = val.IsDouble ? (float)(double)val : (long)val;
 			Debug.LogError (tilingX);
 		}
 		catch (Exception e)

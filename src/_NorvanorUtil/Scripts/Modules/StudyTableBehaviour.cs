@@ -161,7 +161,7 @@ public class StudyTableBehaviour : ProductBehaviour {
 		string finish = isPrimaryFinish? Info.Finish: Info.Finish2;
 		if(Singleton<FinishMapping>.Instance.IsInteriorDark(finish))
 		{
-			if(Info.Finish != "Tenerey~Chocolate")
+			if(finish != "Tenerey~Chocolate")
 			{
 				finishMaterial.SetColor("_EmissionColor", Singleton<FinishMapping>.Instance.GetEmissionColor(finish));
 				finishMaterial.SetFloat("_Glossiness", Singleton<FinishMapping>.Instance.GetSmoothnessValue(finish));

@@ -140,6 +140,8 @@ public class ProductInfo
             m_FinishFamily = splittedItem[0];
             if(splittedItem.Length>1)
                 m_FinishOnly = splittedItem[1];
+            else
+                m_FinishOnly = string.Empty;
         }
     }
 
@@ -172,6 +174,8 @@ public class ProductInfo
             m_FinishFamily2 = splittedItem[0];
             if(splittedItem.Length>1)
                 m_FinishOnly2 = splittedItem[1];
+            else
+                m_FinishOnly2 = string.Empty;
         }
     }
 

@@ -54,7 +54,7 @@ public class WardrobePriceCalculator : Singleton<WardrobePriceCalculator>
             if(moreShelves != null)
             {
                 int numShelves = moreShelves.NumShelves;
-                m_TotalMarkedPrice += numShelves * Singleton<AdtnlShelvesPricing>.Instance.
+                m_TotalMarkedPrice += numShelves * Singleton<AdtlShelvesPricing>.Instance.
                     GetPrice(section.Info.Width, section.Info.Depth, 
                     Singleton<ConfigManager>.Instance.GlobalMaterial.ToString());
             }

@@ -4,7 +4,7 @@ using UnityEngine;
 
 // The prices of the older wardrobe price model (WardrobePriceCalculator). Flat prices are fields of
 // the scene; the prices that go by size are in m_PricingJSON, one table per kind, keyed as
-// AdtnlShelvesPricing's: width (mm) -> depth (mm) -> material (ConfigManager.ProductMaterial) -> price:
+// AdtlShelvesPricing's: width (mm) -> depth (mm) -> material (ConfigManager.ProductMaterial) -> price:
 // { "Wardrobe": { "<width>": { "<depth>": { "PLPB": <price>, "Plywood": <price> }, ... }, ... },
 //   "Loft": { ... }, "AdditionalLoft": { ... } }
 // "Loft" is a loft on a wardrobe, "AdditionalLoft" any other loft and the hanging lofts.

@@ -51,6 +51,9 @@ public class InteriorsManager : Singleton<InteriorsManager>
             int interiorOptnIndex = product.Info.InteriorIndex;
             int heightPairIdx = System.Array.FindIndex(m_InteriorsList[interiorInfoIndex].InteriorsDefList[interiorDefIndex].InteriorsOptnList[interiorOptnIndex].HeightPairList, x => x.Height == product.Info.Height);
             int depthPairIdx = System.Array.FindIndex(m_InteriorsList[interiorInfoIndex].InteriorsDefList[interiorDefIndex].InteriorsOptnList[interiorOptnIndex].HeightPairList[heightPairIdx].DepthPairList, x => x.Depth == Singleton<ConfigManager>.Instance.CurrentDepth);
+            if (depthPairIdx < 0) {
+                depthPairIdx = 0;
+            }
 
             return m_InteriorsList[interiorInfoIndex].InteriorsDefList[interiorDefIndex].InteriorsOptnList[interiorOptnIndex].HeightPairList[heightPairIdx].DepthPairList[depthPairIdx].DimsDepthSprite;
         }
@@ -221,7 +224,7 @@ public class InteriorsManager : Singleton<InteriorsManager>
                 }
             }
 
-            return allBtnInteriorPairs.Distinct().ToArray();
+            return allBtnInteriorPairs.GroupBy(x => x.ButtonUI).Select(x => x.First()).ToArray();
         }
         return null;
     }

@@ -95,7 +95,8 @@ public class CornerWardrobeBehaviour : ProductBehaviour
             DestroyImmediate(_parentModelObj.GetComponent<LmInfoComp>());
             lmicExt = _parentModelObj.AddComponent<LmInfoComp>();
 
-            lmextobj.CopyTo(lmicExt);
+            if (lmextobj != null)
+                lmextobj.CopyTo(lmicExt);
             lmicExt.LmIndexOffset = LMInfoOffsetIndex_Ext;
             lmicExt.Apply();
             prefabObjLMInfo.CopyTo(lmic);

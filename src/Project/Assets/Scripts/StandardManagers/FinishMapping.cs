@@ -52,13 +52,13 @@ public class FinishMapping : Singleton<FinishMapping> {
 
 	public float GetEmissionValue(string finishName) {
 		JsonData data = _materialMappingData [finishName];
-		double result = (double)data ["EmissionValue"];
+		double result = data ["EmissionValue"].IsDouble ? (double)data ["EmissionValue"] : (int)data ["EmissionValue"];
 		return (float)result;
 	}
 
 	public float GetSmoothnessValue(string finishName) {
 		JsonData data = _materialMappingData [finishName];
-		double result = (double)data ["Shininess"];
+		double result = data ["Shininess"].IsDouble ? (double)data ["Shininess"] : (int)data ["Shininess"];
 		return (float)result;
 	}
 
