@@ -474,7 +474,8 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // M14: a message shows its title and text over a blocker; OK hides both and calls the callback, if any.
+        // M14: a message shows its title and text over a blocker; OK hides both and calls the callback, if any; a message
+        // that the callback shows stays open.
         [Fact]
         public void M14_MessageDialog()
         {
@@ -492,6 +493,9 @@ namespace AssemblyCSharp.Tests
                 Assert.False(dialog.activeSelf || blocker.activeSelf);
             }
             Assert.Equal(1, called);
+            dialogs.ShowMessage("Info", "Config saved", () => dialogs.ShowMessage("Info", "Hit submit"));
+            EngineHost.Tap(dialog.transform.Find("OkBtn").gameObject);
+            Assert.True(dialog.activeSelf && blocker.activeSelf);      // the callback's message stays open
             Assert.Empty(EngineHost.Exceptions);
         }
     }

@@ -192,6 +192,32 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
+        // W12: the decal picked up on the left wall's kids wardrobe turns to face that wall; picked up next on the front
+        // wall's it faces the front again.
+        [Fact]
+        public void W12_DecalFacesTheWallOfItsWardrobe()
+        {
+            Load();
+            Gui.AddKidsWardrobe();
+            DlgManager.Instance.OnConfirmDlgPosBtnTapped();
+            Gui.LeftArrowTapped();
+            EngineHost.RunSeconds(1.5f);
+            Gui.AddKidsWardrobe();
+            EngineHost.RunSeconds(2f);
+            var kids = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.KidsWardrobe);
+            var drag = DecalsManager.Instance.decalDraggable.transform;
+            foreach (var (placement, yaw) in new[] { (ProductInfo.ProductPlacement.Left, 270f), (ProductInfo.ProductPlacement.Front, 0f) })
+            {
+                if (placement == ProductInfo.ProductPlacement.Front) { Gui.RightArrowTapped(); EngineHost.RunSeconds(1.5f); }
+                Select(kids.Single(k => k.Info.Placement == placement));
+                Gui.DecalsBtnTapped();
+                EngineHost.Tap(Object.FindObjectsOfType<DecalGridElem>().First().gameObject);
+                Assert.True(drag.gameObject.activeSelf);
+                Assert.Equal(yaw, drag.localEulerAngles.y, 1);
+            }
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
         static GameObject Shelf() { return F<GameObject>(AdtnlShelvesManager.Instance, "m_DraggableShelf"); }
         const string Shelves = "WRSWSHH1D1W6PB00";
 

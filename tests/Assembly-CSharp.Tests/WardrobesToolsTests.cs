@@ -251,7 +251,8 @@ namespace AssemblyCSharp.Tests
         }
 
         // W27: the welcome toast at start, hidden after a second; a message with its OK callback; a confirm dialog,
-        // refused then accepted; the input blocker while each is open; Esc shows the exit dialog, No closes it, Yes quits.
+        // refused then accepted; the input blocker while each is open; a dialog opened by a callback stays open; Esc shows
+        // the exit dialog, No closes it, Yes quits.
         [Fact]
         public void W27_DialogsToastMessageConfirmAndExit()
         {
@@ -284,6 +285,19 @@ namespace AssemblyCSharp.Tests
             EngineHost.Tap(((Button)EngineHost.Get(dlg, "m_CnfDlgPosBtn")).gameObject);
             Assert.Equal(2, calls);
             Assert.False(Shown("m_CnfDialog") || Shown("m_InteractionBlocker"));
+
+            // a callback that opens the next dialog: it stays open over the blocker
+            dlg.ShowMessage("Saved", "Config saved", () => dlg.ShowMessage("Info", "Hit submit"));
+            dlg.MsgOkTapped();
+            Assert.Equal("Hit submit", Label("m_MsgDlgCaption"));
+            Assert.True(Shown("m_MsgDlg") && Shown("m_InteractionBlocker"));
+            dlg.MsgOkTapped();
+            dlg.ShowConfirmDialog("Confirm", "Remove all?", "YES", "NO", () => dlg.ShowConfirmDialog("Confirm", "Really?", "YES", "NO"));
+            EngineHost.Tap(((Button)EngineHost.Get(dlg, "m_CnfDlgPosBtn")).gameObject);
+            Assert.Equal("Really?", Label("m_CnfDlgmessage"));
+            Assert.True(Shown("m_CnfDialog") && Shown("m_InteractionBlocker"));
+            EngineHost.Tap(((Button)EngineHost.Get(dlg, "m_CnfDlgNegBtn")).gameObject);
+            Assert.False(Shown("m_MsgDlg") || Shown("m_CnfDialog") || Shown("m_InteractionBlocker"));
 
             EngineHost.PressKey(KeyCode.Escape);
             EngineHost.Frame();

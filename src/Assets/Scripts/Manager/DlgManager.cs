@@ -59,12 +59,11 @@ public class DlgManager : Singleton<DlgManager>
     public void MsgOkTapped()
     {
         BlockInteraction(false);
+        m_MsgDlg.SetActive(false);
 
         //Perform callback action
         if (m_Callback != null) 
             m_Callback();
-
-        m_MsgDlg.SetActive(false);
 
         Debug.Log("Message dialog closed");
     }
@@ -118,12 +117,11 @@ public class DlgManager : Singleton<DlgManager>
     public void OnConfirmDlgPosBtnTapped()
     {
         BlockInteraction(false);
+        m_CnfDialog.SetActive(false);
 
         //Perform callback action
         if (m_Callback != null) 
             m_Callback();
-
-        m_CnfDialog.SetActive(false);
 
         Debug.Log("Confirmation dialog closed");
     }

@@ -39,10 +39,10 @@ public class DialogManager : Singleton<DialogManager>
     public void MsgOkTapped()
     {
         BlockInteraction(false);
+        m_MsgDlg.SetActive(false);
         if (m_Callback != null) {
             m_Callback();
         }
-        m_MsgDlg.SetActive(false);
         Debug.Log("Message dialog closed");
     }
 

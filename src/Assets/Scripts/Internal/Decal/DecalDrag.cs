@@ -47,6 +47,7 @@ public class DecalDrag : MonoBehaviour
         {
             posX = selectedProduct.transform.position.x;
             posZ = selectedProduct.LeftDoorObject.transform.position.z;
+            transform.localEulerAngles = new Vector3(0f, 0f, 0f);
             rect.position = new Vector3(posX, doorSectionPosY, posZ);
         }
         else if(Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Right)
@@ -205,7 +206,8 @@ public class DecalDrag : MonoBehaviour
         {
             yield return new WaitForEndOfFrame();
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-            Physics.Raycast(ray, out hit);
+            if (!Physics.Raycast(ray, out hit))
+                continue;
             Vector3 curPoint = hit.point;
             Vector3 mouseDiff = curPoint - initPos;
 
