@@ -262,6 +262,26 @@ namespace AssemblyCSharp.Tests
             NoExceptions();
         }
 
+        // W08: each wall keeps its own door type: the left wall's wardrobes turned sliding leave the front wall's
+        // swinging, and its sliding button still works. The section under a point of a wall with no wardrobes is none.
+        [Fact]
+        public void W08_EachWallKeepsItsDoorType()
+        {
+            Load(16f);
+            Act(Gui.LeftArrowTapped);
+            Assert.Null(ConfigManager.Instance.GetSectionUnder(RoomResize.Instance.LeftWall.transform));
+            Act(Gui.AddWardrobe);
+            var left = Products(ProductInfo.ProductFamily.Wardrobe).Single(w => w.Info.Placement == ProductInfo.ProductPlacement.Left);
+            Tap(left);
+            Act(Gui.OnSlidingDoorBtnTapped);
+            Assert.All(Products(ProductInfo.ProductFamily.Wardrobe), w => Assert.Equal(w.Info.Placement == ProductInfo.ProductPlacement.Left ? ProductInfo.DoorType.Sliding : ProductInfo.DoorType.Swinging, w.Info.DoorStyle));
+            Act(Gui.RightArrowTapped);
+            Tap(Products(ProductInfo.ProductFamily.Wardrobe).First(w => w.Info.Placement == ProductInfo.ProductPlacement.Front));
+            Act(Gui.OnSlidingDoorBtnTapped);
+            Assert.All(Products(ProductInfo.ProductFamily.Wardrobe), w => Assert.Equal(ProductInfo.DoorType.Sliding, w.Info.DoorStyle));
+            NoExceptions();
+        }
+
         // W09: handle type, soft-close hinges and channels, and the material change the SKUs of the bill.
         [Fact]
         public void W09_OptionsChangeTheSkus()

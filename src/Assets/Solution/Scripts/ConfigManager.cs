@@ -154,8 +154,11 @@ public class ConfigManager : Singleton<ConfigManager>
                 {
                     m_CurrentDoorType_Right = value;
                 }
+                else
+                {
+                    m_CurrentDoorType_Front = value;
+                }
             }
-            m_CurrentDoorType_Front = value;
         }
     }
 
@@ -852,7 +855,7 @@ public class ConfigManager : Singleton<ConfigManager>
                 }
             }
         }
-        return returnList[returnList.Length - 1];
+        return returnList.Length > 0 ? returnList[returnList.Length - 1] : null;
     }
 
     [Serializable]
