@@ -426,6 +426,27 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
+        // W17: in the corner wardrobe's view a wall drag moves no camera, even after a drag in the front view.
+        [Fact]
+        public void W17_NoWallDragInTheCornerView()
+        {
+            Load();
+            var front = RoomResize.Instance.FrontWall.transform.Find("FrontWallBG").gameObject;
+            EngineHost.Drag(front, new Vector2(640, 400), new Vector2(540, 400));
+            Gui.LeftArrowTapped();
+            EngineHost.RunSeconds(1.5f);
+            Gui.AddDresser();
+            EngineHost.RunSeconds(2f);
+            Select(Product(ProductInfo.ProductFamily.CornerWardrobe));
+            Assert.Equal(RoomResize.CamFacing.LeftCorner, RoomResize.Instance.CameraFacing);
+            var pose = Camera.main.transform.position;
+            EngineHost.Drag(front, new Vector2(640, 400), new Vector2(440, 400));
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(RoomResize.CamFacing.LeftCorner, RoomResize.Instance.CameraFacing);
+            Near(pose, Camera.main.transform.position);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
         // W18: the wall swatches paint the four walls, the floor swatches the floor.
         [Fact]
         public void W18_WallAndFloorMaterials()

@@ -166,6 +166,7 @@ public class InteractionManager : Singleton<InteractionManager>
 
     public void OnWallBeginDrag(BaseEventData eventData)
     {
+		_dragStarted = false;
 		//no drag in corner wardrobe
 		if ((Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.LeftCorner) 
 		    || Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.RightCorner) 
