@@ -132,7 +132,8 @@ namespace AssemblyCSharp.Tests
         static string[] Skus() { return ProductManager.Instance.GetCombinedSKUs().Keys.OrderBy(k => k).ToArray(); }
 
         // W04: the size toggles of the selected wardrobe change its width (and doors), every section's height, and
-        // every section's depth; the wall is laid out again. Refusal: a width that no longer fits the room.
+        // every section's depth; the wall is laid out again. Refusal: a width that no longer fits the room. With nothing
+        // selected a width or depth does nothing.
         [Fact]
         public void W04_SizeTogglesResizeTheSelectedProduct()
         {
@@ -155,6 +156,11 @@ namespace AssemblyCSharp.Tests
             Act(() => Gui.OnWidhtBtnTapped(1200f));
             Assert.Equal(600f, wardrobes[0].Info.Width);
             Assert.Equal("Maximum size exceeded", ((Text)EngineHost.Get(DlgManager.Instance, "m_MsgDlgTitle")).text);
+
+            Act(Gui.OnBGTapped);                                // a width or depth with nothing selected changes nothing
+            Act(() => Gui.OnWidhtBtnTapped(900f));
+            Act(() => Gui.OnDepthBtnTapped(450f));
+            Assert.Equal((600f, 600f), (wardrobes[0].Info.Width, wardrobes[0].Info.Depth));
             NoExceptions();
         }
 

@@ -629,7 +629,7 @@ public class GUIManager : Singleton<GUIManager> {
 
 		var curSel = Singleton<InteractionManager>.Instance.CurrentSelectedProduct;
 
-		if(!Singleton<ProductManager>.Instance.FitInRoom(curSel.Info, width)) {
+		if(curSel != null && !Singleton<ProductManager>.Instance.FitInRoom(curSel.Info, width)) {
 			HideAllSizePanels();
 			return;
 		}
@@ -728,7 +728,7 @@ public class GUIManager : Singleton<GUIManager> {
 		Debug.Log("On depth button tapped of size " + depth);
 
 		var curSel = Singleton<InteractionManager>.Instance.CurrentSelectedProduct;
-		if(!Singleton<ProductManager>.Instance.FitInRoom(curSel.Info, curSel.Info.Width)) {
+		if(curSel != null && !Singleton<ProductManager>.Instance.FitInRoom(curSel.Info, curSel.Info.Width)) {
 			HideAllSizePanels();
 			return;
 		}
