@@ -192,6 +192,30 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
+        // W12: a finish that drops a decal gives its door the next decal of the finish, on its own wardrobe even after
+        // a decal was placed on another one.
+        [Fact]
+        public void W12_FinishChangeSwapsTheDecalOnItsOwnWardrobe()
+        {
+            Load();
+            Gui.AddKidsWardrobe();
+            DlgManager.Instance.OnConfirmDlgPosBtnTapped();
+            Gui.AddKidsWardrobe();
+            EngineHost.RunSeconds(2f);
+            var kids = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.KidsWardrobe).Cast<KidsWardrobeBehaviour>().ToArray();
+            Select(kids[0]);
+            PlaceDecal(kids[0], "Decal02", 0.6f);
+            Select(kids[1]);
+            PlaceDecal(kids[1], "Decal04", -0.6f);
+            Select(kids[1]);
+            Gui.FinishesBtnTapped();
+            EngineHost.Tap(Object.FindObjectsOfType<FinishGridElement>().Single(e => e.FinishParentName == "kidswardrobes" && e.FinishInfo.FinishName == "Champagne").gameObject);
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(new[] { "right door outside:Decal03" }, Decals(kids[0]));
+            Assert.Equal(new[] { "left door outside:Decal04" }, Decals(kids[1]));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
         // W12: the decal picked up on the left wall's kids wardrobe turns to face that wall; picked up next on the front
         // wall's it faces the front again.
         [Fact]

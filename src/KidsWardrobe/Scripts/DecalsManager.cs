@@ -94,6 +94,7 @@ public class DecalsManager : Singleton<DecalsManager>
 				if(m_DecalDetails[j].texture.name == texName){
 					if(!m_DecalDetails[j].isActive){
 						int nextTextureIndex = NextActiveTexture(j);
+						currentSelectedProduct = decals[i].door.GetComponentInParent<KidsWardrobeBehaviour>();
 						PlaceTexture(m_DecalDetails[nextTextureIndex].texture,decals[i].decalAlignment);
 					}
 					break;
