@@ -33,6 +33,7 @@ public class DoubleTap : MonoBehaviour
             {
                 Debug.Log("Double tapped " + name);
                 gameObject.SendMessage("OnDoubleTap", SendMessageOptions.DontRequireReceiver);
+                m_FirstTapTime = float.MinValue;
             }
         }
     }

@@ -86,6 +86,10 @@ public class DimsManager : Singleton<DimsManager>
 				{
 					ShowExteriorDims(true);
 				}
+				else
+				{
+					ShowExteriorDims(false);
+				}
 
 				ShowRoomDims(true);
 			}

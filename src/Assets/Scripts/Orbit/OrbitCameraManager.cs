@@ -77,7 +77,7 @@ public class OrbitCameraManager : Singleton<OrbitCameraManager>
 
         if (Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Left)
         {
-            _cam.Target = m_LeftViewTarget;
+            _cam.Target = target ? target : m_LeftViewTarget;
             _rotation = m_LeftRotationAngle;
             _cam.MinRotation = m_LeftRotationAngle - Singleton<RoomResize>.Instance.GetRotationAngle();
             _cam.MaxRotation = m_LeftRotationAngle + Singleton<RoomResize>.Instance.GetRotationAngle();
@@ -85,14 +85,14 @@ public class OrbitCameraManager : Singleton<OrbitCameraManager>
         }
         else if (Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Front)
         {
-            _cam.Target = m_FrontViewTarget;
+            _cam.Target = target ? target : m_FrontViewTarget;
             _rotation = m_FrontRotationAngle;
             _cam.MinRotation = m_FrontRotationAngle - Singleton<RoomResize>.Instance.GetRotationAngle();
             _cam.MaxRotation = m_FrontRotationAngle + Singleton<RoomResize>.Instance.GetRotationAngle();
         }
         else if (Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Right)
         {
-            _cam.Target = m_RightViewTarget;
+            _cam.Target = target ? target : m_RightViewTarget;
             _rotation = m_RightRotationAngle;
             _cam.MinRotation = m_RightRotationAngle - Singleton<RoomResize>.Instance.GetRotationAngle();
             _cam.MaxRotation = m_RightRotationAngle + Singleton<RoomResize>.Instance.GetRotationAngle();

@@ -84,8 +84,8 @@ public class RoomResize : Singleton<RoomResize> {
 
 	private void Start() {
 		UpdateCameraView(false);
-		m_Length.text = string.Format ("{0:0.00} ft", (m_Floor.localScale.x / Singleton<ConfigManager>.Instance.MmToMtFactor));
-		m_Width.text = string.Format ("{0:0.00} ft", (m_Floor.localScale.z / Singleton<ConfigManager>.Instance.MmToMtFactor));
+		m_Length.text = string.Format ("{0:0.00} ft", (m_Floor.localScale.z / Singleton<ConfigManager>.Instance.FtToMtFactor));
+		m_Width.text = string.Format ("{0:0.00} ft", (m_Floor.localScale.x / Singleton<ConfigManager>.Instance.FtToMtFactor));
 		UpdateSize();
 	}
 

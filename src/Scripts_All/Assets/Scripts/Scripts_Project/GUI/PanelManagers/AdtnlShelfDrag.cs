@@ -157,7 +157,11 @@ public class AdtnlShelfDrag : MonoBehaviour {
         while(Input.GetMouseButton(0) && Input.touchCount < 2 && !_placed)
         {
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);	
-            Physics.Raycast(ray, out hit);
+            if (!Physics.Raycast(ray, out hit))
+            {
+                yield return new WaitForEndOfFrame();
+                continue;
+            }
             Vector3 curPoint = hit.point;
 
             Vector3 pointInSection = _SectionOver.transform.InverseTransformPoint(curPoint);
