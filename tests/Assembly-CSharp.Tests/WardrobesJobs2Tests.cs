@@ -193,6 +193,56 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
+        // W12: a finish that drops a decal gives its door the next decal of the finish, on its own wardrobe even after
+        // a decal was placed on another one.
+        [Fact]
+        public void W12_FinishChangeSwapsTheDecalOnItsOwnWardrobe()
+        {
+            Load();
+            Gui.AddKidsWardrobe();
+            DlgManager.Instance.OnConfirmDlgPosBtnTapped();
+            Gui.AddKidsWardrobe();
+            EngineHost.RunSeconds(2f);
+            var kids = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.KidsWardrobe).Cast<KidsWardrobeBehaviour>().ToArray();
+            Select(kids[0]);
+            PlaceDecal(kids[0], "Decal02", 0.6f);
+            Select(kids[1]);
+            PlaceDecal(kids[1], "Decal04", -0.6f);
+            Select(kids[1]);
+            Gui.FinishesBtnTapped();
+            EngineHost.Tap(Object.FindObjectsOfType<FinishGridElement>().Single(e => e.FinishParentName == "kidswardrobes" && e.FinishInfo.FinishName == "Champagne").gameObject);
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(new[] { "right door outside:Decal03" }, Decals(kids[0]));
+            Assert.Equal(new[] { "left door outside:Decal04" }, Decals(kids[1]));
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // W12: the decal picked up on the left wall's kids wardrobe turns to face that wall; picked up next on the front
+        // wall's it faces the front again.
+        [Fact]
+        public void W12_DecalFacesTheWallOfItsWardrobe()
+        {
+            Load();
+            Gui.AddKidsWardrobe();
+            DlgManager.Instance.OnConfirmDlgPosBtnTapped();
+            Gui.LeftArrowTapped();
+            EngineHost.RunSeconds(1.5f);
+            Gui.AddKidsWardrobe();
+            EngineHost.RunSeconds(2f);
+            var kids = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.KidsWardrobe);
+            var drag = DecalsManager.Instance.decalDraggable.transform;
+            foreach (var (placement, yaw) in new[] { (ProductInfo.ProductPlacement.Left, 270f), (ProductInfo.ProductPlacement.Front, 0f) })
+            {
+                if (placement == ProductInfo.ProductPlacement.Front) { Gui.RightArrowTapped(); EngineHost.RunSeconds(1.5f); }
+                Select(kids.Single(k => k.Info.Placement == placement));
+                Gui.DecalsBtnTapped();
+                EngineHost.Tap(Object.FindObjectsOfType<DecalGridElem>().First().gameObject);
+                Assert.True(drag.gameObject.activeSelf);
+                Assert.Equal(yaw, drag.localEulerAngles.y, 1);
+            }
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
         static GameObject Shelf() { return F<GameObject>(AdtnlShelvesManager.Instance, "m_DraggableShelf"); }
         const string Shelves = "WRSWSHH1D1W6PB00";
 
@@ -398,6 +448,27 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(Product(ProductInfo.ProductFamily.BaseTVUnit).transform.position.x, Camera.main.transform.position.x, 3);
             Select(w);
             Assert.Equal(w.transform.position.x, Camera.main.transform.position.x, 3);
+            Assert.Empty(EngineHost.Exceptions);
+        }
+
+        // W17: in the corner wardrobe's view a wall drag moves no camera, even after a drag in the front view.
+        [Fact]
+        public void W17_NoWallDragInTheCornerView()
+        {
+            Load();
+            var front = RoomResize.Instance.FrontWall.transform.Find("FrontWallBG").gameObject;
+            EngineHost.Drag(front, new Vector2(640, 400), new Vector2(540, 400));
+            Gui.LeftArrowTapped();
+            EngineHost.RunSeconds(1.5f);
+            Gui.AddDresser();
+            EngineHost.RunSeconds(2f);
+            Select(Product(ProductInfo.ProductFamily.CornerWardrobe));
+            Assert.Equal(RoomResize.CamFacing.LeftCorner, RoomResize.Instance.CameraFacing);
+            var pose = Camera.main.transform.position;
+            EngineHost.Drag(front, new Vector2(640, 400), new Vector2(440, 400));
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(RoomResize.CamFacing.LeftCorner, RoomResize.Instance.CameraFacing);
+            Near(pose, Camera.main.transform.position);
             Assert.Empty(EngineHost.Exceptions);
         }
 

@@ -132,7 +132,8 @@ namespace AssemblyCSharp.Tests
         static string[] Skus() { return ProductManager.Instance.GetCombinedSKUs().Keys.OrderBy(k => k).ToArray(); }
 
         // W04: the size toggles of the selected wardrobe change its width (and doors), every section's height, and
-        // every section's depth; the wall is laid out again. Refusal: a width that no longer fits the room.
+        // every section's depth; the wall is laid out again. Refusal: a width that no longer fits the room. With nothing
+        // selected a width or depth does nothing.
         [Fact]
         public void W04_SizeTogglesResizeTheSelectedProduct()
         {
@@ -155,6 +156,11 @@ namespace AssemblyCSharp.Tests
             Act(() => Gui.OnWidhtBtnTapped(1200f));
             Assert.Equal(600f, wardrobes[0].Info.Width);
             Assert.Equal("Maximum size exceeded", ((Text)EngineHost.Get(DlgManager.Instance, "m_MsgDlgTitle")).text);
+
+            Act(Gui.OnBGTapped);                                // a width or depth with nothing selected changes nothing
+            Act(() => Gui.OnWidhtBtnTapped(900f));
+            Act(() => Gui.OnDepthBtnTapped(450f));
+            Assert.Equal((600f, 600f), (wardrobes[0].Info.Width, wardrobes[0].Info.Depth));
             NoExceptions();
         }
 
@@ -259,6 +265,26 @@ namespace AssemblyCSharp.Tests
             Act(Gui.OnSwingingDoorBtnTapped);
             Assert.All(Products(ProductInfo.ProductFamily.Wardrobe), w => Assert.Equal(ProductInfo.DoorType.Swinging, w.Info.DoorStyle));
             Assert.Equal("Wardrobe 1200, Wardrobe 1200", FrontRow());
+            NoExceptions();
+        }
+
+        // W08: each wall keeps its own door type: the left wall's wardrobes turned sliding leave the front wall's
+        // swinging, and its sliding button still works. The section under a point of a wall with no wardrobes is none.
+        [Fact]
+        public void W08_EachWallKeepsItsDoorType()
+        {
+            Load(16f);
+            Act(Gui.LeftArrowTapped);
+            Assert.Null(ConfigManager.Instance.GetSectionUnder(RoomResize.Instance.LeftWall.transform));
+            Act(Gui.AddWardrobe);
+            var left = Products(ProductInfo.ProductFamily.Wardrobe).Single(w => w.Info.Placement == ProductInfo.ProductPlacement.Left);
+            Tap(left);
+            Act(Gui.OnSlidingDoorBtnTapped);
+            Assert.All(Products(ProductInfo.ProductFamily.Wardrobe), w => Assert.Equal(w.Info.Placement == ProductInfo.ProductPlacement.Left ? ProductInfo.DoorType.Sliding : ProductInfo.DoorType.Swinging, w.Info.DoorStyle));
+            Act(Gui.RightArrowTapped);
+            Tap(Products(ProductInfo.ProductFamily.Wardrobe).First(w => w.Info.Placement == ProductInfo.ProductPlacement.Front));
+            Act(Gui.OnSlidingDoorBtnTapped);
+            Assert.All(Products(ProductInfo.ProductFamily.Wardrobe), w => Assert.Equal(ProductInfo.DoorType.Sliding, w.Info.DoorStyle));
             NoExceptions();
         }
 
