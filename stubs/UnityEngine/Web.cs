@@ -1,6 +1,7 @@
 // Stand-in for Unity's WWW, WWWForm, asset bundles, Caching, Resources and Application.
 // WWW makes a real HTTP request through HttpClient when it is created (its answer is there when the constructor
-// returns; it reports done EngineHost.DownloadFrames frames later, at once by default); UNITY_WWW_REDIRECT
+// returns; it reports done EngineHost.DownloadFrames frames later, at once by default; one that got no answer, e.g.
+// with no server, reports no upload or download progress, as Unity's does); UNITY_WWW_REDIRECT
 // ("from=to;from2=to2") maps the hosts the code names to this machine.
 // Resources reads TextAssets from files under EngineHost.ResourcesFolder; art that is not here comes back as a
 // blank placeholder named after its path, unless the host gives it in EngineHost.ResourceAssets.
@@ -61,6 +62,7 @@ namespace UnityEngine
         byte[] m_Bytes = new byte[0];
         AssetBundle m_Bundle;
         readonly int m_StartFrame = Time.frameCount, m_Frames = EngineHost.DownloadFrames;
+        bool m_Answered;
 
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
@@ -78,6 +80,7 @@ namespace UnityEngine
             {
                 using (var resp = s_Client.Send(req))
                 {
+                    m_Answered = true;
                     m_Bytes = resp.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
                     foreach (var h in resp.Headers.Concat(resp.Content.Headers)) responseHeaders[h.Key.ToUpperInvariant()] = string.Join(",", h.Value);
                     if ((int)resp.StatusCode >= 400) error = (int)resp.StatusCode + " " + resp.ReasonPhrase;
@@ -108,8 +111,8 @@ namespace UnityEngine
         public string url { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return Time.frameCount >= m_StartFrame + m_Frames; } }
-        public float progress { get { return isDone ? 1f : (Time.frameCount - m_StartFrame) / (float)m_Frames; } }
-        public float uploadProgress { get { return 1f; } }
+        public float progress { get { return !m_Answered ? 0f : isDone ? 1f : (Time.frameCount - m_StartFrame) / (float)m_Frames; } }
+        public float uploadProgress { get { return m_Answered ? 1f : 0f; } }
         public string text { get { return Encoding.UTF8.GetString(m_Bytes); } }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
         public AssetBundle assetBundle { get { return error != null ? null : m_Bundle ?? (m_Bundle = new AssetBundle { name = url, Bytes = m_Bytes }); } }

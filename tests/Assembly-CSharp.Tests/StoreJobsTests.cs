@@ -158,5 +158,23 @@ namespace AssemblyCSharp.Tests
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
+
+        // W21: with the mailer out of reach the form is sent, fails, and the user is told so.
+        [Fact]
+        public void W21_ReachUsWithoutTheMailerSaysSo()
+        {
+            using (var store = new TestStore(startServer: false))
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(1f);
+                GUIManager.Instance.SubmitBtnTapped();
+                EngineHost.RunSeconds(8f);
+                ((InputField)EngineHost.Get(OrderNow.Instance, "m_Email")).text = "buyer@example.com";
+                OrderNow.Instance.SubmitBtnTapped();
+                EngineHost.RunSeconds(1f);
+                Assert.StartsWith("Can't connect to customer service", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
     }
 }

@@ -22,7 +22,7 @@ namespace AssemblyCSharp.Tests
             int port = FreePort();
             Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", AppData);
             Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", string.Join(";",
-                new[] { "https://www.welnenia.example", "http://renderfarm.welnenia.example", "http://mailer.example" }.Select(h => h + "=http://127.0.0.1:" + port)));
+                new[] { "https://www.welnenia.example", "http://renderfarm.welnenia.example", "https://mailer.example" }.Select(h => h + "=http://127.0.0.1:" + port)));
             Port = port;
             if (startServer) m_Server = StoreServer.Start(port, Data, PriceFile);
         }

@@ -118,13 +118,13 @@ public class OrderNow : Singleton<OrderNow>
 		Singleton<EmailSnaps>.Instance.ClearSnaps();
 		
 		float mailStartTime = Time.time;
-		WWW contactURL = new WWW("http://mailer.example/contact/sendMailV3.php", form);
-		while (contactURL.uploadProgress < 1)
+		WWW contactURL = new WWW("https://mailer.example/contact/sendMailV3.php", form);
+		while (contactURL.uploadProgress < 1 && !contactURL.isDone)
 		{
 			yield return new WaitForEndOfFrame();
 			Debug.Log("Upload progress: "+contactURL.uploadProgress);
 		}
-		while (contactURL.progress <= 0)
+		while (!contactURL.isDone)
 		{
 			yield return new WaitForEndOfFrame();
 		}
