@@ -31,6 +31,7 @@ public class SKUDump : MonoBehaviour {
 
 	[ContextMenu("Generate SKUs")]
 	void SaveAllSKU () {
+			str = string.Empty;
 			foreach (float width in availWidths) {
 				isTwoDoor = width > 600 ? true : false;
 				chosenInteriors = new List<int>(isTwoDoor ? twoDoorInteriors : oneDoorInteriors);

@@ -492,15 +492,20 @@ namespace AssemblyCSharp.Tests
                 WardrobesScene.Load();
                 EngineHost.RunSeconds(3f);
                 var dump = Obj("SKUDump").AddComponent<SKUDump>();
+                var csv = Path.Combine(project, "Assets", "WardrobeSKUData.csv");
+                string first;
                 try
                 {
                     Directory.SetCurrentDirectory(project);
                     ContextMenu(dump, "Generate SKUs");
+                    first = File.ReadAllText(csv);
+                    ContextMenu(dump, "Generate SKUs");             // a second run writes the same dump again
                 }
                 finally { Directory.SetCurrentDirectory(cwd); }
+                Assert.Equal(first, File.ReadAllText(csv));
 
                 var entries = new List<List<string>>();
-                foreach (var line in File.ReadAllLines(Path.Combine(project, "Assets", "WardrobeSKUData.csv")).Where(l => l.Length > 0))
+                foreach (var line in File.ReadAllLines(csv).Where(l => l.Length > 0))
                     if (line.StartsWith("SKU : ")) entries.Last().Add(line); else entries.Add(new List<string> { line });
                 Assert.Equal((2 * 4 + 3 * 5) * 3 * 2, entries.Count);
                 Assert.Equal("Wardrobe with interiorIndex : 0, width : 1.5 ft, height : 6 ft, depth : 1.67 ft", entries[0][0]);
