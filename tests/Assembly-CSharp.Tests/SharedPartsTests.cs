@@ -442,6 +442,18 @@ namespace AssemblyCSharp.Tests
                 EngineHost.RunFrames(30);
                 Assert.Equal(new[] { "d:bundle d", "c:bundle c", "a:bundle a" }, bundles.Got);
                 Assert.Contains(bundles.Progress, p => p > 0f && p < 1f);
+
+                // the one bundle under way, asked for again at another priority, comes once; a bundle asked for
+                // right after the one under way was cancelled comes alone
+                bundles.Got.Clear();
+                loader.Download(url("a"), 2, bundles, AssetBundleLoader.Priority.Default, "a");
+                loader.Download(url("a"), 2, bundles, AssetBundleLoader.Priority.High, "a");
+                EngineHost.RunFrames(30);
+                loader.Download(url("b"), 2, bundles, AssetBundleLoader.Priority.Default, "b");
+                loader.CancelDownload(url("b"), 2);
+                loader.Download(url("c"), 2, bundles, AssetBundleLoader.Priority.Default, "c");
+                EngineHost.RunFrames(30);
+                Assert.Equal(new[] { "a:bundle a", "c:bundle c" }, bundles.Got);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
@@ -468,6 +480,11 @@ namespace AssemblyCSharp.Tests
                 loader.CancelDownload();
                 EngineHost.RunFrames(10);
                 Assert.Equal(2, bundles.Got.Count);
+                loader.Download(root + "c_Android.unity3d", 1, bundles, AssetBundleParallelLoader.Priority.Default, "c");
+                loader.CancelDownload();
+                loader.Download(root + "a_Android.unity3d", 1, bundles, AssetBundleParallelLoader.Priority.Default, "a2");   // right after the cancel
+                EngineHost.RunFrames(10);
+                Assert.Equal(new[] { "a:bundle a", "b:bundle b", "a2:bundle a" }, bundles.Got);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }

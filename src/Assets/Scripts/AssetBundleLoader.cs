@@ -19,6 +19,7 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
     protected WWW m_CurrentWWW;
 
     protected bool m_StopDownload;
+    protected bool m_Downloading;
 
     protected class LoadAssetInfo
     {
@@ -86,7 +87,7 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
                 }
             }
         }
-        if (m_LoadAssetInfoList.Count == 1)
+        if (!m_Downloading)
         {
             StartCoroutine(DownloadAsset_Coroutine());
         }
@@ -109,6 +110,7 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
 
     private IEnumerator DownloadAsset_Coroutine()
     {
+        m_Downloading = true;
         while (m_LoadAssetInfoList.Count > 0)
         {
             LoadAssetInfo loadAssetInfo = m_LoadAssetInfoList[0];
@@ -141,7 +143,9 @@ public class AssetBundleLoader : Singleton<AssetBundleLoader>
             {
                 m_StopDownload = false;
             }
+            m_CurrentWWW.Dispose();
         }
+        m_Downloading = false;
     }
     
     private IEnumerator Start()

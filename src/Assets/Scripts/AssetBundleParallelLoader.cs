@@ -17,7 +17,7 @@ public class AssetBundleParallelLoader : Singleton<AssetBundleParallelLoader>
     
     protected WWW m_CurrentWWW;
 
-    protected bool m_StopDownload;
+    protected int m_CancelCount;
 
 	public class LoadAssetInfo
     {
@@ -38,8 +38,6 @@ public class AssetBundleParallelLoader : Singleton<AssetBundleParallelLoader>
         loadAssetInfo.priority = priority;
         loadAssetInfo.callbackData = callbackData;
 
-		m_StopDownload = false;
-
 		float downloadStartTime = Time.time;
 		bool cached = Caching.IsVersionCached(loadAssetInfo.URL, loadAssetInfo.version);
 
@@ -51,9 +49,10 @@ public class AssetBundleParallelLoader : Singleton<AssetBundleParallelLoader>
     
 	private IEnumerator DownloadAsset(WWW m_WWW, LoadAssetInfo m_AssetInfo, bool m_Cached, float m_DownloadStartTime)
    {
+            int cancelCount = m_CancelCount;
             while (!m_WWW.isDone)
             {
-                if (m_StopDownload)
+                if (m_CancelCount != cancelCount)
                 {
                     break;
                 }
@@ -61,16 +60,17 @@ public class AssetBundleParallelLoader : Singleton<AssetBundleParallelLoader>
                 yield return new WaitForEndOfFrame();
             }
 
-            if (!m_StopDownload)
+            if (m_CancelCount == cancelCount)
             {
                 StartCoroutine(m_AssetInfo.downloadListener.OnAssetDownloaded(m_WWW.assetBundle, m_AssetInfo.callbackData, m_Cached, Time.time - m_DownloadStartTime));
             }
+            m_WWW.Dispose();
        yield return null;
    }
 	
     public void CancelDownload()
      {
-		 m_StopDownload = true;
+		 m_CancelCount++;
      }
 	
     private IEnumerator Start()
