@@ -55,6 +55,17 @@ namespace AssemblyCSharp.Tests
                 Assert.Equal(2, Sharing.ShownComposers.Count);
                 Assert.Contains("Left Wall", Sharing.ShownComposers[1].Body);
                 Assert.Equal(2, Sharing.ShownComposers[1].Attachments.Count(a => a.Data != null));
+
+                // wardrobes on the right wall alone (the room faced right, as RoomResize allows): its two views
+                foreach (var p in ConfigManager.Instance.GetProductList()) ProductManager.Instance.DestroyProduct(p);
+                RoomResize.Instance.CameraFacing = RoomResize.CamFacing.Right;
+                GUIManager.Instance.AddWardrobe();
+                EngineHost.Frame();
+                Assert.True(ConfigManager.Instance.TotalWidthRightBottom > 0f && ConfigManager.Instance.TotalWidthFront == 0f);
+                GUIManager.Instance.EmailShareBtnTapped();
+                EngineHost.RunSeconds(5f);
+                Assert.Equal(3, Sharing.ShownComposers.Count);
+                Assert.Equal(2, Sharing.ShownComposers[2].Attachments.Count);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }

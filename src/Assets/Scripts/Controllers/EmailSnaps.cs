@@ -128,7 +128,7 @@ public class EmailSnaps : Singleton<EmailSnaps>
 
         float final_d = Mathf.Max(tempHDist, tempDist);
 
-        Vector3 tempPos = normal * final_d;
+        Vector3 tempPos = midP + normal * final_d;
 
         GUIManager.Instance.MainCamera.transform.position = tempPos + (Vector3.up * camH);
         GUIManager.Instance.MainCamera.transform.LookAt(midP + (Vector3.up * camH));
@@ -204,8 +204,8 @@ public class EmailSnaps : Singleton<EmailSnaps>
 				if (ConfigManager.Instance.TotalWidthLeftBottom > 0f || ConfigManager.Instance.TotalWidthLeftTop > 0f) {
 					RoomResize.Instance.NewRoomRightWall.SetActive (false);
 					RoomResize.Instance.NewRoomProps.SetActive (false);
-					OnSnapTaken2 (null);
 				}
+				OnSnapTaken2 (null);
 			} else {
 				GUIManager.Instance.MainCamera.fieldOfView = GetCameraFOVScreenShot (RoomResize.CamFacing.Front);
 				RoomResize.Instance.NewRoomBackWall.SetActive (false);
