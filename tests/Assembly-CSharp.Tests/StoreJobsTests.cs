@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
@@ -113,6 +114,57 @@ namespace AssemblyCSharp.Tests
                 Assert.Contains("Your cart is empty", web.PageText);
                 GUIManager.Instance.CloseUniWebView();
                 Assert.False(web.Visible);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        // W20: Order now before the shop has given the app its access token (the shop out of reach): no order, the
+        // blocker goes and the user is told.
+        [Fact]
+        public void W20_OrderNowWithoutTheAccessTokenSaysSo()
+        {
+            using (var store = new TestStore(startServer: false))
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(1f);
+                GUIManager.Instance.OrderNowBtnTapped();
+                EngineHost.RunSeconds(1f);
+                var order = OrderPlacingManager.Instance;
+                Assert.False(order.CheckoutInProgress);
+                Assert.False(((GameObject)EngineHost.Get(order, "m_InteractionBlocker")).activeSelf);
+                Assert.Equal("Failed to create new order", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        // W20: the order's images (UploadImage) go up as three uploads of one image and one type each (composite,
+        // interiors, exteriors), then the checkout opens; it opens too when the composite's upload fails.
+        [Fact]
+        public void W20_OrderImagesUploadOneEachThenCheckOut()
+        {
+            using (var store = new TestStore())
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(11f);
+                GUIManager.Instance.OrderNowBtnTapped();
+                EngineHost.RunSeconds(2f);
+                var order = OrderPlacingManager.Instance;
+                var web = (UniWebView)EngineHost.Get(order, "_webView");
+                int lineItem = int.Parse(Path.GetFileNameWithoutExtension(store.Files("orders", "*.json").Single(f => f.Contains("line_items"))));
+                int loads = web.LoadedUrls.Count;
+                order.StartCoroutine(order.UploadImage(lineItem));
+                EngineHost.RunSeconds(6f);
+                var uploads = store.Files("uploads", "*.form.json").Select(f => JsonNode.Parse(File.ReadAllText(f))).ToArray();
+                Assert.Equal(new[] { "Composite", "Interior", "Exterior" }, uploads.Select(u => string.Join(",", u["fields"]["type"].AsArray())));
+                Assert.All(uploads, u => Assert.Single(u["files"].AsArray()));
+                Assert.Contains(web.LoadedUrls.Skip(loads), u => u.Contains("/webcheckout/registration_page"));
+
+                Directory.CreateDirectory(Path.Combine(store.Data, "uploads", "4.png"));   // the server can't store the next upload
+                loads = web.LoadedUrls.Count;
+                order.StartCoroutine(order.UploadImage(lineItem));
+                EngineHost.RunSeconds(6f);
+                Assert.Equal(5, store.Files("uploads", "*.form.json").Length);
+                Assert.Contains(web.LoadedUrls.Skip(loads), u => u.Contains("/webcheckout/registration_page"));
                 Assert.Empty(EngineHost.Exceptions);
             }
         }

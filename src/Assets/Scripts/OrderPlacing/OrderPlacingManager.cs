@@ -493,6 +493,8 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 		else
 		{
 			Debug.Log("Failed to create Access token string");
+			DlgManager.Instance.ShowToastMessage("Failed to create new order");
+			HideUniWebView();
 		}
 	}
 
@@ -715,6 +717,7 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 		{
 			Debug.Log("Failed to upload json : " + www.error);
 			Debug.LogError(www.text);
+			CheckoutInProgress = false;
 			ShowInteractionBlocker(false);
 			newRoomBtnTapped = false;
 		}
@@ -798,7 +801,11 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 			
 			fileName = string.Format("{0}_Interiors_{1}.png", m_OrderNumber, System.DateTime.Now.ToString("dd-MM-yyyy_hh-mm-ss"));
 			
+			form = new WWWForm();
+			form.AddField("Content-Type", "multipart/form-data");
 			form.AddBinaryData("attachment", interiors, "/" + fileName, "image/png");
+			form.AddField("order_number", m_OrderNumber);
+			form.AddField("line_item_id", lineItemID);
 			form.AddField("type", "Interior");
 			
 			www = new WWW(url, form);
@@ -810,7 +817,11 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 			
 			fileName = string.Format("{0}_Exteriors_{1}.png", m_OrderNumber, System.DateTime.Now.ToString("dd-MM-yyyy_hh-mm-ss"));
 			
+			form = new WWWForm();
+			form.AddField("Content-Type", "multipart/form-data");
 			form.AddBinaryData("attachment", exteriors, "/" + fileName, "image/png");
+			form.AddField("order_number", m_OrderNumber);
+			form.AddField("line_item_id", lineItemID);
 			form.AddField("type", "Exterior");
 			
 			www = new WWW(url, form);
@@ -850,6 +861,7 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 		else
 		{
 			Debug.Log("Failed to upload image : " + www.error);
+			runningCoroutines--;
 			ShowInteractionBlocker(false);
 			newRoomBtnTapped = false;
 		}
