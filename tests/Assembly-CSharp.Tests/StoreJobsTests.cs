@@ -46,6 +46,21 @@ namespace AssemblyCSharp.Tests
                     Assert.Equal(string.Format("Rs. {0:##,##,###}", softClose), WardrobesScene.PriceLabel().text);
                     total = softClose;
                 }
+
+                // a kids wardrobe of one door is billed from the one-door parts: one shutter, one knob
+                GUIManager.Instance.AddKidsWardrobe();
+                DlgManager.Instance.OnConfirmDlgPosBtnTapped();
+                EngineHost.RunSeconds(2f);
+                var kids = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.KidsWardrobe).Single();
+                EngineHost.Tap((GameObject)EngineHost.Get(kids, "m_ProductBtnUI"));
+                EngineHost.RunSeconds(1.5f);
+                GUIManager.Instance.OnWidhtBtnTapped(600f);
+                EngineHost.RunSeconds(3f);
+                Assert.False(kids.Info.TwoDoor);
+                var bill = ProductManager.Instance.GetCombinedSKUs();
+                Assert.Equal(1, bill.Where(b => b.Key.StartsWith("WRSWDO")).Sum(b => b.Value));
+                Assert.Equal(1, bill["HWKN000000000000"]);
+                Assert.Equal(string.Format("Rs. {0:##,##,###}", CheckedBill(store)), WardrobesScene.PriceLabel().text);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }

@@ -34,7 +34,7 @@ public class BundlePartsManager : Singleton<BundlePartsManager>
 
             case ProductInfo.ProductFamily.KidsWardrobe:
             {
-                JsonData familyList = _bundlePartsMap[info.TwoDoor ? "KidsWardrobe_DoubleDoor" : "KidsWardrobe_DoubleDoor"];
+                JsonData familyList = _bundlePartsMap[info.TwoDoor ? "KidsWardrobe_DoubleDoor" : "KidsWardrobe_SingleDoor"];
 
                 JsonData interiorList = familyList[info.OptionNum];
 

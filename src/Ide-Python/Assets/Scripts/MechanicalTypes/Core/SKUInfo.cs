@@ -232,7 +232,11 @@ public class SKUInfo : MonoBehaviour
 		{
 			m_SKUList.Add(GetShelves3SKUs(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Shelves3"));
 		}
-		m_SKUList.Add(GetKidsWardrobeDrawerSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Drawers"));
+		string drawerSKU = GetKidsWardrobeDrawerSKU(info);
+		if (drawerSKU != string.Empty)
+		{
+			m_SKUList.Add(drawerSKU, Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Drawers"));
+		}
 		if (info.TwoDoor && info.OptionNum != 3)
 		{
 			m_SKUList.Add(GetKidsWardrobeInteriorPartitionSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "InternalPartition"));
