@@ -445,6 +445,18 @@ namespace AssemblyCSharp.Tests
                 EngineHost.RunFrames(30);
                 Assert.Equal(new[] { "d:bundle d", "c:bundle c", "a:bundle a" }, bundles.Got);
                 Assert.Contains(bundles.Progress, p => p > 0f && p < 1f);
+
+                // the one bundle under way, asked for again at another priority, comes once; a bundle asked for
+                // right after the one under way was cancelled comes alone
+                bundles.Got.Clear();
+                loader.Download(url("a"), 2, bundles, AssetBundleLoader.Priority.Default, "a");
+                loader.Download(url("a"), 2, bundles, AssetBundleLoader.Priority.High, "a");
+                EngineHost.RunFrames(30);
+                loader.Download(url("b"), 2, bundles, AssetBundleLoader.Priority.Default, "b");
+                loader.CancelDownload(url("b"), 2);
+                loader.Download(url("c"), 2, bundles, AssetBundleLoader.Priority.Default, "c");
+                EngineHost.RunFrames(30);
+                Assert.Equal(new[] { "a:bundle a", "c:bundle c" }, bundles.Got);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
@@ -471,6 +483,11 @@ namespace AssemblyCSharp.Tests
                 loader.CancelDownload();
                 EngineHost.RunFrames(10);
                 Assert.Equal(2, bundles.Got.Count);
+                loader.Download(root + "c_Android.unity3d", 1, bundles, AssetBundleParallelLoader.Priority.Default, "c");
+                loader.CancelDownload();
+                loader.Download(root + "a_Android.unity3d", 1, bundles, AssetBundleParallelLoader.Priority.Default, "a2");   // right after the cancel
+                EngineHost.RunFrames(10);
+                Assert.Equal(new[] { "a:bundle a", "b:bundle b", "a2:bundle a" }, bundles.Got);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
@@ -495,15 +512,20 @@ namespace AssemblyCSharp.Tests
                 WardrobesScene.Load();
                 EngineHost.RunSeconds(3f);
                 var dump = Obj("SKUDump").AddComponent<SKUDump>();
+                var csv = Path.Combine(project, "Assets", "WardrobeSKUData.csv");
+                string first;
                 try
                 {
                     Directory.SetCurrentDirectory(project);
                     ContextMenu(dump, "Generate SKUs");
+                    first = File.ReadAllText(csv);
+                    ContextMenu(dump, "Generate SKUs");             // a second run writes the same dump again
                 }
                 finally { Directory.SetCurrentDirectory(cwd); }
+                Assert.Equal(first, File.ReadAllText(csv));
 
                 var entries = new List<List<string>>();
-                foreach (var line in File.ReadAllLines(Path.Combine(project, "Assets", "WardrobeSKUData.csv")).Where(l => l.Length > 0))
+                foreach (var line in File.ReadAllLines(csv).Where(l => l.Length > 0))
                     if (line.StartsWith("SKU : ")) entries.Last().Add(line); else entries.Add(new List<string> { line });
                 Assert.Equal((2 * 4 + 3 * 5) * 3 * 2, entries.Count);
                 Assert.Equal("Wardrobe with interiorIndex : 0, width : 1.5 ft, height : 6 ft, depth : 1.67 ft", entries[0][0]);

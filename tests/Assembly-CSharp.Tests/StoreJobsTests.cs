@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
@@ -45,6 +46,21 @@ namespace AssemblyCSharp.Tests
                     Assert.Equal(string.Format("Rs. {0:##,##,###}", softClose), WardrobesScene.PriceLabel().text);
                     total = softClose;
                 }
+
+                // a kids wardrobe of one door is billed from the one-door parts: one shutter, one knob
+                GUIManager.Instance.AddKidsWardrobe();
+                DlgManager.Instance.OnConfirmDlgPosBtnTapped();
+                EngineHost.RunSeconds(2f);
+                var kids = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.KidsWardrobe).Single();
+                EngineHost.Tap((GameObject)EngineHost.Get(kids, "m_ProductBtnUI"));
+                EngineHost.RunSeconds(1.5f);
+                GUIManager.Instance.OnWidhtBtnTapped(600f);
+                EngineHost.RunSeconds(3f);
+                Assert.False(kids.Info.TwoDoor);
+                var bill = ProductManager.Instance.GetCombinedSKUs();
+                Assert.Equal(1, bill.Where(b => b.Key.StartsWith("WRSWDO")).Sum(b => b.Value));
+                Assert.Equal(1, bill["HWKN000000000000"]);
+                Assert.Equal(string.Format("Rs. {0:##,##,###}", CheckedBill(store)), WardrobesScene.PriceLabel().text);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
@@ -117,6 +133,57 @@ namespace AssemblyCSharp.Tests
             }
         }
 
+        // W20: Order now before the shop has given the app its access token (the shop out of reach): no order, the
+        // blocker goes and the user is told.
+        [Fact]
+        public void W20_OrderNowWithoutTheAccessTokenSaysSo()
+        {
+            using (var store = new TestStore(startServer: false))
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(1f);
+                GUIManager.Instance.OrderNowBtnTapped();
+                EngineHost.RunSeconds(1f);
+                var order = OrderPlacingManager.Instance;
+                Assert.False(order.CheckoutInProgress);
+                Assert.False(((GameObject)EngineHost.Get(order, "m_InteractionBlocker")).activeSelf);
+                Assert.Equal("Failed to create new order", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        // W20: the order's images (UploadImage) go up as three uploads of one image and one type each (composite,
+        // interiors, exteriors), then the checkout opens; it opens too when the composite's upload fails.
+        [Fact]
+        public void W20_OrderImagesUploadOneEachThenCheckOut()
+        {
+            using (var store = new TestStore())
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(11f);
+                GUIManager.Instance.OrderNowBtnTapped();
+                EngineHost.RunSeconds(2f);
+                var order = OrderPlacingManager.Instance;
+                var web = (UniWebView)EngineHost.Get(order, "_webView");
+                int lineItem = int.Parse(Path.GetFileNameWithoutExtension(store.Files("orders", "*.json").Single(f => f.Contains("line_items"))));
+                int loads = web.LoadedUrls.Count;
+                order.StartCoroutine(order.UploadImage(lineItem));
+                EngineHost.RunSeconds(6f);
+                var uploads = store.Files("uploads", "*.form.json").Select(f => JsonNode.Parse(File.ReadAllText(f))).ToArray();
+                Assert.Equal(new[] { "Composite", "Interior", "Exterior" }, uploads.Select(u => string.Join(",", u["fields"]["type"].AsArray())));
+                Assert.All(uploads, u => Assert.Single(u["files"].AsArray()));
+                Assert.Contains(web.LoadedUrls.Skip(loads), u => u.Contains("/webcheckout/registration_page"));
+
+                Directory.CreateDirectory(Path.Combine(store.Data, "uploads", "4.png"));   // the server can't store the next upload
+                loads = web.LoadedUrls.Count;
+                order.StartCoroutine(order.UploadImage(lineItem));
+                EngineHost.RunSeconds(6f);
+                Assert.Equal(5, store.Files("uploads", "*.form.json").Length);
+                Assert.Contains(web.LoadedUrls.Skip(loads), u => u.Contains("/webcheckout/registration_page"));
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
         // W21: Reach us takes the snapshots (interiors and exteriors of the walls in use), shows the contact form, and
         // sends the configuration and the images to the mailer. Refusals: an invalid e-mail address (nothing is
         // sent), an empty room (no form).
@@ -155,6 +222,24 @@ namespace AssemblyCSharp.Tests
                 foreach (var p in ConfigManager.Instance.GetProductList()) ProductManager.Instance.DestroyProduct(p);
                 GUIManager.Instance.SubmitBtnTapped();
                 Assert.StartsWith("Plase add a section first", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.Empty(EngineHost.Exceptions);
+            }
+        }
+
+        // W21: with the mailer out of reach the form is sent, fails, and the user is told so.
+        [Fact]
+        public void W21_ReachUsWithoutTheMailerSaysSo()
+        {
+            using (var store = new TestStore(startServer: false))
+            {
+                WardrobesScene.Load();
+                EngineHost.RunSeconds(1f);
+                GUIManager.Instance.SubmitBtnTapped();
+                EngineHost.RunSeconds(8f);
+                ((InputField)EngineHost.Get(OrderNow.Instance, "m_Email")).text = "buyer@example.com";
+                OrderNow.Instance.SubmitBtnTapped();
+                EngineHost.RunSeconds(1f);
+                Assert.StartsWith("Can't connect to customer service", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
