@@ -13,6 +13,8 @@ namespace AssemblyCSharp.Tests
     // The jobs that talk to the shop's API, the render farm and the mailer (the server stand-in).
     public class StoreJobsTests
     {
+        static string ToastText() { return ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text; }
+
         // The bill behind the price label: every line of UsPriceCalculator's sum priced from the server's list.
         static float CheckedBill(TestStore store)
         {
@@ -147,7 +149,7 @@ namespace AssemblyCSharp.Tests
                 var order = OrderPlacingManager.Instance;
                 Assert.False(order.CheckoutInProgress);
                 Assert.False(((GameObject)EngineHost.Get(order, "m_InteractionBlocker")).activeSelf);
-                Assert.Equal("Failed to create new order", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.Equal("Failed to create new order", ToastText());
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
@@ -217,11 +219,11 @@ namespace AssemblyCSharp.Tests
                 var snap = new Texture2D(2, 2);
                 Assert.True(snap.LoadImage(File.ReadAllBytes(images[0])));
                 Assert.Equal(512, snap.width);                      // the screen grab, resized to the mail size
-                Assert.StartsWith("Information sent", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.StartsWith("Information sent", ToastText());
 
                 foreach (var p in ConfigManager.Instance.GetProductList()) ProductManager.Instance.DestroyProduct(p);
                 GUIManager.Instance.SubmitBtnTapped();
-                Assert.StartsWith("Plase add a section first", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.StartsWith("Plase add a section first", ToastText());
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
@@ -239,7 +241,7 @@ namespace AssemblyCSharp.Tests
                 ((InputField)EngineHost.Get(OrderNow.Instance, "m_Email")).text = "buyer@example.com";
                 OrderNow.Instance.SubmitBtnTapped();
                 EngineHost.RunSeconds(1f);
-                Assert.StartsWith("Can't connect to customer service", ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text);
+                Assert.StartsWith("Can't connect to customer service", ToastText());
                 Assert.Empty(EngineHost.Exceptions);
             }
         }
