@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SimpleHttpImages;
 using System;
 using VoxelBusters.NativePlugins;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEgg;
 
 public class ProductArranger : Singleton<ProductArranger> {
 	public void ConfigChanged(ProductBehaviour product) {
