@@ -110,31 +110,31 @@ public class SKUCodeGenerator : Singleton <SKUCodeGenerator> {
 		return "##";
 	}
 
-	public string GetSingleDoorShelfWidthCodePairList(string type) {
+	public string GetSingleDoorShelfWidthCode(string type) {
 		var codePair = Array.Find<CodePair>(m_SingleDoorShelfWidthCodePairList, x => x.Type == type);
 		if(codePair != null) { return codePair.Code; }
 		return "##";
 	}
 
-	public string GetTwoDoorShelfWidthCodePairList(string type) {
+	public string GetTwoDoorShelfWidthCode(string type) {
 		var codePair = Array.Find<CodePair>(m_TwoDoorShelfWidthCodePairList, x => x.Type == type);
 		if(codePair != null) { return codePair.Code; }
 		return "##";
 	}
 
-	public string GetSingleDoorDrawerWidthCodePairList(string type) {
+	public string GetSingleDoorDrawerWidthCode(string type) {
 		var codePair = Array.Find<CodePair>(m_SingleDoorDrawerWidthCodePairList, x => x.Type == type);
 		if(codePair != null) { return codePair.Code; }
 		return "##";
 	}
 
-	public string GetTwoDoorDrawerWidthCodePairList(string type) {
+	public string GetTwoDoorDrawerWidthCode(string type) {
 		var codePair = Array.Find<CodePair>(m_TwoDoorDrawerWidthCodePairList, x => x.Type == type);
 		if(codePair != null) { return codePair.Code; }
 		return "##";
 	}
 
-	public string BoxLoftWidhtCodePairList(string type) {
+	public string GetBoxLoftWidthCode(string type) {
 		var codePair = Array.Find<CodePair>(m_BoxLoftWidhtCodePairList, x => x.Type == type);
 		if(codePair != null) { return codePair.Code; }
 		return "00";

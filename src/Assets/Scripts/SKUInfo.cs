@@ -967,7 +967,7 @@ public class SKUInfo : MonoBehaviour
 		text += "WRBX00";
 		text += GetLoftHeight(product.transform.localScale.y);
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(Singleton<ConfigManager>.Instance.CurrentDepth.ToString());
-		text += Singleton<SKUCodeGenerator>.Instance.BoxLoftWidhtCodePairList(info.Width.ToString());
+		text += Singleton<SKUCodeGenerator>.Instance.GetBoxLoftWidthCode(info.Width.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<ConfigManager>.Instance.GlobalMaterial.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetLoftShutterFinish(info));
 		UnityEngine.Debug.Log("Hanging loft SKU code : " + text);
@@ -1035,7 +1035,7 @@ public class SKUInfo : MonoBehaviour
 		text += "WRBX00";
 		text += GetLoftHeight(product.transform.localScale.y);
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(product.Info.Depth.ToString());
-		text += Singleton<SKUCodeGenerator>.Instance.BoxLoftWidhtCodePairList((2f * info.Width).ToString());
+		text += Singleton<SKUCodeGenerator>.Instance.GetBoxLoftWidthCode((2f * info.Width).ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<ConfigManager>.Instance.GlobalMaterial.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetLoftShutterFinish(info));
 		UnityEngine.Debug.Log("Corner wardrobe loft SKU code : " + text);
@@ -1231,11 +1231,11 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(GetShelves1Depth(info));
 		if (!info.TwoDoor)
 		{
-			text += Singleton<SKUCodeGenerator>.Instance.GetSingleDoorShelfWidthCodePairList(info.Width.ToString());
+			text += Singleton<SKUCodeGenerator>.Instance.GetSingleDoorShelfWidthCode(info.Width.ToString());
 		}
 		else
 		{
-			text += Singleton<SKUCodeGenerator>.Instance.GetTwoDoorShelfWidthCodePairList(GetShelvesWidth(info));
+			text += Singleton<SKUCodeGenerator>.Instance.GetTwoDoorShelfWidthCode(GetShelvesWidth(info));
 		}
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<ConfigManager>.Instance.GlobalMaterial.ToString());
 		text += "00";
@@ -1279,11 +1279,11 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(GetShelves2Depth(info));
 		if (!info.TwoDoor)
 		{
-			text += Singleton<SKUCodeGenerator>.Instance.GetSingleDoorShelfWidthCodePairList(info.Width.ToString());
+			text += Singleton<SKUCodeGenerator>.Instance.GetSingleDoorShelfWidthCode(info.Width.ToString());
 		}
 		else
 		{
-			text += Singleton<SKUCodeGenerator>.Instance.GetTwoDoorShelfWidthCodePairList(GetShelvesWidth(info));
+			text += Singleton<SKUCodeGenerator>.Instance.GetTwoDoorShelfWidthCode(GetShelvesWidth(info));
 		}
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<ConfigManager>.Instance.GlobalMaterial.ToString());
 		text += "00";
@@ -1333,11 +1333,11 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(GetShelves3Depth(info));
 		if (!info.TwoDoor)
 		{
-			text += Singleton<SKUCodeGenerator>.Instance.GetSingleDoorShelfWidthCodePairList(info.Width.ToString());
+			text += Singleton<SKUCodeGenerator>.Instance.GetSingleDoorShelfWidthCode(info.Width.ToString());
 		}
 		else
 		{
-			text += Singleton<SKUCodeGenerator>.Instance.GetTwoDoorShelfWidthCodePairList(GetShelvesWidth(info));
+			text += Singleton<SKUCodeGenerator>.Instance.GetTwoDoorShelfWidthCode(GetShelvesWidth(info));
 		}
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<ConfigManager>.Instance.GlobalMaterial.ToString());
 		text += "00";
@@ -1368,11 +1368,11 @@ public class SKUInfo : MonoBehaviour
 		text += Singleton<SKUCodeGenerator>.Instance.GetDepthCode(info.Depth.ToString());
 		if (!info.TwoDoor)
 		{
-			text += Singleton<SKUCodeGenerator>.Instance.GetSingleDoorDrawerWidthCodePairList(info.Width.ToString());
+			text += Singleton<SKUCodeGenerator>.Instance.GetSingleDoorDrawerWidthCode(info.Width.ToString());
 		}
 		else
 		{
-			text += Singleton<SKUCodeGenerator>.Instance.GetTwoDoorDrawerWidthCodePairList((info.Width * 0.5f).ToString());
+			text += Singleton<SKUCodeGenerator>.Instance.GetTwoDoorDrawerWidthCode((info.Width * 0.5f).ToString());
 		}
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<ConfigManager>.Instance.GlobalMaterial.ToString());
 		text += Singleton<SKUCodeGenerator>.Instance.GetCode(Singleton<FinishManager>.Instance.GetExposedSideFinish(info));
