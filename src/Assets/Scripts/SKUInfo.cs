@@ -79,8 +79,8 @@ public class SKUInfo : MonoBehaviour
 			GenerateBaseTVUnitSKUs(product);
 			if (product.GetComponent<TVUnitBehaviour>().WallUnitModelObj != null)
 			{
-				ProductBehaviour product2 = product.GetComponent<TVUnitBehaviour>().WallUnitModelObj.GetComponent<WallUnitBehaviour>();
-				product.GetComponent<TVUnitBehaviour>().WallUnitModelObj.SkuInfo.GenerateSKUCodes(product2);
+				ProductBehaviour wallUnit = product.GetComponent<TVUnitBehaviour>().WallUnitModelObj.GetComponent<WallUnitBehaviour>();
+				product.GetComponent<TVUnitBehaviour>().WallUnitModelObj.SkuInfo.GenerateSKUCodes(wallUnit);
 			}
 		}
 		else if (product.Info.Family == ProductInfo.ProductFamily.WallUnit)
@@ -95,8 +95,8 @@ public class SKUInfo : MonoBehaviour
 			GenerateStudyTableSKUs(product);
 			if (product.GetComponent<StudyTableBehaviour>().WallUnitModelObj != null)
 			{
-				ProductBehaviour product3 = product.GetComponent<StudyTableBehaviour>().WallUnitModelObj.GetComponent<StudyWallUnitBehaviour>();
-				product.GetComponent<StudyTableBehaviour>().WallUnitModelObj.SkuInfo.GenerateSKUCodes(product3);
+				ProductBehaviour studyWallUnit = product.GetComponent<StudyTableBehaviour>().WallUnitModelObj.GetComponent<StudyWallUnitBehaviour>();
+				product.GetComponent<StudyTableBehaviour>().WallUnitModelObj.SkuInfo.GenerateSKUCodes(studyWallUnit);
 			}
 		}
 		else if (product.Info.Family == ProductInfo.ProductFamily.StudyWallUnit)
@@ -218,12 +218,12 @@ public class SKUInfo : MonoBehaviour
 	{
 		ProductInfo info = product.Info;
 		m_SKUList.Add(GetCarcassSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Carcass"));
-		int num = Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Shelves1");
+		int numShelves = Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Shelves1");
 		if (product.GetComponent<AdtnlShelvesInfo>() != null)
 		{
-			num += product.GetComponent<AdtnlShelvesInfo>().NumShelves;
+			numShelves += product.GetComponent<AdtnlShelvesInfo>().NumShelves;
 		}
-		m_SKUList.Add(GetShelves1SKUs(info), num);
+		m_SKUList.Add(GetShelves1SKUs(info), numShelves);
 		if ((!info.TwoDoor && info.OptionNum != 2) || (info.TwoDoor && info.OptionNum != 1))
 		{
 			m_SKUList.Add(GetShelves2SKUs(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Shelves2"));
@@ -242,11 +242,11 @@ public class SKUInfo : MonoBehaviour
 			m_SKUList.Add(GetKidsWardrobeInteriorPartitionSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "InternalPartition"));
 		}
 		int numOfAdjacentWardrobes = Singleton<ProductManager>.Instance.GetNumOfAdjacentWardrobes(product);
-		int num2 = (numOfAdjacentWardrobes <= 0) ? 0 : numOfAdjacentWardrobes;
-		m_SKUList.Add(GetExposedSideSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "ExposedSides") - num2);
-		if (num2 > 0)
+		int numCommonSides = (numOfAdjacentWardrobes <= 0) ? 0 : numOfAdjacentWardrobes;
+		m_SKUList.Add(GetExposedSideSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "ExposedSides") - numCommonSides);
+		if (numCommonSides > 0)
 		{
-			m_SKUList.Add(GetCommonSideSKU(info), num2);
+			m_SKUList.Add(GetCommonSideSKU(info), numCommonSides);
 		}
 		m_SKUList.Add(GetShuttersSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Shutters"));
 		if (info.TwoDoor || (info.OptionNum != 1 && info.OptionNum != 2))
@@ -317,30 +317,30 @@ public class SKUInfo : MonoBehaviour
 	{
 		ProductInfo info = product.Info;
 		m_SKUList.Add(GetCarcassSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Carcass"));
-		int num = Singleton<BundlePartsManager>.Instance.GetNumParts(info, "H1Shelves");
+		int numShelves = Singleton<BundlePartsManager>.Instance.GetNumParts(info, "H1Shelves");
 		if (info.Height == 1800f || info.Height == 1950f)
 		{
 			if (!info.TwoDoor)
 			{
 				if (info.InteriorIndex == 0 || info.InteriorIndex == 2 || info.InteriorIndex == 3)
 				{
-					num--;
+					numShelves--;
 				}
 			}
 			else if (info.InteriorIndex == 0 || info.InteriorIndex == 1 || info.InteriorIndex == 3)
 			{
-				num--;
+				numShelves--;
 			}
 			else
 			{
-				num -= 2;
+				numShelves -= 2;
 			}
 		}
 		if (product.GetComponent<AdtnlShelvesInfo>() != null)
 		{
-			num += product.GetComponent<AdtnlShelvesInfo>().NumShelves;
+			numShelves += product.GetComponent<AdtnlShelvesInfo>().NumShelves;
 		}
-		m_SKUList.Add(GetShelvesSKU(info, "H1"), num);
+		m_SKUList.Add(GetShelvesSKU(info, "H1"), numShelves);
 		if (info.TwoDoor || info.InteriorIndex != 3)
 		{
 			m_SKUList.Add(GetShelvesSKU(info, "H2"), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "H2Shelves"));
@@ -363,11 +363,11 @@ public class SKUInfo : MonoBehaviour
 			m_SKUList.Add(GetInternalPartitionSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "InternalPartitions"));
 		}
 		int numOfAdjacentWardrobes = Singleton<ProductManager>.Instance.GetNumOfAdjacentWardrobes(product);
-		int num2 = (numOfAdjacentWardrobes <= 0) ? 0 : numOfAdjacentWardrobes;
-		m_SKUList.Add(GetExposedSideSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "ExposedSides") - num2);
-		if (num2 > 0)
+		int numCommonSides = (numOfAdjacentWardrobes <= 0) ? 0 : numOfAdjacentWardrobes;
+		m_SKUList.Add(GetExposedSideSKU(info), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "ExposedSides") - numCommonSides);
+		if (numCommonSides > 0)
 		{
-			m_SKUList.Add(GetCommonSideSKU(info), num2);
+			m_SKUList.Add(GetCommonSideSKU(info), numCommonSides);
 		}
 		if (info.DoorStyle == ProductInfo.DoorType.Swinging)
 		{
@@ -380,14 +380,14 @@ public class SKUInfo : MonoBehaviour
 				if (product.NumMirrors == 1)
 				{
 					m_SKUList.Add(GetShuttersSKU(info), 1);
-					string item = GetShuttersSKU(info, info.FinishFamily != "Bonneville");
-					if (!m_SKUList.ContainsKey(item))
+					string mirrorShutterSKU = GetShuttersSKU(info, info.FinishFamily != "Bonneville");
+					if (!m_SKUList.ContainsKey(mirrorShutterSKU))
 					{
-						m_SKUList.Add(item, 1);
+						m_SKUList.Add(mirrorShutterSKU, 1);
 					}
 					else
 					{
-						m_SKUList[item]++;
+						m_SKUList[mirrorShutterSKU]++;
 					}
 				}
 				else
@@ -424,14 +424,14 @@ public class SKUInfo : MonoBehaviour
 		{
 			m_SKUList.Add(GetDoorHandlesSKU(), Singleton<BundlePartsManager>.Instance.GetNumParts(info, "DoorHandles"));
 		}
-		int num3 = Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Locks");
+		int numLocks = Singleton<BundlePartsManager>.Instance.GetNumParts(info, "Locks");
 		if (info.DoorStyle == ProductInfo.DoorType.Sliding || info.FinishFamily == "Bonneville" || info.FinishFamily == "MacKenzie")
 		{
-			num3--;
+			numLocks--;
 		}
-		if (num3 > 0)
+		if (numLocks > 0)
 		{
-			m_SKUList.Add(GetLocksSKU(), num3);
+			m_SKUList.Add(GetLocksSKU(), numLocks);
 		}
 		if ((!info.TwoDoor && info.InteriorIndex != 1) || (info.TwoDoor && info.InteriorIndex != 2))
 		{
@@ -879,20 +879,20 @@ public class SKUInfo : MonoBehaviour
 
 	private string GetLoftHeight(float scalingValueY)
 	{
-		float num = Singleton<ConfigManager>.Instance.MinLoftHeight * scalingValueY;
-		if (num > 990f)
+		float loftHeight = Singleton<ConfigManager>.Instance.MinLoftHeight * scalingValueY;
+		if (loftHeight > 990f)
 		{
 			return "H5";
 		}
-		if (num > 840f)
+		if (loftHeight > 840f)
 		{
 			return "H4";
 		}
-		if (num > 690f)
+		if (loftHeight > 690f)
 		{
 			return "H3";
 		}
-		if (num > 540f)
+		if (loftHeight > 540f)
 		{
 			return "H2";
 		}
