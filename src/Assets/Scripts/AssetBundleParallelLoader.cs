@@ -47,24 +47,24 @@ public class AssetBundleParallelLoader : Singleton<AssetBundleParallelLoader>
         StartCoroutine(DownloadAsset(m_CurrentWWW, loadAssetInfo, cached, downloadStartTime));
     }
     
-	private IEnumerator DownloadAsset(WWW m_WWW, LoadAssetInfo m_AssetInfo, bool m_Cached, float m_DownloadStartTime)
+	private IEnumerator DownloadAsset(WWW www, LoadAssetInfo assetInfo, bool cached, float downloadStartTime)
    {
             int cancelCount = m_CancelCount;
-            while (!m_WWW.isDone)
+            while (!www.isDone)
             {
                 if (m_CancelCount != cancelCount)
                 {
                     break;
                 }
-                m_AssetInfo.downloadListener.OnAssetDownloading(m_WWW.progress, m_AssetInfo.callbackData);
+                assetInfo.downloadListener.OnAssetDownloading(www.progress, assetInfo.callbackData);
                 yield return new WaitForEndOfFrame();
             }
 
             if (m_CancelCount == cancelCount)
             {
-                StartCoroutine(m_AssetInfo.downloadListener.OnAssetDownloaded(m_WWW.assetBundle, m_AssetInfo.callbackData, m_Cached, Time.time - m_DownloadStartTime));
+                StartCoroutine(assetInfo.downloadListener.OnAssetDownloaded(www.assetBundle, assetInfo.callbackData, cached, Time.time - downloadStartTime));
             }
-            m_WWW.Dispose();
+            www.Dispose();
        yield return null;
    }
 	

@@ -85,15 +85,15 @@ public class EmailSnaps : Singleton<EmailSnaps>
 
         float backWardrobeZ = RoomResize.Instance.RoomLength * 0.5f - sideLength;
 
-        Vector3 m_BackCorner = new Vector3(0f, 0f, backWardrobeZ);
-        m_BackCorner += Vector3.right * RoomResize.Instance.RoomWidth * 0.5f * ((RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Left) ? -1 : 1);
+        Vector3 backCorner = new Vector3(0f, 0f, backWardrobeZ);
+        backCorner += Vector3.right * RoomResize.Instance.RoomWidth * 0.5f * ((RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Left) ? -1 : 1);
 
-        Vector3 m_RightCorner = new Vector3(0f, 0f, RoomResize.Instance.RoomLength * 0.5f);
+        Vector3 rightCorner = new Vector3(0f, 0f, RoomResize.Instance.RoomLength * 0.5f);
 
         int anchor = (RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Left) ? -1 : 1;
         float rightDepthTempZ = anchor * (RoomResize.Instance.RoomWidth * 0.5f);
 
-        m_RightCorner += Vector3.right * (rightDepthTempZ - anchor * frontLength);
+        rightCorner += Vector3.right * (rightDepthTempZ - anchor * frontLength);
 
         float diagonalLength = Mathf.Sqrt(Mathf.Pow(frontLength, 2f) + Mathf.Pow(sideLength, 2f));
 
@@ -102,7 +102,7 @@ public class EmailSnaps : Singleton<EmailSnaps>
 
         float tempDist = diagonalLength * 0.5f / vFovCorner;
 
-        Vector3 p1 = m_RightCorner - m_BackCorner;
+        Vector3 p1 = rightCorner - backCorner;
         Vector3 normal = Vector3.zero;
 
         if (RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Left)
@@ -112,7 +112,7 @@ public class EmailSnaps : Singleton<EmailSnaps>
 
         normal.Normalize();
 
-        Vector3 midP = (m_RightCorner + m_BackCorner) * 0.5f;
+        Vector3 midP = (rightCorner + backCorner) * 0.5f;
 
         float tempHeight = ConfigManager.Instance.TotalHeight;
         bool anyWardrobe = (ConfigManager.Instance.TotalWidthFrontTop != 0 || ConfigManager.Instance.TotalWidthLeftTop != 0 || ConfigManager.Instance.TotalWidthRightTop != 0);
