@@ -43,7 +43,7 @@ public class SocialNetworkingScript : Singleton<SocialNetworkingScript> {
             
                 m_MaxWidth = 1024;
     
-                bool isNum20 = (Singleton<EmailSnaps>.Instance.Image1 == null || Singleton<EmailSnaps>.Instance.Image3 == null);
+                bool singleView = (Singleton<EmailSnaps>.Instance.Image1 == null || Singleton<EmailSnaps>.Instance.Image3 == null);
                 Texture2D emailSnap1 = Singleton<EmailSnaps>.Instance.Image1 ?? Singleton<EmailSnaps>.Instance.Image3;
                 Texture2D emailSnap2 = Singleton<EmailSnaps>.Instance.Image2 ?? Singleton<EmailSnaps>.Instance.Image4;
                 
@@ -86,7 +86,7 @@ public class SocialNetworkingScript : Singleton<SocialNetworkingScript> {
                 tempPathList.Add(saveLocation1);
                 mail_composer.AttachMultipleImages(tempPathList.ToArray());
 
-                if(!isNum20)
+                if(!singleView)
                 {
                     //Merge the pictures together for iOS
                     m_CombinedImage = new Texture2D(Singleton<EmailSnaps>.Instance.Image3.width * 2, Singleton<EmailSnaps>.Instance.Image3.height * 2);

@@ -740,7 +740,7 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 			
 			runningCoroutines = 0;
 			
-			bool firstRow = Singleton<EmailSnaps>.Instance.Image1 == null || Singleton<EmailSnaps>.Instance.Image3 == null;
+			bool singleView = Singleton<EmailSnaps>.Instance.Image1 == null || Singleton<EmailSnaps>.Instance.Image3 == null;
 			
 			Texture2D img1 = Singleton<EmailSnaps>.Instance.Image1 ?? Singleton<EmailSnaps>.Instance.Image3;
 			Texture2D img2 = Singleton<EmailSnaps>.Instance.Image2 ?? Singleton<EmailSnaps>.Instance.Image4;
@@ -748,7 +748,7 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 			UnityEngine.Object.DestroyImmediate(m_CombinedImage);
 			m_CombinedImage = null;
 			
-			m_CombinedImage = new Texture2D(img1.width * (firstRow ? 1 : 2), img1.height * 2, img1.format, false, true);
+			m_CombinedImage = new Texture2D(img1.width * (singleView ? 1 : 2), img1.height * 2, img1.format, false, true);
 			m_CombinedImage.name = "Screenshot";
 			
 			m_CombinedImage.SetPixels(0, 0, img1.width, img1.height, img1.GetPixels());
@@ -764,7 +764,7 @@ public class OrderPlacingManager : Singleton<OrderPlacingManager>
 			UnityEngine.Object.DestroyImmediate(img2);
 			Resources.UnloadUnusedAssets();
 			
-			if(!firstRow)
+			if(!singleView)
 			{
 				m_CombinedImage.SetPixels(Singleton<EmailSnaps>.Instance.Image3.width, 0, Singleton<EmailSnaps>.Instance.Image3.width, Singleton<EmailSnaps>.Instance.Image3.height, Singleton<EmailSnaps>.Instance.Image3.GetPixels());
 				UnityEngine.Object.DestroyImmediate(Singleton<EmailSnaps>.Instance.Image3);
