@@ -14,7 +14,6 @@ public class AdtlShelvesPricing : Singleton<AdtlShelvesPricing> {
 
 	public float GetPrice (float width, float depth, string matType)
 	{
-		int val = (int)_pricingMap [width.ToString()] [depth.ToString()] [matType];
-		return val;
+		return (int)_pricingMap [width.ToString()] [depth.ToString()] [matType];
 	}
 }
