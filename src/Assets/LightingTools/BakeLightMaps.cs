@@ -37,15 +37,15 @@ public class BakeLightMaps : MonoBehaviour {
     public void StartAutoBakingProcess() {
         Debug.Log(m_BakingObjects.Count);
         if (m_BakingObjects.Count == 0) return;
-        i = 0;
+        m_BakeIndex = 0;
         SetCurrentSelectedAndBakeObj();
     }
 
-    int i = 0;
+    int m_BakeIndex = 0;
     void SetCurrentSelectedAndBakeObj() {
-        if (i < m_BakingObjects.Count) {
-            m_CurSelObject = m_BakingObjects[i];
-            i++;
+        if (m_BakeIndex < m_BakingObjects.Count) {
+            m_CurSelObject = m_BakingObjects[m_BakeIndex];
+            m_BakeIndex++;
             BakeCurrentSelectedObject();
         }
     }

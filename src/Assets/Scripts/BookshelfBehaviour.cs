@@ -112,8 +112,8 @@ public class BookshelfBehaviour : ProductBehaviour {
             ht = 1.45f;
         }
 
-        m_WallShadow.localScale = new Vector3(Info.Width * iu, ht, 1.0f);
-        float d = Info.Width * iu - 0.2f;
+        m_WallShadow.localScale = new Vector3(Info.Width * m_ShadowWidthPerMm, ht, 1.0f);
+        float d = Info.Width * m_ShadowWidthPerMm - 0.2f;
         floorShadowDepth = 1.1f - ((600f -Info.Depth)*0.0022f) + (Info.Depth == 600 ? 0.12f : 0f);
 
         if (Info.OptionNum == 5 || Info.OptionNum == 6)

@@ -31,13 +31,13 @@ public class HangingLoftBehaviour : ProductBehaviour {
 	/// <param name="isExternal">If set to <c>true</c> is external.</param>
 	public override string GetResourceName (bool isExternal = false)
 	{
-		string efString = string.Empty;
-		efString += Info.Width.ToString() + "W";
-		efString += "-";
-		efString += Info.Depth.ToString() + "D";
-		Debug.Log (efString);
+		string resName = string.Empty;
+		resName += Info.Width.ToString() + "W";
+		resName += "-";
+		resName += Info.Depth.ToString() + "D";
+		Debug.Log (resName);
 
-		return efString;
+		return resName;
 	}
 
 	#endregion

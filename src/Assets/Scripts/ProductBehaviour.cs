@@ -15,7 +15,7 @@ public class ProductBehaviour : MonoBehaviour
 
 
 
-    protected float iu = 0.001833f; // derived from wall shadow scale
+    protected float m_ShadowWidthPerMm = 0.001833f; // derived from wall shadow scale
     // UI Elements
     protected GameObject m_WidthDimsUI;
     protected GameObject m_HeightDimsUI;
@@ -1093,9 +1093,9 @@ public class ProductBehaviour : MonoBehaviour
     protected virtual void UpdateShadows()
     {
         // derived from wallshadow scale
-        float m_WallShadowYScale = (Info.Height == 1800) ? 2.8f : ((Info.Height == 1950) ? 3.3f : 3.8f);
+        float wallShadowYScale = (Info.Height == 1800) ? 2.8f : ((Info.Height == 1950) ? 3.3f : 3.8f);
         if (Info.Family != ProductInfo.ProductFamily.Wardrobe)	// cornerwarbobe height is 1950 - 0.13
-            m_WallShadowYScale -= 0.13f;
+            wallShadowYScale -= 0.13f;
 
         if (Info.Family == ProductInfo.ProductFamily.HangingLoft || Info.Family == ProductInfo.ProductFamily.Loft)
         {
@@ -1104,11 +1104,11 @@ public class ProductBehaviour : MonoBehaviour
             wallShadolocalPosition.y = 0.441f;
             m_WallShadow.localPosition = wallShadolocalPosition;
 
-            m_WallShadowYScale = 1.45f;
+            wallShadowYScale = 1.45f;
         }
 
-		m_WallShadow.localScale = new Vector3(Info.Width * iu, m_WallShadowYScale, 1f);
-        m_FloorShadow.localScale = new Vector3(Info.Width * iu - 0.2f, 1.1f - (600-Info.Depth) * 0.0022f + (Info.Depth == 600 ? 0.12f: 0), 1f);
+		m_WallShadow.localScale = new Vector3(Info.Width * m_ShadowWidthPerMm, wallShadowYScale, 1f);
+        m_FloorShadow.localScale = new Vector3(Info.Width * m_ShadowWidthPerMm - 0.2f, 1.1f - (600-Info.Depth) * 0.0022f + (Info.Depth == 600 ? 0.12f: 0), 1f);
 
 	}
 
@@ -1870,11 +1870,11 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
 		}
         numAdtnlShelvesStr = totalNumShelves.ToString();
 
-        string product2Str = string.Empty;
-        product2Str += Info.Family;
+        string productStr = string.Empty;
+        productStr += Info.Family;
         if (LoftObj != null)
         {
-            product2Str = product2Str + " + " + ProductInfo.ProductFamily.Loft.ToString();
+            productStr = productStr + " + " + ProductInfo.ProductFamily.Loft.ToString();
         }
 
         string heightStr = string.Empty;
@@ -1924,43 +1924,43 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
             noOfMirrors = m_NumMirrors.ToString();
         }
         return string.Format( "<tr style=\"text-align:center\"><td>{0}</td> <td>{1}</td> <td>{2}</td> <td>{3} ft</td> <td>{4} ft</td> <td>{5}-{6} {7}</td><td>{8}</td> <td>{9}</td> </tr>", 
-                             product2Str, heightStr, loftHeight, 
+                             productStr, heightStr, loftHeight, 
 							widthStr, Singleton<ConfigManager>.Instance.GetEquivalentValueInFeet(Info.Depth), Info.FinishFamily, Info.FinishOnly, m_ModifiableMaterialList2.Length > 0 ? " (+ " + Info.FinishFamily2 + " " + Info.FinishOnly2 +")" : string.Empty,
                              numAdtnlShelvesStr, noOfMirrors );
     }
     
     public virtual void ShowInteriorsForScreenGrab(bool show)
     {
-        List<GameObject> interiorArranger = new List<GameObject>();
+        List<GameObject> doors = new List<GameObject>();
         if (Info.DoorStyle == ProductInfo.DoorType.Sliding)
         {
-            interiorArranger.Add(m_SlidingDoor);
+            doors.Add(m_SlidingDoor);
         }
         else
         {
             if (Info.TwoDoor)
             {
-                interiorArranger.Add(m_LeftDoorParent);
-                interiorArranger.Add(m_RightDoorParent);
+                doors.Add(m_LeftDoorParent);
+                doors.Add(m_RightDoorParent);
             }
             else
             {
                 if (Info.HandleOnLeft)
                 {
-                    interiorArranger.Add(m_RightDoorParent);
+                    doors.Add(m_RightDoorParent);
                 }
                 else
                 {
-                    interiorArranger.Add(m_LeftDoorParent);
+                    doors.Add(m_LeftDoorParent);
                 }
             }
         }
             
-        foreach (GameObject product in interiorArranger)
+        foreach (GameObject door in doors)
         {
-            if (product != null)
+            if (door != null)
             {
-                product.SetActive(!show);
+                door.SetActive(!show);
             }
         }
         if (show == false)

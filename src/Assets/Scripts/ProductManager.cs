@@ -312,11 +312,11 @@ public class ProductManager : Singleton<ProductManager>
         ProductBehaviour[] bottomLeftWardrobes = ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom, ProductInfo.ProductPlacement.Left);
         ProductBehaviour[] bottomRightWardrobes = ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom, ProductInfo.ProductPlacement.Right);
 
-        ProductBehaviour[] cWardrobess = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
+        ProductBehaviour[] cWardrobes = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
 
         if (RoomResize.Instance.CameraFacing == RoomResize.CamFacing.Left)
         {
-            if ((topRightWardrobes.Length > 0 || bottomRightWardrobes.Length > 0) || (cWardrobess.Length > 0 && cWardrobess[0].CWPosition == ProductBehaviour.CornerWardrobePosition.RightCorner))
+            if ((topRightWardrobes.Length > 0 || bottomRightWardrobes.Length > 0) || (cWardrobes.Length > 0 && cWardrobes[0].CWPosition == ProductBehaviour.CornerWardrobePosition.RightCorner))
             {
                 Debug.Log("Can't add sections on the left wall");
                 DlgManager.Instance.ShowMessage("INFO", "U-Shaped configurations are not possible at this point of time. Please remove sections on the right wall to add sections", null);
@@ -325,7 +325,7 @@ public class ProductManager : Singleton<ProductManager>
         }
         else if (RoomResize.Instance.CameraFacing == RoomResize.CamFacing.Right)
         {
-            if ((topLeftWardrobes.Length > 0 || bottomLeftWardrobes.Length > 0) || (cWardrobess.Length > 0 && cWardrobess[0].CWPosition == ProductBehaviour.CornerWardrobePosition.LeftCorner))
+            if ((topLeftWardrobes.Length > 0 || bottomLeftWardrobes.Length > 0) || (cWardrobes.Length > 0 && cWardrobes[0].CWPosition == ProductBehaviour.CornerWardrobePosition.LeftCorner))
             {
                 Debug.Log("Can't add sections on the right wall");
                 DlgManager.Instance.ShowMessage("INFO", "U-Shaped configurations are not possible at this point of time. Please remove sections on the left wall to add sections", null);
@@ -409,7 +409,7 @@ public class ProductManager : Singleton<ProductManager>
             CreateTopProducts(productBehaviour.transform, productBehaviour.Info);
         }
 
-        LightingManager.Instance.AttachLigting(productBehaviour);
+        LightingManager.Instance.AttachLighting(productBehaviour);
 
         UsPriceCalculator.Instance.CalculatePrice();
 
@@ -662,17 +662,17 @@ public class ProductManager : Singleton<ProductManager>
         ProductBehaviour[] bottomLeftWardrobes = ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom, ProductInfo.ProductPlacement.Left);
         ProductBehaviour[] bottomRightWardrobes = ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom, ProductInfo.ProductPlacement.Right);
 
-        ProductBehaviour[] cWardrobess = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
+        ProductBehaviour[] cWardrobes = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
 
         if (RoomResize.Instance.CameraFacing == RoomResize.CamFacing.Left)
         {
-            if ((topRightWardrobes.Length > 0 || bottomRightWardrobes.Length > 0) || (cWardrobess.Length > 0 && cWardrobess[0].CWPosition == ProductBehaviour.CornerWardrobePosition.RightCorner))
+            if ((topRightWardrobes.Length > 0 || bottomRightWardrobes.Length > 0) || (cWardrobes.Length > 0 && cWardrobes[0].CWPosition == ProductBehaviour.CornerWardrobePosition.RightCorner))
             {
                 Debug.Log("Can't add sections on the left wall");
                 DlgManager.Instance.ShowMessage("INFO", "U-Shaped configurations are not possible at this point of time. Please remove sections on the right wall to add sections", null);
                 return;
             }
-            else if (info.Family == ProductInfo.ProductFamily.HangingLoft && cWardrobess.Length == 0 && DoesWallHasOnlyThisFamily(ProductInfo.ProductFamily.HangingLoft, ProductInfo.ProductPlacement.Front))
+            else if (info.Family == ProductInfo.ProductFamily.HangingLoft && cWardrobes.Length == 0 && DoesWallHasOnlyThisFamily(ProductInfo.ProductFamily.HangingLoft, ProductInfo.ProductPlacement.Front))
             {
                 DlgManager.Instance.ShowMessage("INFO", "Can't add box lofts on both the walls.", null);
                 return;
@@ -680,19 +680,19 @@ public class ProductManager : Singleton<ProductManager>
         }
         else if (RoomResize.Instance.CameraFacing == RoomResize.CamFacing.Right)
         {
-            if ((topLeftWardrobes.Length > 0 || bottomLeftWardrobes.Length > 0) || (cWardrobess.Length > 0 && cWardrobess[0].CWPosition == ProductBehaviour.CornerWardrobePosition.LeftCorner))
+            if ((topLeftWardrobes.Length > 0 || bottomLeftWardrobes.Length > 0) || (cWardrobes.Length > 0 && cWardrobes[0].CWPosition == ProductBehaviour.CornerWardrobePosition.LeftCorner))
             {
                 Debug.Log("Can't add sections on the right wall");
                 DlgManager.Instance.ShowMessage("INFO", "U-Shaped configurations are not possible at this point of time. Please remove sections on the left wall to add sections", null);
                 return;
             }
-            else if(info.Family == ProductInfo.ProductFamily.HangingLoft && cWardrobess.Length == 0 && DoesWallHasOnlyThisFamily(ProductInfo.ProductFamily.HangingLoft, ProductInfo.ProductPlacement.Front))
+            else if(info.Family == ProductInfo.ProductFamily.HangingLoft && cWardrobes.Length == 0 && DoesWallHasOnlyThisFamily(ProductInfo.ProductFamily.HangingLoft, ProductInfo.ProductPlacement.Front))
             {
                 DlgManager.Instance.ShowMessage("INFO", "Can't add box lofts on both the walls.", null);
                 return;
             }
         }
-        else if(info.Family == ProductInfo.ProductFamily.HangingLoft && cWardrobess.Length == 0)
+        else if(info.Family == ProductInfo.ProductFamily.HangingLoft && cWardrobes.Length == 0)
         {
             if(DoesWallHasOnlyThisFamily(ProductInfo.ProductFamily.HangingLoft, ProductInfo.ProductPlacement.Left) || DoesWallHasOnlyThisFamily(ProductInfo.ProductFamily.HangingLoft, ProductInfo.ProductPlacement.Right))
             {
@@ -797,7 +797,7 @@ public class ProductManager : Singleton<ProductManager>
             CreateCornerWardrobeLoftIfRequired();
         }
 
-        LightingManager.Instance.AttachLigting(productBehaviour);
+        LightingManager.Instance.AttachLighting(productBehaviour);
 
         UsPriceCalculator.Instance.CalculatePrice();
     }
@@ -1212,11 +1212,11 @@ public class ProductManager : Singleton<ProductManager>
             System.Array.Sort(products, (ProductBehaviour x, ProductBehaviour y) => { return x.transform.position.x.CompareTo(y.transform.position.x); });
         }
 
-        ProductBehaviour[] cWardrobes = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobeLoft);
-        if (cWardrobes.Length > 0 && selProd.Info.Placement != ProductInfo.ProductPlacement.Front)
+        ProductBehaviour[] cWardrobeLofts = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobeLoft);
+        if (cWardrobeLofts.Length > 0 && selProd.Info.Placement != ProductInfo.ProductPlacement.Front)
         {
             List<ProductBehaviour> tempList = new List<ProductBehaviour>(products);
-            tempList.InsertRange(0, cWardrobes);
+            tempList.InsertRange(0, cWardrobeLofts);
             products = tempList.ToArray();
         }
 
@@ -1277,10 +1277,10 @@ public class ProductManager : Singleton<ProductManager>
         }
         else
         {
-            ProductBehaviour[] cWardorobes = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
-            if (cWardorobes.Length > 0)
+            ProductBehaviour[] cWardrobes = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
+            if (cWardrobes.Length > 0)
             {
-                ProductBehaviour cWardrobe = cWardorobes[0];
+                ProductBehaviour cWardrobe = cWardrobes[0];
                 OrderPlacingManager.BundleParts fillerKit = new OrderPlacingManager.BundleParts();
                 fillerKit.sku = cWardrobe.SkuInfo.GetFillerSKU(cWardrobe.Info);
                 fillerKit.quantity = 1;
@@ -1385,7 +1385,7 @@ public class ProductManager : Singleton<ProductManager>
     }
 
     [ContextMenu("Clear missing SKU List")]
-    public void ClearMissingSKULift()
+    public void ClearMissingSKUList()
     {
         m_MissingSKUList.Clear();
     }

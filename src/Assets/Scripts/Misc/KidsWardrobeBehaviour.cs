@@ -25,9 +25,9 @@ public class KidsWardrobeBehaviour : ProductBehaviour {
 
         InteriorBtnSprite = Singleton<InteriorsManager>.Instance.GetInteriorSpriteUI(this);
 
-        InteriorDetails _interiorDetails = pair.ParentModelObj.GetComponent<InteriorDetails>();
-        if(_interiorDetails != null) {
-            Info.OptionNum = _interiorDetails.OptionNum;
+        InteriorDetails interiorDetails = pair.ParentModelObj.GetComponent<InteriorDetails>();
+        if(interiorDetails != null) {
+            Info.OptionNum = interiorDetails.OptionNum;
         }
 
         DecalInfo left = Singleton<DecalsManager>.Instance.GetDoorDecal(m_LeftDoor);
@@ -54,11 +54,11 @@ public class KidsWardrobeBehaviour : ProductBehaviour {
             }
         }        
 
-        AdtnlShelvesInfo _addsShelves = GetComponent<AdtnlShelvesInfo>();
-        if(_addsShelves != null) {
-            _addsShelves.ClearShelves();
-            _addsShelves.HideAvailableSpaces();
-            GameObject.Destroy(_addsShelves);
+        AdtnlShelvesInfo adtnlShelvesInfo = GetComponent<AdtnlShelvesInfo>();
+        if(adtnlShelvesInfo != null) {
+            adtnlShelvesInfo.ClearShelves();
+            adtnlShelvesInfo.HideAvailableSpaces();
+            GameObject.Destroy(adtnlShelvesInfo);
         }
 
         if(_parentModelObj != null)

@@ -24,7 +24,7 @@ public class LightingManager : Singleton<LightingManager>
 
     #region Public Functions 
     
-    public void AttachLigting(ProductBehaviour sec) {
+    public void AttachLighting(ProductBehaviour sec) {
     }
 
     public void UpdateReflectionProbe() {

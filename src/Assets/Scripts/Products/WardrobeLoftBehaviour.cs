@@ -46,11 +46,11 @@ public class WardrobeLoftBehaviour : ProductBehaviour
         Info.TwoDoor = Info.Width > 750.0f;
 
         base.UpdateSize();
-        UpdteLoftPos();
+        UpdateLoftPos();
         UpdateLoftheight();
     }
 
-    private void UpdteLoftPos()
+    private void UpdateLoftPos()
     {
         Vector3 localPos = Vector3.zero;
         localPos.y = Singleton<ConfigManager>.Instance.BottomSectionHeight * Singleton<ConfigManager>.Instance.MmToMtFactor;

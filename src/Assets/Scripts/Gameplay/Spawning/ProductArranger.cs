@@ -118,17 +118,17 @@ public class ProductArranger : Singleton<ProductArranger> {
 		ArrangeRightBottomModules(selectedProduct);
 
 		// Corner Wardrobe
-		ProductBehaviour[] tmpProducts1 = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
-		if(null == tmpProducts1 || tmpProducts1.Length < 1)
+		ProductBehaviour[] cornerWardrobes = ConfigManager.Instance.GetProductListOfType(ProductInfo.ProductFamily.CornerWardrobe);
+		if(null == cornerWardrobes || cornerWardrobes.Length < 1)
 			return;
 		if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Left) {
-			tmpProducts1[0].transform.position = RoomResize.Instance.LeftCorner;
-			tmpProducts1[0].CWPosition = ProductBehaviour.CornerWardrobePosition.LeftCorner;
+			cornerWardrobes[0].transform.position = RoomResize.Instance.LeftCorner;
+			cornerWardrobes[0].CWPosition = ProductBehaviour.CornerWardrobePosition.LeftCorner;
 		}
 		else if(RoomResize.Instance.FrontWallAnchor == RoomResize.WallAnchor.Right) {
-			tmpProducts1[0].transform.position = RoomResize.Instance.RightCorner;
-			tmpProducts1[0].transform.localEulerAngles = new Vector3(0, -90, 0);
-			tmpProducts1[0].CWPosition = ProductBehaviour.CornerWardrobePosition.RightCorner;
+			cornerWardrobes[0].transform.position = RoomResize.Instance.RightCorner;
+			cornerWardrobes[0].transform.localEulerAngles = new Vector3(0, -90, 0);
+			cornerWardrobes[0].CWPosition = ProductBehaviour.CornerWardrobePosition.RightCorner;
 		}
 	}
 	

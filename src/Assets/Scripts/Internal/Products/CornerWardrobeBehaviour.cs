@@ -36,10 +36,10 @@ public class CornerWardrobeBehaviour : ProductBehaviour
     {
         Info.InteriorIndex = interiorIndex;
         InteriorsManager.ModelDepthPair pair = Singleton<InteriorsManager>.Instance.GetModelDepthPair(this);
-        InteriorDetails _id = pair.ParentModelObj.GetComponent<InteriorDetails>();
-        if (_id != null)
+        InteriorDetails interiorDetails = pair.ParentModelObj.GetComponent<InteriorDetails>();
+        if (interiorDetails != null)
         {
-            Info.OptionNum = _id.OptionNum;
+            Info.OptionNum = interiorDetails.OptionNum;
         }
         Debug.Log("corner wardrobe game obj: " + pair.ParentModelObj);
         if (_parentModelObj != null)

@@ -21,11 +21,11 @@ public class CornerWardrobeLoftBehaviour : CornerWardrobeBehaviour
         Info.HandleOnLeft = btmInfo.HandleOnLeft;
 
         UpdateSize();
-        UpdteLoftPos();
+        UpdateLoftPos();
         UpdateLoftheight();
     }
 
-    private void UpdteLoftPos()
+    private void UpdateLoftPos()
     {
         Vector3 pos = Vector3.zero;
         pos.y = Singleton<ConfigManager>.Instance.BottomSectionHeight * Singleton<ConfigManager>.Instance.MmToMtFactor;
