@@ -73,7 +73,7 @@ public class BakeLightMaps : MonoBehaviour {
         string lmFileName = m_CurSelObject.name + "_saved_LMInfo";
 
         m_LmInfoObject = new GameObject(lmFileName);
-        m_LmInfoComp = m_LmInfoObject.AddComponent<LmInfoComp>() as LmInfoComp;
+        m_LmInfoComp = m_LmInfoObject.AddComponent<LmInfoComp>();
 
         m_LmInfoComp.SaveInfo(m_CurSelObject);
 

@@ -33,7 +33,7 @@ public class BookshelfBehaviour : ProductBehaviour {
             Destroy(_parentModelObj);
         }
 
-        _parentModelObj = Instantiate(md.ParentModelObj) as GameObject;
+        _parentModelObj = Instantiate(md.ParentModelObj);
         _parentModelObj.transform.SetParent(this.transform, false);
 
         //Set right door if product has one

@@ -524,7 +524,7 @@ public class ProductBehaviour : MonoBehaviour
 	{
 		if (m_ProductBtnUI == null)
 		{
-			m_ProductBtnUI = Instantiate(m_ProductBtnPrefab) as GameObject;
+			m_ProductBtnUI = Instantiate(m_ProductBtnPrefab);
 			m_ProductBtnUI.SetActive(true);
 			m_ProductBtnUI.transform.SetParent(m_ProductBtnCanvas.transform);
 			m_ProductBtnUI.transform.SetSiblingIndex(3);		// do after Add Shelf button, before Interior button (assumes order in Canvas)
@@ -785,11 +785,11 @@ public class ProductBehaviour : MonoBehaviour
 
         if (m_RightKeyHole == null)
         {
-             m_RightKeyHole = Instantiate(m_KeyHoleObject) as GameObject;
+             m_RightKeyHole = Instantiate(m_KeyHoleObject);
         }
         if (m_LeftKeyHole == null)
         {
-            m_LeftKeyHole = Instantiate(m_KeyHoleObject) as GameObject;
+            m_LeftKeyHole = Instantiate(m_KeyHoleObject);
         }
         
         if (Info.TwoDoor)
@@ -883,7 +883,7 @@ public class ProductBehaviour : MonoBehaviour
 
         for (int i = 0; i < m_ModifiableMaterialList.Length; i++)
         {
-            Material materialObj = (Material)m_ModifiableMaterialList[i];
+            Material materialObj = m_ModifiableMaterialList[i];
             if (Info.Family == ProductInfo.ProductFamily.BaseTVUnit)
             {
                 if (Info.FinishFamily == "Daintree" || Info.FinishFamily == "Warren")
@@ -970,7 +970,7 @@ public class ProductBehaviour : MonoBehaviour
         if (leftFrame != null)
             Destroy(leftFrame);
 
-        leftFrame = Instantiate(frameModelInfo.LeftDoorFrameModel) as GameObject;
+        leftFrame = Instantiate(frameModelInfo.LeftDoorFrameModel);
         if (Info.Family == ProductInfo.ProductFamily.HangingLoft)
         {
             Transform trans = frameModelInfo.LeftDoorFrameModel.transform;
@@ -1002,7 +1002,7 @@ public class ProductBehaviour : MonoBehaviour
         if (rightFrame != null)
             Destroy(rightFrame);
 
-        rightFrame = Instantiate(frameModelInfo.RightDoorFrameModel) as GameObject;
+        rightFrame = Instantiate(frameModelInfo.RightDoorFrameModel);
         if (Info.Family == ProductInfo.ProductFamily.HangingLoft)
         {
             Transform trans = frameModelInfo.RightDoorFrameModel.transform;
@@ -1074,7 +1074,7 @@ public class ProductBehaviour : MonoBehaviour
 
 
 
-        ReplaceObject(ref m_Interior, Instantiate(modelPair.MainInteriorObj) as GameObject, modelPair.MainInteriorObj.transform);
+        ReplaceObject(ref m_Interior, Instantiate(modelPair.MainInteriorObj), modelPair.MainInteriorObj.transform);
 
         if (!m_ShowingInteriors)
             ShowInteriors(true);
@@ -1116,14 +1116,14 @@ public class ProductBehaviour : MonoBehaviour
 	{
 		InteriorsManager.ModelDepthPair modelPair = Singleton<InteriorsManager>.Instance.GetModelDepthPair(this);
 
-		ReplaceObject(ref m_Shell, Instantiate(modelPair.MainShellObj) as GameObject, modelPair.MainShellObj.transform);
-		ReplaceObject(ref m_Interior, Instantiate(modelPair.MainInteriorObj) as GameObject, modelPair.MainInteriorObj.transform);
+		ReplaceObject(ref m_Shell, Instantiate(modelPair.MainShellObj), modelPair.MainShellObj.transform);
+		ReplaceObject(ref m_Interior, Instantiate(modelPair.MainInteriorObj), modelPair.MainInteriorObj.transform);
 		UpdateDoorAnchors();
-		ReplaceObject(ref m_LeftDoor, Instantiate(modelPair.MainLeftDoorObj) as GameObject, modelPair.MainLeftDoorObj.transform, false, true, true);
-		ReplaceObject(ref m_LeftDoorHandle, Instantiate(modelPair.LeftHandle) as GameObject, modelPair.LeftHandle.transform, true, false, true);
-		ReplaceObject(ref m_RightDoor, Instantiate(modelPair.MainRightDoorObj) as GameObject, modelPair.MainRightDoorObj.transform, false, true, false);
-		ReplaceObject(ref m_RightDoorHandle, Instantiate(modelPair.RightHandle) as GameObject, modelPair.RightHandle.transform, true);
-		ReplaceObject(ref m_SlidingDoor, Instantiate(modelPair.SlidingDoorObj) as GameObject, modelPair.SlidingDoorObj.transform);
+		ReplaceObject(ref m_LeftDoor, Instantiate(modelPair.MainLeftDoorObj), modelPair.MainLeftDoorObj.transform, false, true, true);
+		ReplaceObject(ref m_LeftDoorHandle, Instantiate(modelPair.LeftHandle), modelPair.LeftHandle.transform, true, false, true);
+		ReplaceObject(ref m_RightDoor, Instantiate(modelPair.MainRightDoorObj), modelPair.MainRightDoorObj.transform, false, true, false);
+		ReplaceObject(ref m_RightDoorHandle, Instantiate(modelPair.RightHandle), modelPair.RightHandle.transform, true);
+		ReplaceObject(ref m_SlidingDoor, Instantiate(modelPair.SlidingDoorObj), modelPair.SlidingDoorObj.transform);
         NorvanorUtil.SetLayerRecursively(m_SlidingDoor, LayerMask.NameToLayer("Doors"));
         NorvanorUtil.SetLayerRecursively(m_Shell, LayerMask.NameToLayer("Doors"));
 

@@ -64,7 +64,7 @@ public class KidsWardrobeBehaviour : ProductBehaviour {
         if(_parentModelObj != null)
             Destroy(_parentModelObj);
 
-        _parentModelObj = Instantiate(pair.ParentModelObj) as GameObject;
+        _parentModelObj = Instantiate(pair.ParentModelObj);
         _parentModelObj.transform.SetParent(this.transform, false);
 
         m_LeftDoorParent = _parentModelObj.transform.Find("left").gameObject;

@@ -12,7 +12,7 @@ public class StudyTableBehaviour : ProductBehaviour {
 
 		if(!WallUnitModelObj)
 		{
-			GameObject productObj = (GameObject)Instantiate(Singleton<ProductManager>.Instance.GetProductInfoComponent(ProductInfo.ProductFamily.StudyWallUnit).ModelObject);
+			GameObject productObj = Instantiate(Singleton<ProductManager>.Instance.GetProductInfoComponent(ProductInfo.ProductFamily.StudyWallUnit).ModelObject);
 			productObj.transform.SetParent( transform, false );
 			productObj.SetActive(true);
 			WallUnitModelObj = productObj.GetComponent<ProductBehaviour>();
@@ -46,7 +46,7 @@ public class StudyTableBehaviour : ProductBehaviour {
 		Debug.Log("Study table unit game obj: " + pair.ParentModelObj);
 		if(_parentModelObj != null)
 			Destroy(_parentModelObj);
-		_parentModelObj = (GameObject)Instantiate(pair.ParentModelObj);
+		_parentModelObj = Instantiate(pair.ParentModelObj);
 		_parentModelObj.transform.SetParent(this.transform, false);
 
 		GameObject middleExtObj = _parentModelObj.transform.FindChild("MiddleExterior").gameObject;
@@ -97,7 +97,7 @@ public class StudyTableBehaviour : ProductBehaviour {
     {
         if(m_ProductBtnUI == null)
         {
-            m_ProductBtnUI = Instantiate(m_ProductBtnPrefab) as GameObject;
+            m_ProductBtnUI = Instantiate(m_ProductBtnPrefab);
             m_ProductBtnUI.SetActive(true);
             m_ProductBtnUI.transform.SetParent(m_ProductBtnCanvas.transform);
             m_ProductBtnUI.transform.SetSiblingIndex(3);

@@ -26,7 +26,7 @@ public class StudyWallUnitBehaviour : ProductBehaviour {
 
 		if(_parentModelObj != null)
 			Destroy(_parentModelObj);
-		_parentModelObj = (GameObject)Instantiate(pair.ParentModelObj);
+		_parentModelObj = Instantiate(pair.ParentModelObj);
 		_parentModelObj.transform.SetParent(this.transform, false);
 		_parentModelObj.transform.localEulerAngles = new Vector3(0,180,0);
 

@@ -36,7 +36,7 @@ public class DresserBehaviour : ProductBehaviour
             Destroy(_parentModelObj);
         
         //instantaite the new parent model 
-        _parentModelObj = (GameObject)Instantiate(p.ParentModelObj); 
+        _parentModelObj = Instantiate(p.ParentModelObj); 
         _parentModelObj.transform.SetParent(transform, false);
 
         //get door

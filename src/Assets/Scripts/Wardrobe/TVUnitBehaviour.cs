@@ -14,7 +14,7 @@ public class TVUnitBehaviour : ProductBehaviour
 		if (WallUnitModelObj == null)
 		{
 			// create wall unit
-			var clone = (GameObject)Instantiate (Singleton<ProductManager>.Instance.GetProductInfoComponent(ProductInfo.ProductFamily.WallUnit).ModelObject);
+			var clone = Instantiate (Singleton<ProductManager>.Instance.GetProductInfoComponent(ProductInfo.ProductFamily.WallUnit).ModelObject);
 			clone.transform.SetParent (transform, false);
 			clone.SetActive (true);
 			WallUnitModelObj = clone.GetComponent<ProductBehaviour> ();
@@ -153,7 +153,7 @@ public class TVUnitBehaviour : ProductBehaviour
 	{
 		if (m_ProductBtnUI == null)
 		{
-			m_ProductBtnUI = (GameObject)Instantiate (m_ProductBtnPrefab);
+			m_ProductBtnUI = Instantiate (m_ProductBtnPrefab);
 			m_ProductBtnUI.SetActive (true);
 
 			// make child
