@@ -101,7 +101,7 @@ public class BookshelfBehaviour : ProductBehaviour {
         float floorShadowDepth;
         float ht = Info.Height == 1800 ? 2.8f : Info.Height == 1950 ? 3.3f : 3.8f;
         
-        if((int)Info.Family !=0 )
+        if(Info.Family != ProductInfo.ProductFamily.Wardrobe)
         ht -= 0.13f;
 
         if (Info.Family == ProductInfo.ProductFamily.HangingLoft || Info.Family == ProductInfo.ProductFamily.Loft)

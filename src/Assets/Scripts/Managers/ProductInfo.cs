@@ -136,7 +136,7 @@ public class ProductInfo
         set
         {
             m_Finish = value;
-            string[] splittedItem = m_Finish.Split('~');
+            string[] splittedItem = m_Finish.Split(ConfigManager.FINISH_SEP);
             m_FinishFamily = splittedItem[0];
             if(splittedItem.Length>1)
                 m_FinishOnly = splittedItem[1];
@@ -170,7 +170,7 @@ public class ProductInfo
         set
         {
             m_Finish2 = value;
-            string[] splittedItem = m_Finish2.Split('~');
+            string[] splittedItem = m_Finish2.Split(ConfigManager.FINISH_SEP);
             m_FinishFamily2 = splittedItem[0];
             if(splittedItem.Length>1)
                 m_FinishOnly2 = splittedItem[1];
