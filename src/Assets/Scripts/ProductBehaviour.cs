@@ -468,7 +468,6 @@ public class ProductBehaviour : MonoBehaviour
                 {
                     if (draggedObject != null && draggedObject.Info.DoorStyle == ProductInfo.DoorType.Sliding)
                         return;
-                    SlidingDoorInfo slidingDoorInfo = GetComponent<SlidingDoorInfo>();
                     foreach (GameObject sib in GetComponent<SlidingDoorInfo>().SiblingProducts)
                     {
                         sib.GetComponent<SlidingDoorInfo>().StartSiblingMove(transform);
@@ -1228,8 +1227,7 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
 
     private LmInfoComp UpdateLMInfoCompValues(LmInfoComp lmInfo)
     {
-        LmInfoComp newLmInfo = lmInfo;
-        List<LmInfoComp.SavedLmInfo> lmInfoList = newLmInfo.SavedLmInfoList;
+        List<LmInfoComp.SavedLmInfo> lmInfoList = lmInfo.SavedLmInfoList;
         foreach (LmInfoComp.SavedLmInfo lmInfoValue in lmInfoList)
         {
             switch (lmInfoValue.NameInHierarchy)
@@ -1263,7 +1261,7 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
                     break;
             }
         }
-        return newLmInfo;
+        return lmInfo;
     }
 
     public virtual string GetResourceName(bool isExternal = false)
