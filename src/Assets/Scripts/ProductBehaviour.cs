@@ -15,7 +15,7 @@ public class ProductBehaviour : MonoBehaviour
 
 
 
-    protected float iu = 0.001833f; // derived from wall shadow scale
+    protected float m_ShadowWidthPerMm = 0.001833f; // derived from wall shadow scale
     // UI Elements
     protected GameObject m_WidthDimsUI;
     protected GameObject m_HeightDimsUI;
@@ -468,7 +468,6 @@ public class ProductBehaviour : MonoBehaviour
                 {
                     if (draggedObject != null && draggedObject.Info.DoorStyle == ProductInfo.DoorType.Sliding)
                         return;
-                    SlidingDoorInfo slidingDoorInfo = GetComponent<SlidingDoorInfo>();
                     foreach (GameObject sib in GetComponent<SlidingDoorInfo>().SiblingProducts)
                     {
                         sib.GetComponent<SlidingDoorInfo>().StartSiblingMove(transform);
@@ -524,7 +523,7 @@ public class ProductBehaviour : MonoBehaviour
 	{
 		if (m_ProductBtnUI == null)
 		{
-			m_ProductBtnUI = Instantiate(m_ProductBtnPrefab) as GameObject;
+			m_ProductBtnUI = Instantiate(m_ProductBtnPrefab);
 			m_ProductBtnUI.SetActive(true);
 			m_ProductBtnUI.transform.SetParent(m_ProductBtnCanvas.transform);
 			m_ProductBtnUI.transform.SetSiblingIndex(3);		// do after Add Shelf button, before Interior button (assumes order in Canvas)
@@ -785,11 +784,11 @@ public class ProductBehaviour : MonoBehaviour
 
         if (m_RightKeyHole == null)
         {
-             m_RightKeyHole = Instantiate(m_KeyHoleObject) as GameObject;
+             m_RightKeyHole = Instantiate(m_KeyHoleObject);
         }
         if (m_LeftKeyHole == null)
         {
-            m_LeftKeyHole = Instantiate(m_KeyHoleObject) as GameObject;
+            m_LeftKeyHole = Instantiate(m_KeyHoleObject);
         }
         
         if (Info.TwoDoor)
@@ -883,7 +882,7 @@ public class ProductBehaviour : MonoBehaviour
 
         for (int i = 0; i < m_ModifiableMaterialList.Length; i++)
         {
-            Material materialObj = (Material)m_ModifiableMaterialList[i];
+            Material materialObj = m_ModifiableMaterialList[i];
             if (Info.Family == ProductInfo.ProductFamily.BaseTVUnit)
             {
                 if (Info.FinishFamily == "Daintree" || Info.FinishFamily == "Warren")
@@ -970,7 +969,7 @@ public class ProductBehaviour : MonoBehaviour
         if (leftFrame != null)
             Destroy(leftFrame);
 
-        leftFrame = Instantiate(frameModelInfo.LeftDoorFrameModel) as GameObject;
+        leftFrame = Instantiate(frameModelInfo.LeftDoorFrameModel);
         if (Info.Family == ProductInfo.ProductFamily.HangingLoft)
         {
             Transform trans = frameModelInfo.LeftDoorFrameModel.transform;
@@ -1002,7 +1001,7 @@ public class ProductBehaviour : MonoBehaviour
         if (rightFrame != null)
             Destroy(rightFrame);
 
-        rightFrame = Instantiate(frameModelInfo.RightDoorFrameModel) as GameObject;
+        rightFrame = Instantiate(frameModelInfo.RightDoorFrameModel);
         if (Info.Family == ProductInfo.ProductFamily.HangingLoft)
         {
             Transform trans = frameModelInfo.RightDoorFrameModel.transform;
@@ -1074,7 +1073,7 @@ public class ProductBehaviour : MonoBehaviour
 
 
 
-        ReplaceObject(ref m_Interior, Instantiate(modelPair.MainInteriorObj) as GameObject, modelPair.MainInteriorObj.transform);
+        ReplaceObject(ref m_Interior, Instantiate(modelPair.MainInteriorObj), modelPair.MainInteriorObj.transform);
 
         if (!m_ShowingInteriors)
             ShowInteriors(true);
@@ -1093,9 +1092,9 @@ public class ProductBehaviour : MonoBehaviour
     protected virtual void UpdateShadows()
     {
         // derived from wallshadow scale
-        float m_WallShadowYScale = (Info.Height == 1800) ? 2.8f : ((Info.Height == 1950) ? 3.3f : 3.8f);
+        float wallShadowYScale = (Info.Height == 1800) ? 2.8f : ((Info.Height == 1950) ? 3.3f : 3.8f);
         if (Info.Family != ProductInfo.ProductFamily.Wardrobe)	// cornerwarbobe height is 1950 - 0.13
-            m_WallShadowYScale -= 0.13f;
+            wallShadowYScale -= 0.13f;
 
         if (Info.Family == ProductInfo.ProductFamily.HangingLoft || Info.Family == ProductInfo.ProductFamily.Loft)
         {
@@ -1104,11 +1103,11 @@ public class ProductBehaviour : MonoBehaviour
             wallShadolocalPosition.y = 0.441f;
             m_WallShadow.localPosition = wallShadolocalPosition;
 
-            m_WallShadowYScale = 1.45f;
+            wallShadowYScale = 1.45f;
         }
 
-		m_WallShadow.localScale = new Vector3(Info.Width * iu, m_WallShadowYScale, 1f);
-        m_FloorShadow.localScale = new Vector3(Info.Width * iu - 0.2f, 1.1f - (600-Info.Depth) * 0.0022f + (Info.Depth == 600 ? 0.12f: 0), 1f);
+		m_WallShadow.localScale = new Vector3(Info.Width * m_ShadowWidthPerMm, wallShadowYScale, 1f);
+        m_FloorShadow.localScale = new Vector3(Info.Width * m_ShadowWidthPerMm - 0.2f, 1.1f - (600-Info.Depth) * 0.0022f + (Info.Depth == 600 ? 0.12f: 0), 1f);
 
 	}
 
@@ -1116,14 +1115,14 @@ public class ProductBehaviour : MonoBehaviour
 	{
 		InteriorsManager.ModelDepthPair modelPair = Singleton<InteriorsManager>.Instance.GetModelDepthPair(this);
 
-		ReplaceObject(ref m_Shell, Instantiate(modelPair.MainShellObj) as GameObject, modelPair.MainShellObj.transform);
-		ReplaceObject(ref m_Interior, Instantiate(modelPair.MainInteriorObj) as GameObject, modelPair.MainInteriorObj.transform);
+		ReplaceObject(ref m_Shell, Instantiate(modelPair.MainShellObj), modelPair.MainShellObj.transform);
+		ReplaceObject(ref m_Interior, Instantiate(modelPair.MainInteriorObj), modelPair.MainInteriorObj.transform);
 		UpdateDoorAnchors();
-		ReplaceObject(ref m_LeftDoor, Instantiate(modelPair.MainLeftDoorObj) as GameObject, modelPair.MainLeftDoorObj.transform, false, true, true);
-		ReplaceObject(ref m_LeftDoorHandle, Instantiate(modelPair.LeftHandle) as GameObject, modelPair.LeftHandle.transform, true, false, true);
-		ReplaceObject(ref m_RightDoor, Instantiate(modelPair.MainRightDoorObj) as GameObject, modelPair.MainRightDoorObj.transform, false, true, false);
-		ReplaceObject(ref m_RightDoorHandle, Instantiate(modelPair.RightHandle) as GameObject, modelPair.RightHandle.transform, true);
-		ReplaceObject(ref m_SlidingDoor, Instantiate(modelPair.SlidingDoorObj) as GameObject, modelPair.SlidingDoorObj.transform);
+		ReplaceObject(ref m_LeftDoor, Instantiate(modelPair.MainLeftDoorObj), modelPair.MainLeftDoorObj.transform, false, true, true);
+		ReplaceObject(ref m_LeftDoorHandle, Instantiate(modelPair.LeftHandle), modelPair.LeftHandle.transform, true, false, true);
+		ReplaceObject(ref m_RightDoor, Instantiate(modelPair.MainRightDoorObj), modelPair.MainRightDoorObj.transform, false, true, false);
+		ReplaceObject(ref m_RightDoorHandle, Instantiate(modelPair.RightHandle), modelPair.RightHandle.transform, true);
+		ReplaceObject(ref m_SlidingDoor, Instantiate(modelPair.SlidingDoorObj), modelPair.SlidingDoorObj.transform);
         NorvanorUtil.SetLayerRecursively(m_SlidingDoor, LayerMask.NameToLayer("Doors"));
         NorvanorUtil.SetLayerRecursively(m_Shell, LayerMask.NameToLayer("Doors"));
 
@@ -1228,8 +1227,7 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
 
     private LmInfoComp UpdateLMInfoCompValues(LmInfoComp lmInfo)
     {
-        LmInfoComp newLmInfo = lmInfo;
-        List<LmInfoComp.SavedLmInfo> lmInfoList = newLmInfo.SavedLmInfoList;
+        List<LmInfoComp.SavedLmInfo> lmInfoList = lmInfo.SavedLmInfoList;
         foreach (LmInfoComp.SavedLmInfo lmInfoValue in lmInfoList)
         {
             switch (lmInfoValue.NameInHierarchy)
@@ -1263,7 +1261,7 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
                     break;
             }
         }
-        return newLmInfo;
+        return lmInfo;
     }
 
     public virtual string GetResourceName(bool isExternal = false)
@@ -1870,11 +1868,11 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
 		}
         numAdtnlShelvesStr = totalNumShelves.ToString();
 
-        string product2Str = string.Empty;
-        product2Str += Info.Family;
+        string productStr = string.Empty;
+        productStr += Info.Family;
         if (LoftObj != null)
         {
-            product2Str = product2Str + " + " + ProductInfo.ProductFamily.Loft.ToString();
+            productStr = productStr + " + " + ProductInfo.ProductFamily.Loft.ToString();
         }
 
         string heightStr = string.Empty;
@@ -1924,43 +1922,43 @@ print("LMprefab path: " +  resourcesExterLmPrefabPath );
             noOfMirrors = m_NumMirrors.ToString();
         }
         return string.Format( "<tr style=\"text-align:center\"><td>{0}</td> <td>{1}</td> <td>{2}</td> <td>{3} ft</td> <td>{4} ft</td> <td>{5}-{6} {7}</td><td>{8}</td> <td>{9}</td> </tr>", 
-                             product2Str, heightStr, loftHeight, 
+                             productStr, heightStr, loftHeight, 
 							widthStr, Singleton<ConfigManager>.Instance.GetEquivalentValueInFeet(Info.Depth), Info.FinishFamily, Info.FinishOnly, m_ModifiableMaterialList2.Length > 0 ? " (+ " + Info.FinishFamily2 + " " + Info.FinishOnly2 +")" : string.Empty,
                              numAdtnlShelvesStr, noOfMirrors );
     }
     
     public virtual void ShowInteriorsForScreenGrab(bool show)
     {
-        List<GameObject> interiorArranger = new List<GameObject>();
+        List<GameObject> doors = new List<GameObject>();
         if (Info.DoorStyle == ProductInfo.DoorType.Sliding)
         {
-            interiorArranger.Add(m_SlidingDoor);
+            doors.Add(m_SlidingDoor);
         }
         else
         {
             if (Info.TwoDoor)
             {
-                interiorArranger.Add(m_LeftDoorParent);
-                interiorArranger.Add(m_RightDoorParent);
+                doors.Add(m_LeftDoorParent);
+                doors.Add(m_RightDoorParent);
             }
             else
             {
                 if (Info.HandleOnLeft)
                 {
-                    interiorArranger.Add(m_RightDoorParent);
+                    doors.Add(m_RightDoorParent);
                 }
                 else
                 {
-                    interiorArranger.Add(m_LeftDoorParent);
+                    doors.Add(m_LeftDoorParent);
                 }
             }
         }
             
-        foreach (GameObject product in interiorArranger)
+        foreach (GameObject door in doors)
         {
-            if (product != null)
+            if (door != null)
             {
-                product.SetActive(!show);
+                door.SetActive(!show);
             }
         }
         if (show == false)

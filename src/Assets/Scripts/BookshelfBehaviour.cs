@@ -33,7 +33,7 @@ public class BookshelfBehaviour : ProductBehaviour {
             Destroy(_parentModelObj);
         }
 
-        _parentModelObj = Instantiate(md.ParentModelObj) as GameObject;
+        _parentModelObj = Instantiate(md.ParentModelObj);
         _parentModelObj.transform.SetParent(this.transform, false);
 
         //Set right door if product has one
@@ -101,7 +101,7 @@ public class BookshelfBehaviour : ProductBehaviour {
         float floorShadowDepth;
         float ht = Info.Height == 1800 ? 2.8f : Info.Height == 1950 ? 3.3f : 3.8f;
         
-        if((int)Info.Family !=0 )
+        if(Info.Family != ProductInfo.ProductFamily.Wardrobe)
         ht -= 0.13f;
 
         if (Info.Family == ProductInfo.ProductFamily.HangingLoft || Info.Family == ProductInfo.ProductFamily.Loft)
@@ -112,8 +112,8 @@ public class BookshelfBehaviour : ProductBehaviour {
             ht = 1.45f;
         }
 
-        m_WallShadow.localScale = new Vector3(Info.Width * iu, ht, 1.0f);
-        float d = Info.Width * iu - 0.2f;
+        m_WallShadow.localScale = new Vector3(Info.Width * m_ShadowWidthPerMm, ht, 1.0f);
+        float d = Info.Width * m_ShadowWidthPerMm - 0.2f;
         floorShadowDepth = 1.1f - ((600f -Info.Depth)*0.0022f) + (Info.Depth == 600 ? 0.12f : 0f);
 
         if (Info.OptionNum == 5 || Info.OptionNum == 6)
