@@ -29,13 +29,13 @@ public class DecalDrag : MonoBehaviour
         GetComponent<UnityEngine.UI.RawImage>().texture = texture;
         RectTransform rect = this.transform as RectTransform;
 
-        float aspect = (float)texture.width / (float)texture.height;
+        float aspect = (float)texture.width / texture.height;
         rect.sizeDelta = new Vector2(.4572f, .4572f / aspect);
 
         float doorSectionPosY = selectedProduct.LeftDoorObject.transform.position.y;
         float posX = 0f;
         float posZ = 0f;
-        bool showCase = selectedProduct.Info.TwoDoor;
+        bool twoDoor = selectedProduct.Info.TwoDoor;
         if(Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Left)
         {
             posX = selectedProduct.LeftDoorObject.transform.position.x;
@@ -62,7 +62,7 @@ public class DecalDrag : MonoBehaviour
         {
             minExtents = new Vector2(selectedProduct.LeftDoorObject.transform.position.z - rect.sizeDelta.x / 2f,
                                             doorSectionPosY);
-            if (showCase)
+            if (twoDoor)
             {
                 maxExtents = new Vector2(selectedProduct.RightDoorObject.transform.position.z + rect.sizeDelta.x / 2f,
                                             (selectedProduct.Info.Height * Singleton<ConfigManager>.Instance.MmToMtFactor) - rect.sizeDelta.y);
@@ -77,7 +77,7 @@ public class DecalDrag : MonoBehaviour
         {
             minExtents = new Vector2(selectedProduct.LeftDoorObject.transform.position.z + rect.sizeDelta.x / 2f,
                                             doorSectionPosY);
-            if (showCase)
+            if (twoDoor)
             {
                 maxExtents = new Vector2(selectedProduct.RightDoorObject.transform.position.z - rect.sizeDelta.x / 2f,
                                             (selectedProduct.Info.Height * Singleton<ConfigManager>.Instance.MmToMtFactor) - rect.sizeDelta.y);
@@ -92,7 +92,7 @@ public class DecalDrag : MonoBehaviour
         {
             minExtents = new Vector2(selectedProduct.LeftDoorObject.transform.position.x + rect.sizeDelta.x / 2f,
                                             doorSectionPosY);
-            if (showCase)
+            if (twoDoor)
             {
                 maxExtents = new Vector2(selectedProduct.RightDoorObject.transform.position.x - rect.sizeDelta.x / 2f,
                                             (selectedProduct.Info.Height * Singleton<ConfigManager>.Instance.MmToMtFactor) - rect.sizeDelta.y);
@@ -123,7 +123,7 @@ public class DecalDrag : MonoBehaviour
             canDrag = false;
             m_OverLay.SetActive(false);
 
-            bool showCase = selectedProduct.Info.TwoDoor;
+            bool twoDoor = selectedProduct.Info.TwoDoor;
             Vector3[] extents = new Vector3[4];
             extents[2].y = extents[3].y = maxExtents.y;
             extents[0].y = extents[1].y = minExtents.y;
@@ -149,13 +149,13 @@ public class DecalDrag : MonoBehaviour
                     minDist = dist;
                 }
             }
-            if (!showCase)
+            if (!twoDoor)
             {
                 if (minInd == 1 || minInd == 3)
                     minInd--;
-                int msInd = minInd++;
-                DecalsManager.DecalAlignment msAlign = (DecalsManager.DecalAlignment)msInd;
-                Singleton<DecalsManager>.Instance.PlaceTexture((Texture2D)GetComponent<UnityEngine.UI.RawImage>().mainTexture, msAlign);
+                int leftInd = minInd++;
+                DecalsManager.DecalAlignment leftAlign = (DecalsManager.DecalAlignment)leftInd;
+                Singleton<DecalsManager>.Instance.PlaceTexture((Texture2D)GetComponent<UnityEngine.UI.RawImage>().mainTexture, leftAlign);
             }
 
             DecalsManager.DecalAlignment align = (DecalsManager.DecalAlignment)minInd;
@@ -211,7 +211,6 @@ public class DecalDrag : MonoBehaviour
             Vector3 curPoint = hit.point;
             Vector3 mouseDiff = curPoint - initPos;
 
-            float storedAnchorPosY = (this.transform as RectTransform).anchoredPosition.y;
             Vector3 newPos = localPos + mouseDiff;
             if (Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Right ||
                 Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Left)

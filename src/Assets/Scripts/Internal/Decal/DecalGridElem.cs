@@ -21,7 +21,6 @@ public class DecalGridElem : MonoBehaviour
                 imgRect.sizeDelta = size;
             }
             float anchoredPosX = imgRect.anchoredPosition.x;
-            RectTransform rectParent = (RectTransform)transform;
             float anchoredPosY = 75 + ((size.y - 150) * .5f);
             imgRect.anchoredPosition = new Vector2(anchoredPosX, anchoredPosY);
         }
