@@ -73,7 +73,7 @@ public class InteractionManager : Singleton<InteractionManager>
 				RectTransform delRectTransform = m_DeleteBtn as RectTransform;
 				Vector2 anchorsInTopRight = Vector2.one;
 				//anchors are changed to top right corner
-				(m_DeleteBtn as RectTransform).anchorMax = anchorsInTopRight;
+				delRectTransform.anchorMax = anchorsInTopRight;
 				delRectTransform.anchorMin = anchorsInTopRight;
 
 				//move product delete button to another side
@@ -84,7 +84,7 @@ public class InteractionManager : Singleton<InteractionManager>
 				}
 
 				m_DeleteBtn.localPosition = Vector3.zero;
-				(m_DeleteBtn as RectTransform).anchoredPosition = Vector2.zero;
+				delRectTransform.anchoredPosition = Vector2.zero;
 			}
 		} 
 		else 
@@ -104,7 +104,7 @@ public class InteractionManager : Singleton<InteractionManager>
 		{
 			RectTransform delRectTransform = m_DeleteBtn as RectTransform;
 			Vector2 anchorsInTopLeft = new Vector2(0, 1);
-			(m_DeleteBtn as RectTransform).anchorMax = anchorsInTopLeft;
+			delRectTransform.anchorMax = anchorsInTopLeft;
 			delRectTransform.anchorMin = anchorsInTopLeft;
 		}
 	}
@@ -220,9 +220,6 @@ public class InteractionManager : Singleton<InteractionManager>
 		if (_hitPlane.Raycast(pointer_ray, out enter) && enter > 0)
 		{
 			Vector3 hitPoint = pointer_ray.GetPoint(enter);
-			// We get this position wrt to the object. Column 3 has the position vector of the object.
-			Vector3 objPosInTransMat = (Vector3)(-_hitWrtWorld.GetColumn(3));
-
 			Debug.DrawLine(Camera.main.transform.position, hitPoint, Color.green, 2f);
 
 			// Construct a new rotation transformation for hit point at the camera as a TRS matrix with position only transformation data.
@@ -239,19 +236,19 @@ public class InteractionManager : Singleton<InteractionManager>
 			// object should not pass through the camera for now
 			if (Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Front) 
 			{
-				float newWidth = (Singleton<RoomResize>.Instance.NewWidth*0.5f - Singleton<ConfigManager>.Instance.CurrentDepth) * Singleton<ConfigManager>.Instance.MmToMtFactor;
-				if(hitWrtCamPos.x > newWidth + m_DragThreshToSwitchView)
+				float newHalfWidth = (Singleton<RoomResize>.Instance.NewWidth*0.5f - Singleton<ConfigManager>.Instance.CurrentDepth) * Singleton<ConfigManager>.Instance.MmToMtFactor;
+				if(hitWrtCamPos.x > newHalfWidth + m_DragThreshToSwitchView)
 				{
 					return;
 				}
-				else if(hitWrtCamPos.x < -newWidth - m_DragThreshToSwitchView)
+				else if(hitWrtCamPos.x < -newHalfWidth - m_DragThreshToSwitchView)
 				{
 					//call button function directly... its better to put checks in the left arrow...
 					Singleton<GUIManager>.Instance.LeftArrowTapped();
 					return;
 				}
 
-				hitWrtCamPos.x = Mathf.Clamp (hitWrtCamPos.x, -newWidth, newWidth);
+				hitWrtCamPos.x = Mathf.Clamp (hitWrtCamPos.x, -newHalfWidth, newHalfWidth);
 				//restrict only one movewment in single wall
 				hitWrtCamPos.y = Camera.main.transform.position.y;
 				hitWrtCamPos.z = Camera.main.transform.position.z;
