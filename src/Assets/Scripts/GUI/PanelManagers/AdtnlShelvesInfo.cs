@@ -62,15 +62,13 @@ public class AdtnlShelvesInfo : MonoBehaviour
 			_adtnlShelvesPositionList = new Vector3[_adtnlShelvesFilledList.Length];
 
 			float sectionSpace = 1016f * Singleton<ConfigManager>.Instance.MmToMtFactor;
-			float verticalSpacePerShelf = sectionSpace / ((float)_maxVerticalPartitions + 1);
-
-			float minHeight = 726.44f * Singleton<ConfigManager>.Instance.MmToMtFactor;
+			float verticalSpacePerShelf = sectionSpace / (_maxVerticalPartitions + 1);
 
 			for(int i = 0; i < _adtnlShelvesFilledList.Length; ++i)
 			{
 				Vector3 localPos = Vector3.zero;
-				localPos.x = (m_SplitWardrobe ? _product.Info.Width * (i > 2 ? 0.25f : -0.25f) : 0.0f) * Singleton<ConfigManager>.Instance.MmToMtFactor; 
-				localPos.y = minHeight + verticalSpacePerShelf * ( i % 3 + 1);
+				localPos.x = (m_SplitWardrobe ? _product.Info.Width * (i >= _maxVerticalPartitions ? 0.25f : -0.25f) : 0.0f) * Singleton<ConfigManager>.Instance.MmToMtFactor; 
+				localPos.y = MinHeight + verticalSpacePerShelf * ( i % _maxVerticalPartitions + 1);
 				localPos.z = _product.Info.Depth * Singleton<ConfigManager>.Instance.MmToMtFactor;
 				_adtnlShelvesPositionList[i] = localPos;
 			}
@@ -132,7 +130,7 @@ public class AdtnlShelvesInfo : MonoBehaviour
 				adtnlShelfObj.transform.SetParent(Singleton<AdtnlShelvesManager>.Instance.AdntlShelfDelete.transform.parent, false);
 				if(m_SplitWardrobe)
 				{
-					adtnlShelfObj.transform.position = _product.transform.TransformPoint( _adtnlShelvesPositionList[i] ) + _product.transform.TransformDirection( i < 3 ? Vector3.left : Vector3.right) * _product.Info.Width * 0.25f * Singleton<ConfigManager>.Instance.MmToMtFactor;
+					adtnlShelfObj.transform.position = _product.transform.TransformPoint( _adtnlShelvesPositionList[i] ) + _product.transform.TransformDirection( i < _maxVerticalPartitions ? Vector3.left : Vector3.right) * _product.Info.Width * 0.25f * Singleton<ConfigManager>.Instance.MmToMtFactor;
 				}
 				else
 				{
