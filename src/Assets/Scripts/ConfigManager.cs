@@ -454,15 +454,15 @@ public class ConfigManager : Singleton<ConfigManager>
         get
         {
             // Get reference to the lofts
-            ProductBehaviour[] wList0 = GetProductListByPosition(ProductInfo.ProductPosition.Top);
-            ProductBehaviour front = Array.Find(wList0, x => x.Info.Family == ProductInfo.ProductFamily.Loft || x.Info.Family == ProductInfo.ProductFamily.HangingLoft || x.Info.Family == ProductInfo.ProductFamily.CornerWardrobeLoft);
-            if (front == null)
+            ProductBehaviour[] topProducts = GetProductListByPosition(ProductInfo.ProductPosition.Top);
+            ProductBehaviour loft = Array.Find(topProducts, x => x.Info.Family == ProductInfo.ProductFamily.Loft || x.Info.Family == ProductInfo.ProductFamily.HangingLoft || x.Info.Family == ProductInfo.ProductFamily.CornerWardrobeLoft);
+            if (loft == null)
             {
                 return m_BottomSectionHeight;
             }
             else
             {
-                return m_BottomSectionHeight + front.Info.Height;
+                return m_BottomSectionHeight + loft.Info.Height;
             }
         }
         protected set
@@ -768,12 +768,12 @@ public class ConfigManager : Singleton<ConfigManager>
     public void UpdateConfigString()
     {
         m_ConfigString = string.Empty;
-        ProductBehaviour[] wList0 = m_CurrentProductList.ToArray();
+        ProductBehaviour[] wardrobes = m_CurrentProductList.ToArray();
 
         // Check viewing direction instead
         if (Singleton<InteractionManager>.Instance.CurrentSelectedProduct != null)
         {
-            wList0 = GetProductListOfType(ProductInfo.ProductFamily.Wardrobe, Singleton<InteractionManager>.Instance.CurrentSelectedProduct.Info.Placement);
+            wardrobes = GetProductListOfType(ProductInfo.ProductFamily.Wardrobe, Singleton<InteractionManager>.Instance.CurrentSelectedProduct.Info.Placement);
         }
         else
         {
@@ -785,12 +785,12 @@ public class ConfigManager : Singleton<ConfigManager>
             else if (Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Right)
                 prodwall = ProductInfo.ProductPlacement.Right;
 
-            wList0 = GetProductListOfType(ProductInfo.ProductFamily.Wardrobe, prodwall);
+            wardrobes = GetProductListOfType(ProductInfo.ProductFamily.Wardrobe, prodwall);
         }
 
-        Array.Sort(wList0, (x, y) => x.transform.localPosition.x.CompareTo(y.transform.localPosition.x));
+        Array.Sort(wardrobes, (x, y) => x.transform.localPosition.x.CompareTo(y.transform.localPosition.x));
 
-        foreach (ProductBehaviour product in wList0)
+        foreach (ProductBehaviour product in wardrobes)
         {
             if (product.Info.Family == ProductInfo.ProductFamily.Wardrobe)
             {
@@ -909,7 +909,7 @@ public class ConfigManager : Singleton<ConfigManager>
 
     public string GetFullConfig()
     {
-        string ccg = "Hello, <p>Looks like you have made a great choice in your wardrobes. "
+        string fullConfig = "Hello, <p>Looks like you have made a great choice in your wardrobes. "
         + "Following are the details of the products you have selected: </p>";
 
         ProductBehaviour[] leftWallList = Singleton<ConfigManager>.Instance.GetProductListByPlacement(ProductInfo.ProductPlacement.Left, false);
@@ -919,36 +919,36 @@ public class ConfigManager : Singleton<ConfigManager>
         if (frontWallList.Length > 0)
         {
             Array.Sort(frontWallList, (a, b) => a.transform.localPosition.x.CompareTo(b.transform.localPosition.x));
-            ccg += "<p>Front Wall: <br>";
-            ccg += GetWallConfigString(frontWallList) + "<br>";
-            ccg += "</p>";
+            fullConfig += "<p>Front Wall: <br>";
+            fullConfig += GetWallConfigString(frontWallList) + "<br>";
+            fullConfig += "</p>";
         }
 
         if (leftWallList.Length > 0)
         {
             Array.Sort(leftWallList, (a, b) => a.transform.localPosition.z.CompareTo(b.transform.localPosition.z));
-            ccg += "<p>Left Wall: <br>";
-            ccg += GetWallConfigString(leftWallList);
-            ccg += "</p>";
+            fullConfig += "<p>Left Wall: <br>";
+            fullConfig += GetWallConfigString(leftWallList);
+            fullConfig += "</p>";
         }
 
         if (rightWallList.Length > 0)
         {
             Array.Sort(rightWallList, (a, b) => a.transform.localPosition.z.CompareTo(b.transform.localPosition.z));
-            ccg += "<p>Right Wall: <br>";
-            ccg += GetWallConfigString(rightWallList) + "<br>";
-            ccg += "</p>";
+            fullConfig += "<p>Right Wall: <br>";
+            fullConfig += GetWallConfigString(rightWallList) + "<br>";
+            fullConfig += "</p>";
         }
 
         if (Singleton<ConfigManager>.Instance.GlobalMaterial == ConfigManager.ProductMaterial.PLPB)
         {
-            ccg += string.Format(
+            fullConfig += string.Format(
             "<p>The internals of wardrobes are built with PLPB and the shutters and side panels are built with MDF. "
             + "Dressers, Study tables, TV Units and Book shelves are built with MDF.</p>");
         }
         else
         {
-            ccg += string.Format(
+            fullConfig += string.Format(
             "<p>The internals and side panels of wardrobes are built with commercial plywood and the shutters are built with MDF. "
             + "The back panel is built with PLPB. Dressers, Study tables, TV Units and Book shelves are built with commercial plywood.</p>");
         }
@@ -957,24 +957,24 @@ public class ConfigManager : Singleton<ConfigManager>
         handleTypeStr = NorvanorUtil.ToCamel(handleTypeStr);
         string channelType = Singleton<ConfigManager>.Instance.IsChannelsSelected ? "soft closing" : "normal";
         string hingeType = Singleton<ConfigManager>.Instance.IsHingesSelected ? "soft closing" : "normal";
-        ccg += string.Format(
+        fullConfig += string.Format(
         "<p>You have chosen {0} handles with {1} channels and {2} hinges.</p>",
         handleTypeStr, channelType, hingeType);
 
-        ccg += string.Format(
+        fullConfig += string.Format(
         "<p>The price of your selection is Rs. {0:#,##,###}.</p>",
         Singleton<UsPriceCalculator>.Instance.TotalPrice);
 
-        ccg += string.Format(
+        fullConfig += string.Format(
         "<p>If you have any questions, please give us a call at +91 00000 00000.</p>");
 
-        ccg += string.Format(
+        fullConfig += string.Format(
         "<p>Thanks,<br>");
 
-        ccg += string.Format(
+        fullConfig += string.Format(
         "The Homestead Furnishings Team</p>");
 
-        return ccg;
+        return fullConfig;
     }
 
     public bool SlidingWardrobeFound
