@@ -1348,9 +1348,9 @@ public class GUIManager : Singleton<GUIManager> {
 			sizeTogElem.SetActive(true);
 			sizeTogElem.transform.localScale = Vector3.one;
 			sizeTogElem.name = h.Height.ToString() + "Mm Height";
-			Text heightLbl2 = sizeTogElem.GetComponentInChildren<Text>();
+			Text heightLbl = sizeTogElem.GetComponentInChildren<Text>();
 			float equivFt = Singleton<ConfigManager>.Instance.GetEquivalentValueInFeet(h.Height);
-			heightLbl2.text = equivFt.ToString() + " Ft";
+			heightLbl.text = equivFt.ToString() + " Ft";
 
 			float height = h.Height;
 			sizeTogElem.GetComponent<Toggle>().onValueChanged.AddListener(delegate(bool x) {
@@ -1380,9 +1380,9 @@ public class GUIManager : Singleton<GUIManager> {
 			sizeTogElem.SetActive(true);
 			sizeTogElem.transform.localScale = Vector3.one;
 			sizeTogElem.name = w.Width.ToString() + "Mm Width";
-			Text widthLbl2 = sizeTogElem.GetComponentInChildren<Text>();
+			Text widthLbl = sizeTogElem.GetComponentInChildren<Text>();
 			float equivFt = Singleton<ConfigManager>.Instance.GetEquivalentValueInFeet(w.Width);
-			widthLbl2.text = equivFt.ToString() + " Ft";
+			widthLbl.text = equivFt.ToString() + " Ft";
 
 			float width = w.Width;
 			sizeTogElem.GetComponent<Toggle>().onValueChanged.AddListener(delegate(bool x) {
