@@ -27,9 +27,9 @@ public class CanvasGroup_Norvanor : MonoBehaviour
 	        return;
 	    }
 
-	    bool m_EnableStuff = _canvasGroup.alpha == 1;
-	    _canvasGroup.interactable = m_Interactable && m_EnableStuff;
-	    _canvasGroup.blocksRaycasts = m_BlockRaycasts && m_EnableStuff;
-	    _canvasGroup.ignoreParentGroups = m_IgnoreParentGroups && m_EnableStuff;
+	    bool fullyVisible = _canvasGroup.alpha == 1;
+	    _canvasGroup.interactable = m_Interactable && fullyVisible;
+	    _canvasGroup.blocksRaycasts = m_BlockRaycasts && fullyVisible;
+	    _canvasGroup.ignoreParentGroups = m_IgnoreParentGroups && fullyVisible;
 	}
 }

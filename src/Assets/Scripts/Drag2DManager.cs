@@ -15,13 +15,13 @@ public class Drag2DManager : Singleton<Drag2DManager>
         }
     }
 
-    public void UpdatePosOnCanvas(Transform drag2d, Vector2 initLocalPos, Vector2 posOnCanvas, bool restrictYAxis = false)
+    public void UpdatePosOnCanvas(Transform drag2d, Vector2 initLocalPos, Vector2 offsetOnCanvas, bool restrictYAxis = false)
     {
         float originalYAnchoredPos = (drag2d as RectTransform).anchoredPosition.y;
 
         if (m_Canvas == drag2d.parent)
         {
-            drag2d.localPosition = initLocalPos + posOnCanvas;
+            drag2d.localPosition = initLocalPos + offsetOnCanvas;
             if (restrictYAxis)
             {
                 (drag2d as RectTransform).anchoredPosition = new Vector2((drag2d as RectTransform).anchoredPosition.x, originalYAnchoredPos);
@@ -29,7 +29,7 @@ public class Drag2DManager : Singleton<Drag2DManager>
             return;
         }
 
-        Vector3 posInWorldSpace = m_Canvas.transform.TransformVector(posOnCanvas);
+        Vector3 posInWorldSpace = m_Canvas.transform.TransformVector(offsetOnCanvas);
         Vector3 localPos = drag2d.transform.parent.InverseTransformVector(posInWorldSpace);
         drag2d.localPosition = localPos + new Vector3(initLocalPos.x, initLocalPos.y, 0);
         if (restrictYAxis)
