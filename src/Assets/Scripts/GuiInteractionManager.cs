@@ -276,7 +276,7 @@ public class GuiInteractionManager : Singleton<GuiInteractionManager>
     {
 		Singleton<FinishesManager>.Instance.ChangeFinish(finishIndex);
 
-		SetCurrentFinishColor((Color)Singleton<FinishesManager>.Instance.CurrentFinish);
+		SetCurrentFinishColor(Singleton<FinishesManager>.Instance.CurrentFinish);
     }
 
     public void AccessoriesTapped()

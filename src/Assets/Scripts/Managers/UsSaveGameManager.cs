@@ -152,7 +152,7 @@ public class UsSaveGameManager : Singleton<UsSaveGameManager> {
 			{
 				Debug.Log("saved file: " + file);
 				FileInfo fileInfo = new FileInfo(file);
-				GameObject elementObj = (GameObject)Instantiate(m_LoadElementUIPrefab);
+				GameObject elementObj = Instantiate(m_LoadElementUIPrefab);
 				elementObj.transform.SetParent( m_LoadElementUIPrefab.transform.parent );
 				elementObj.transform.localScale = Vector3.one;
 				elementObj.SetActive(true);

@@ -166,7 +166,7 @@ public class ModuleBehaviour : MonoBehaviour {
         }
         set
         {
-            _modelObj = Instantiate(value) as GameObject;
+            _modelObj = Instantiate(value);
             _modelObj.SetActive(true);
             _modelObj.transform.SetParent(transform, true);
             _modelObj.transform.localPosition = Vector3.zero;
@@ -368,7 +368,7 @@ public class ModuleBehaviour : MonoBehaviour {
 
     public void AddModuleBtn()
     {
-        m_ModuleBtn = Instantiate(m_ModuleBtnPrefab) as GameObject;
+        m_ModuleBtn = Instantiate(m_ModuleBtnPrefab);
         m_ModuleBtn.SetActive(true);
         m_ModuleBtn.transform.SetParent(m_CanvasParent.transform, true);
         m_ModuleBtn.transform.SetSiblingIndex(2);

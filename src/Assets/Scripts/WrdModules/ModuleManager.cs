@@ -153,7 +153,7 @@ public class ModuleManager : Singleton<ModuleManager>
         }
 
 
-        GameObject obj = Instantiate(prefab) as GameObject;
+        GameObject obj = Instantiate(prefab);
         obj.SetActive(true);
         obj.transform.SetParent(prefab.transform.parent, false);
         obj.name = prefab.name; // Renaming to remove the unwanted "(Clone)" text.
@@ -198,7 +198,7 @@ public class ModuleManager : Singleton<ModuleManager>
 
     public void DestroyAllModules()
     {
-        ModuleBehaviour[] moduleList = (ModuleBehaviour[])Singleton<ConfigurationManager>.Instance.GetModuleList();
+        ModuleBehaviour[] moduleList = Singleton<ConfigurationManager>.Instance.GetModuleList();
 
         for (int i = 0; i < moduleList.Length; i++)
         {
