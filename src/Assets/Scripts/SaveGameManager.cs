@@ -90,8 +90,7 @@ public class SaveGameManager : Singleton<SaveGameManager>
             Directory.CreateDirectory(SaveGameFolder);
         }
 
-        string dateName = System.DateTime.Now.ToString("ddd,d-MMM-yy,h.mm.sstt");
-        fileName = dateName;
+        fileName = System.DateTime.Now.ToString("ddd,d-MMM-yy,h.mm.sstt");
         Debug.Log("fileName: " + fileName);
         File.WriteAllText(SaveGameFolder + "/" + fileName + ".txt", jsonTxt);
 

@@ -110,7 +110,6 @@ public class ModuleBehaviour : MonoBehaviour {
             _moduleInfo = value;
 
             StartCoroutine(WaitForAFrame());
-            float totalHeight = Singleton<ModuleManager>.Instance.CurHeight + (Singleton<ConfigurationManager>.Instance.HasLoft ? Singleton<ModuleManager>.Instance.LoftHeight : 0);
         }
 	}
     IEnumerator WaitForAFrame()
@@ -335,7 +334,6 @@ public class ModuleBehaviour : MonoBehaviour {
 
     public void EnableOverlay( bool enable)
     {
-        float totalHeight = Singleton<ModuleManager>.Instance.CurHeight + (Singleton<ConfigurationManager>.Instance.HasLoft ? Singleton<ModuleManager>.Instance.LoftHeight : 0);
         UpdateOverlayTransform();
     }
 

@@ -61,8 +61,6 @@ public class ModuleManager : Singleton<ModuleManager>
                     DestroyModule(moduleList[i]);
                 }
 
-                var typeInfo = moduleList.Length > 0 ? GetModuleTypeInfo(moduleList[0].Info) : default(ModuleTypeInfo);
-
                 StartCoroutine(CreateModules(modInfoList, sideList, interiorList));
             }
 
