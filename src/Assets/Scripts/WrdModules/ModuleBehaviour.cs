@@ -27,7 +27,7 @@ public class ModuleBehaviour : MonoBehaviour {
 	protected bool _accessoriesShown;
     protected float _origZoffset;
     protected int _interiorType;
-    protected bool _interactionDisabeld;
+    protected bool _interactionDisabled;
     protected GameObject _modelObj;
 
     public int InteriorIndex;
@@ -49,20 +49,20 @@ public class ModuleBehaviour : MonoBehaviour {
     {
         set
         {
-            _interactionDisabeld = value;        
-            GetComponent<Drag3D>().EnableDrag(!_interactionDisabeld);
-            m_ModuleBtn.GetComponent<LongPressEventTrigger>().ClickDisabled = _interactionDisabeld;
-            m_ModuleBtn.GetComponent<LongPressEventTrigger>().LongPressDisabled = _interactionDisabeld;
+            _interactionDisabled = value;        
+            GetComponent<Drag3D>().EnableDrag(!_interactionDisabled);
+            m_ModuleBtn.GetComponent<LongPressEventTrigger>().ClickDisabled = _interactionDisabled;
+            m_ModuleBtn.GetComponent<LongPressEventTrigger>().LongPressDisabled = _interactionDisabled;
         }
         get
         {
-            return _interactionDisabeld;
+            return _interactionDisabled;
         }
     }
 
     public void UpdateInteractionModuleMode()
     {
-        _interactionDisabeld = false;
+        _interactionDisabled = false;
         GetComponent<Drag3D>().EnableDrag(false);
         m_ModuleBtn.GetComponent<LongPressEventTrigger>().ClickDisabled = false;
         m_ModuleBtn.GetComponent<LongPressEventTrigger>().LongPressDisabled = true;

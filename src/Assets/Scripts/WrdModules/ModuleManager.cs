@@ -218,7 +218,7 @@ public class ModuleManager : Singleton<ModuleManager>
         Singleton<PriceCalculator>.Instance.UpdatePrice();
     }
     #endregion
-    public ModuleInfo GeModInfo(string id)
+    public ModuleInfo GetModInfo(string id)
     {
         return _modulesList[id];
     }
