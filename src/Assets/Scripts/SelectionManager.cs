@@ -67,19 +67,19 @@ public class SelectionManager : Singleton<SelectionManager>
                 m_PriceObj.gameObject.SetActive(true);
 
                 Vector3 closeUIPos = _curSelectedModule.Overlay.position;
-                Vector3 wallSize = _curSelectedModule.GetComponent<BoxCollider>().size;
+                Vector3 moduleSize = _curSelectedModule.GetComponent<BoxCollider>().size;
 
                 if (_curSelectedModule.Side == ConfigurationManager.c_FRONT_SIDE)
                 {
                     m_CloseUI.localEulerAngles = Vector3.zero;
-                    closeUIPos.x += wallSize.x / 2f;
-                    closeUIPos.y += wallSize.y / 2f;
+                    closeUIPos.x += moduleSize.x / 2f;
+                    closeUIPos.y += moduleSize.y / 2f;
                 }
                 else
                 {
                     m_CloseUI.localEulerAngles = new Vector3(0, 90, 0);
-                    closeUIPos.y += wallSize.y / 2f;
-                    closeUIPos.z -= wallSize.z / 2f;
+                    closeUIPos.y += moduleSize.y / 2f;
+                    closeUIPos.z -= moduleSize.z / 2f;
                 }
 
                 m_CloseUI.position = closeUIPos;

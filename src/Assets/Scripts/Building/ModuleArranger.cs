@@ -88,16 +88,16 @@ public class ModuleArranger : Singleton< ModuleArranger >
 				posX = offsetZ1 - ( ResizeRoom.Instance.RoomLength * 0.5f );	//position for other wall forward last module
 			}
 
-			foreach ( var artFwdModule in bottomModules )
+			foreach ( var module in bottomModules )
 			{
-				if ( !rightSide ) posX += artFwdModule.Info.Width;
+				if ( !rightSide ) posX += module.Info.Width;
 				//move module unless it is selected (being dragged)
-				if ( artFwdModule != selectedModule )
-					artFwdModule.Move( Vector3.right * ( posX + artFwdModule.Info.Width * 0.5f * mulX ), animated );
+				if ( module != selectedModule )
+					module.Move( Vector3.right * ( posX + module.Info.Width * 0.5f * mulX ), animated );
 
 				if ( rightSide == true )
 				{
-					posX += artFwdModule.Info.Width;
+					posX += module.Info.Width;
 				}
 			}
 		}
@@ -116,15 +116,15 @@ public class ModuleArranger : Singleton< ModuleArranger >
 				posX = offsetZ2 - ( ResizeRoom.Instance.RoomLength * 0.5f );	//position for other wall forward last module
 			}
 
-			foreach ( var artFwdModule in topModules )
+			foreach ( var module in topModules )
 			{
-				if ( !rightSide ) posX += artFwdModule.Info.Width;
+				if ( !rightSide ) posX += module.Info.Width;
 				//move module unless it is selected (being dragged)
-				if ( artFwdModule != selectedModule )
-					artFwdModule.Move( Vector3.right * ( posX + artFwdModule.Info.Width * 0.5f * mulX ), animated );
+				if ( module != selectedModule )
+					module.Move( Vector3.right * ( posX + module.Info.Width * 0.5f * mulX ), animated );
 				if ( rightSide == true )
 				{
-					posX += artFwdModule.Info.Width;
+					posX += module.Info.Width;
 				}
 			}
 		}

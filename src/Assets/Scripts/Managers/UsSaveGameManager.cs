@@ -74,15 +74,15 @@ public class UsSaveGameManager : Singleton<UsSaveGameManager> {
 
 	protected ProductBehaviour[] GetModulesForWall(ProductInfo.ProductPlacement wall)
 	{
-		List<ProductBehaviour> removeMeantimeList = new List<ProductBehaviour>(Singleton<ConfigManager>.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom,wall));
-		removeMeantimeList.AddRange(Singleton<ConfigManager>.Instance.GetProductListOfType(ProductInfo.ProductFamily.HangingLoft,wall));
-		ProductBehaviour[] LeftModuleIdList = removeMeantimeList.ToArray();
+		List<ProductBehaviour> productList = new List<ProductBehaviour>(Singleton<ConfigManager>.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom,wall));
+		productList.AddRange(Singleton<ConfigManager>.Instance.GetProductListOfType(ProductInfo.ProductFamily.HangingLoft,wall));
+		ProductBehaviour[] products = productList.ToArray();
 		//Sort by product placement
 		if(wall == ProductInfo.ProductPlacement.Front)
-			Array.Sort( LeftModuleIdList, (a,b)=>a.transform.localPosition.x.CompareTo(b.transform.localPosition.x) );
+			Array.Sort( products, (a,b)=>a.transform.localPosition.x.CompareTo(b.transform.localPosition.x) );
 		else
-			Array.Sort( LeftModuleIdList, (a,b)=> { return b.transform.localPosition.z.CompareTo(a.transform.localPosition.z); } );
-		return LeftModuleIdList;
+			Array.Sort( products, (a,b)=> { return b.transform.localPosition.z.CompareTo(a.transform.localPosition.z); } );
+		return products;
 	}
 
 	protected ProductBehaviour[] AddTopModules(ProductBehaviour[] bottomProducts)
