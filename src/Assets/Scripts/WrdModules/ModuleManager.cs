@@ -61,8 +61,6 @@ public class ModuleManager : Singleton<ModuleManager>
                     DestroyModule(moduleList[i]);
                 }
 
-                var typeInfo = moduleList.Length > 0 ? GetModuleTypeInfo(moduleList[0].Info) : default(ModuleTypeInfo);
-
                 StartCoroutine(CreateModules(modInfoList, sideList, interiorList));
             }
 
@@ -153,7 +151,7 @@ public class ModuleManager : Singleton<ModuleManager>
         }
 
 
-        GameObject obj = Instantiate(prefab) as GameObject;
+        GameObject obj = Instantiate(prefab);
         obj.SetActive(true);
         obj.transform.SetParent(prefab.transform.parent, false);
         obj.name = prefab.name; // Renaming to remove the unwanted "(Clone)" text.
@@ -198,7 +196,7 @@ public class ModuleManager : Singleton<ModuleManager>
 
     public void DestroyAllModules()
     {
-        ModuleBehaviour[] moduleList = (ModuleBehaviour[])Singleton<ConfigurationManager>.Instance.GetModuleList();
+        ModuleBehaviour[] moduleList = Singleton<ConfigurationManager>.Instance.GetModuleList();
 
         for (int i = 0; i < moduleList.Length; i++)
         {
@@ -220,7 +218,7 @@ public class ModuleManager : Singleton<ModuleManager>
         Singleton<PriceCalculator>.Instance.UpdatePrice();
     }
     #endregion
-    public ModuleInfo GeModInfo(string id)
+    public ModuleInfo GetModInfo(string id)
     {
         return _modulesList[id];
     }

@@ -27,7 +27,7 @@ public class ModuleBehaviour : MonoBehaviour {
 	protected bool _accessoriesShown;
     protected float _origZoffset;
     protected int _interiorType;
-    protected bool _interactionDisabeld;
+    protected bool _interactionDisabled;
     protected GameObject _modelObj;
 
     public int InteriorIndex;
@@ -49,20 +49,20 @@ public class ModuleBehaviour : MonoBehaviour {
     {
         set
         {
-            _interactionDisabeld = value;        
-            GetComponent<Drag3D>().EnableDrag(!_interactionDisabeld);
-            m_ModuleBtn.GetComponent<LongPressEventTrigger>().ClickDisabled = _interactionDisabeld;
-            m_ModuleBtn.GetComponent<LongPressEventTrigger>().LongPressDisabled = _interactionDisabeld;
+            _interactionDisabled = value;        
+            GetComponent<Drag3D>().EnableDrag(!_interactionDisabled);
+            m_ModuleBtn.GetComponent<LongPressEventTrigger>().ClickDisabled = _interactionDisabled;
+            m_ModuleBtn.GetComponent<LongPressEventTrigger>().LongPressDisabled = _interactionDisabled;
         }
         get
         {
-            return _interactionDisabeld;
+            return _interactionDisabled;
         }
     }
 
     public void UpdateInteractionModuleMode()
     {
-        _interactionDisabeld = false;
+        _interactionDisabled = false;
         GetComponent<Drag3D>().EnableDrag(false);
         m_ModuleBtn.GetComponent<LongPressEventTrigger>().ClickDisabled = false;
         m_ModuleBtn.GetComponent<LongPressEventTrigger>().LongPressDisabled = true;
@@ -110,7 +110,6 @@ public class ModuleBehaviour : MonoBehaviour {
             _moduleInfo = value;
 
             StartCoroutine(WaitForAFrame());
-            float totalHeight = Singleton<ModuleManager>.Instance.CurHeight + (Singleton<ConfigurationManager>.Instance.HasLoft ? Singleton<ModuleManager>.Instance.LoftHeight : 0);
         }
 	}
     IEnumerator WaitForAFrame()
@@ -166,7 +165,7 @@ public class ModuleBehaviour : MonoBehaviour {
         }
         set
         {
-            _modelObj = Instantiate(value) as GameObject;
+            _modelObj = Instantiate(value);
             _modelObj.SetActive(true);
             _modelObj.transform.SetParent(transform, true);
             _modelObj.transform.localPosition = Vector3.zero;
@@ -335,7 +334,6 @@ public class ModuleBehaviour : MonoBehaviour {
 
     public void EnableOverlay( bool enable)
     {
-        float totalHeight = Singleton<ModuleManager>.Instance.CurHeight + (Singleton<ConfigurationManager>.Instance.HasLoft ? Singleton<ModuleManager>.Instance.LoftHeight : 0);
         UpdateOverlayTransform();
     }
 
@@ -368,7 +366,7 @@ public class ModuleBehaviour : MonoBehaviour {
 
     public void AddModuleBtn()
     {
-        m_ModuleBtn = Instantiate(m_ModuleBtnPrefab) as GameObject;
+        m_ModuleBtn = Instantiate(m_ModuleBtnPrefab);
         m_ModuleBtn.SetActive(true);
         m_ModuleBtn.transform.SetParent(m_CanvasParent.transform, true);
         m_ModuleBtn.transform.SetSiblingIndex(2);
