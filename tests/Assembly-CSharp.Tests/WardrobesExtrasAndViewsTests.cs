@@ -7,8 +7,9 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Wardrobes jobs W10-W18, each run from its UI handler in the scene that examples/Player loads.
-    public class WardrobesJobs2Tests
+    // Wardrobes jobs: mirrors, the handle side, decals, additional shelves, deleting, dimensions, open and closed doors,
+    // the camera, wall and floor materials; each run from its UI handler in the scene that examples/Player loads.
+    public class WardrobesExtrasAndViewsTests
     {
         static GUIManager Gui { get { return GUIManager.Instance; } }
         static T F<T>(object target, string field) { return (T)EngineHost.Get(target, field); }
