@@ -5,14 +5,14 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // W26: what the analytics plug-ins receive.
+    // What the analytics plug-ins receive.
     public class AnalyticsTests
     {
         // AnalyticsManagerV3 in the Wardrobes scene: the page view at start, the time a wardrobe stayed chosen, the
         // share events as OrderNow and SocialNetworkingScript log them, the end of the lofts' time (a screen view
         // only) and the session around a pause, which closes the chosen wardrobe's time.
         [Fact]
-        public void W26_AnalyticsManagerV3SendsWardrobeShareLoftAndSessionHits()
+        public void AnalyticsManagerV3SendsWardrobeShareLoftAndSessionHits()
         {
             WardrobesScene.Load();
             var analytics = AnalyticsManagerV3.Instance;
@@ -46,7 +46,7 @@ namespace AssemblyCSharp.Tests
         // AnalyticsManager in the Wardrobes scene: its sessions go to the device's Google Universal Analytics hooks
         // (the "__Internal" stand-in): one at start, ended and started again around a pause.
         [Fact]
-        public void W26_AnalyticsManagerSessionsReachTheDevice()
+        public void AnalyticsManagerSessionsReachTheDevice()
         {
             WardrobesScene.Load();
             int before = Device.AnalyticsCalls().Length;          // a scene loaded before ends its session in Load

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // C04: asset bundle names get the platform's suffix once.
+    // Asset bundle names get the platform's suffix once.
     public class AssetBundleTests
     {
         [Fact]

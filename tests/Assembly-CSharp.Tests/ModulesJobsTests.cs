@@ -11,7 +11,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // The Modules scene's jobs M02-M14, each run from its UI handler, key or Unity message as a user would.
+    // The Modules scene's jobs, each run from its UI handler, key or Unity message as a user would.
     public class ModulesJobsTests
     {
         static ConfigurationManager Config { get { return ConfigurationManager.Instance; } }
@@ -66,10 +66,10 @@ namespace AssemblyCSharp.Tests
             else Assert.Equal(end, row.First().transform.localPosition.x - row.First().Info.Width * 0.5f, 3);
         }
 
-        // M02: each add button puts its module on the wall in view, in its row, packed into the corner; the row's
+        // Each add button puts its module on the wall in view, in its row, packed into the corner; the row's
         // total width and the price follow.
         [Fact]
-        public void M02_AddButtonsAddModulesToTheirRow()
+        public void AddButtonsAddModulesToTheirRow()
         {
             Load();
             Step(() => Gui.AddBottomModelTapped("2ft"));
@@ -88,10 +88,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M02 refusals: "4ft" and "2ft" are refused once the front is that wide ("Sorry, No room for new modules"),
+        // Refusals: "4ft" and "2ft" are refused once the front is that wide ("Sorry, No room for new modules"),
         // and a module that would run past the wall is not added; the other row still takes modules.
         [Fact]
-        public void M02_NoRoomLeftIsRefused()
+        public void NoRoomLeftIsRefused()
         {
             Load();
             Step(Gui.OnAddFridgeBtnTapped);
@@ -110,10 +110,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(4, Config.GetModuleList("Top", "Front").Length);
         }
 
-        // M03: a long press on a module's button selects it (highlight layer, options panel with its size, its own
+        // A long press on a module's button selects it (highlight layer, options panel with its size, its own
         // price); another selects that one instead; a tap on the floor deselects and closes the options panel.
         [Fact]
-        public void M03_LongPressSelectsAndBackgroundTapDeselects()
+        public void LongPressSelectsAndBackgroundTapDeselects()
         {
             Load();
             var sink = Module("Sink");
@@ -142,10 +142,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M04: a new height rebuilds every module (new objects, same rows and places) and is the height measured;
+        // A new height rebuilds every module (new objects, same rows and places) and is the height measured;
         // the same height again changes nothing.
         [Fact]
-        public void M04_HeightRebuildsTheModules()
+        public void HeightRebuildsTheModules()
         {
             Load();
             var before = Config.GetModuleList();
@@ -176,9 +176,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M05: a finish swatch tints the carcass and doors of every module and the current-finish swatch.
+        // A finish swatch tints the carcass and doors of every module and the current-finish swatch.
         [Fact]
-        public void M05_FinishTintsEveryModule()
+        public void FinishTintsEveryModule()
         {
             Load();
             var colours = Field<Color32[]>(FinishesManager.Instance, "m_FinishesColorList");
@@ -194,12 +194,12 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M06: a tap on a module opens its doors (the oven's drawer comes out); a tap on another opens its doors and
+        // A tap on a module opens its doors (the oven's drawer comes out); a tap on another opens its doors and
         // closes the first; Accessories still opens them all; selecting one closes the others;
         // Interiors opens and closes the selected one's doors (swing 75 degrees each way); after Slide the doors slide
         // half the module's width instead.
         [Fact]
-        public void M06_DoorsOpenSwingSlideAndDrawers()
+        public void DoorsOpenSwingSlideAndDrawers()
         {
             Load();
             var oven = Module("KitchenOven").GetComponentInChildren<DoorBehaviour>();
@@ -245,10 +245,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M07: L toggles the loft (and its button), A the accessories, M the measurements: a label per row in feet,
+        // L toggles the loft (and its button), A the accessories, M the measurements: a label per row in feet,
         // and the room's resize arrows.
         [Fact]
-        public void M07_LoftAccessoriesAndMeasurements()
+        public void LoftAccessoriesAndMeasurements()
         {
             Load();
             Step(() => EngineHost.PressKey(KeyCode.L));
@@ -278,10 +278,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M08: with the measurements on, dragging the right arrow out widens the room (both side walls and their
+        // With the measurements on, dragging the right arrow out widens the room (both side walls and their
         // arrows move, the modules follow the corner); dragging it in past the modules is undone when it is let go.
         [Fact]
-        public void M08_DraggingAnArrowResizesTheRoom()
+        public void DraggingAnArrowResizesTheRoom()
         {
             Load();
             Step(Gui.ToggleMeasurements);
@@ -304,12 +304,12 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M09: the switch (or C) turns the camera to the right wall, where new modules go, packed into the corner
+        // The switch (or C) turns the camera to the right wall, where new modules go, packed into the corner
         // beside the front rows and their corner counter; switching back brings new modules to the front again.
         // View in 3D closes the doors and stops the modules' interaction; the camera orbits the room's centre from
         // where it stood (arrow keys to the room's limit, mouse drag); Edit brings it back to its pose.
         [Fact]
-        public void M09_SideViewAddsToTheRightWall()
+        public void SideViewAddsToTheRightWall()
         {
             Load();
             var room = ResizeRoom.Instance;
@@ -360,9 +360,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M10: Delete removes the selected module and the row closes up; Clear All removes every module.
+        // Delete removes the selected module and the row closes up; Clear All removes every module.
         [Fact]
-        public void M10_DeleteModuleAndDeleteAll()
+        public void DeleteModuleAndDeleteAll()
         {
             Load();
             LongPress(Module("KitchenOven"));
@@ -380,10 +380,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M11: B (Buy) writes the purchase order: each module's width and door, the front's width, the height and
+        // B (Buy) writes the purchase order: each module's width and door, the front's width, the height and
         // the loft.
         [Fact]
-        public void M11_BuyWritesThePurchaseOrder()
+        public void BuyWritesThePurchaseOrder()
         {
             Load();
             Step(() => EngineHost.PressKey(KeyCode.B));
@@ -400,10 +400,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(Fmt(77000f + 32000f), Price());
         }
 
-        // M12: Save writes the rows, finish, floor, wall and room width as JSON and a thumbnail of the screen; Load lists
+        // Save writes the rows, finish, floor, wall and room width as JSON and a thumbnail of the screen; Load lists
         // the saves newest first with their thumbnails; a row's Load rebuilds the room; Delete removes a save.
         [Fact]
-        public void M12_SaveListLoadAndDelete()
+        public void SaveListLoadAndDelete()
         {
             string folder = Path.Combine(Load(), "savegames");
             Step(Gui.OnSwitchTapped, 2f);
@@ -454,9 +454,9 @@ namespace AssemblyCSharp.Tests
 
         static LoadElementUI[] Rows() { return UnityEngine.Object.FindObjectsOfType<LoadElementUI>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray(); }
 
-        // M12 refusal: Load with no save, before any save and after the last one is deleted: "No Saved config found."
+        // Refusal: Load with no save, before any save and after the last one is deleted: "No Saved config found."
         [Fact]
-        public void M12_LoadWithNoSaveIsRefused()
+        public void LoadWithNoSaveIsRefused()
         {
             Load();
             var caption = Field<Text>(DialogManager.Instance, "m_MsgDlgCaption");
@@ -475,9 +475,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // M13: the floor and wall swatches put their material on the floor and on every wall.
+        // The floor and wall swatches put their material on the floor and on every wall.
         [Fact]
-        public void M13_FloorAndWallMaterials()
+        public void FloorAndWallMaterials()
         {
             Load();
             var floor = Field<Renderer>(FloorManager.Instance, "m_FloorMeshRenderer");
@@ -492,10 +492,10 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // M14: a message shows its title and text over a blocker; OK hides both and calls the callback, if any; a message
+        // A message shows its title and text over a blocker; OK hides both and calls the callback, if any; a message
         // that the callback shows stays open.
         [Fact]
-        public void M14_MessageDialog()
+        public void MessageDialog()
         {
             Load();
             var dialogs = DialogManager.Instance;

@@ -10,10 +10,10 @@ namespace AssemblyCSharp.Tests
     // The Modules scene (GuiInteractionManager world), loaded as examples/Player loads it.
     public class ModulesSceneTests
     {
-        // M01: FirstLoadedModules creates the default modules, ModuleArranger lays them out side by side into the
+        // FirstLoadedModules creates the default modules, ModuleArranger lays them out side by side into the
         // corner of the front wall (the wall in view at start), and the price text shows their sum.
         [Fact]
-        public void M01_DefaultModulesAreLaidOutAndPriced()
+        public void DefaultModulesAreLaidOutAndPriced()
         {
             ModulesScene.Load();
             EngineHost.RunSeconds(5f);

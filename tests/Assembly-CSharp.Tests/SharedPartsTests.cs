@@ -15,7 +15,7 @@ using static Player.SceneBuilder;
 
 namespace AssemblyCSharp.Tests
 {
-    // C01 to C05: the parts that any scene uses, each run from its start on inputs made here.
+    // The parts that any scene uses, each run from its start on inputs made here.
     public class SharedPartsTests
     {
         static Transform s_Canvas;
@@ -55,10 +55,10 @@ namespace AssemblyCSharp.Tests
             void DragDone() { Heard.Add("done"); }
         }
 
-        // C01: a tap on a product's button is a click; a press held past the threshold is a long press and no click;
+        // A tap on a product's button is a click; a press held past the threshold is a long press and no click;
         // a press that moves further than 2% of the screen is neither.
         [Fact]
-        public void C01_LongPressEventTriggerClicksAndLongPresses()
+        public void LongPressEventTriggerClicksAndLongPresses()
         {
             BeginScene();
             var button = UI("ProductBtn", s_Canvas).AddComponent<LongPressEventTrigger>();
@@ -80,10 +80,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal((1, 1), (clicks, longPresses));
         }
 
-        // C01: SingleTap sends OnSingleTap for a short press on the collider; two of them within a second at the same
+        // SingleTap sends OnSingleTap for a short press on the collider; two of them within a second at the same
         // place are a double tap. A press held too long is no tap.
         [Fact]
-        public void C01_TwoSingleTapsAreADoubleTap()
+        public void TwoSingleTapsAreADoubleTap()
         {
             BeginScene();
             var product = Box("Product", new Vector3(0f, 0f, 5f));
@@ -105,9 +105,9 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(1, Logged("Log: Double tapped Product"));
         }
 
-        // C01: Drag2D follows the pointer across the canvas from where it was picked up.
+        // Drag2D follows the pointer across the canvas from where it was picked up.
         [Fact]
-        public void C01_Drag2DFollowsThePointerOnTheCanvas()
+        public void Drag2DFollowsThePointerOnTheCanvas()
         {
             var cam = BeginScene();
             var canvas = (RectTransform)UI("WorldCanvas", null).transform;
@@ -130,10 +130,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(new Vector3(328f, -14f, 0f), sticker.transform.localPosition);
         }
 
-        // C01: a press on a product drags it sideways along its wall, and its owner hears the start, the drag and the
+        // A press on a product drags it sideways along its wall, and its owner hears the start, the drag and the
         // end; with a button (Drag3D_UI) the drag comes from the button's UI drag instead of the collider.
         [Fact]
-        public void C01_Drag3DMovesAlongTheWallAndDrag3DUIStartsIt()
+        public void Drag3DMovesAlongTheWallAndDrag3DUIStartsIt()
         {
             var cam = BeginScene();
             var product = Box("Product", new Vector3(0f, 0f, 5f));
@@ -165,9 +165,9 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(new[] { "start", "done" }, otherOwner.Heard);
         }
 
-        // C01: a tap on the background object raises its bgTapped event; a tap with two fingers does not.
+        // A tap on the background object raises its bgTapped event; a tap with two fingers does not.
         [Fact]
-        public void C01_BgTapperRaisesItsEventForOneFinger()
+        public void BgTapperRaisesItsEventForOneFinger()
         {
             BeginScene();
             var floor = Box("Floor", new Vector3(0f, 0f, 5f));
@@ -185,9 +185,9 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(1, taps);
         }
 
-        // C01: a mouse press is told apart as over the UI (the event system and the canvas' raycaster) or not.
+        // A mouse press is told apart as over the UI (the event system and the canvas' raycaster) or not.
         [Fact]
-        public void C01_IsPointerOverUITellsUIPressesApart()
+        public void IsPointerOverUITellsUIPressesApart()
         {
             BeginScene();
             var image = UI("Panel", s_Canvas).AddComponent<Image>();
@@ -202,11 +202,11 @@ namespace AssemblyCSharp.Tests
             Assert.Equal((1, 1, 1), (Logged("Log: Mouse down over UI"), Logged("Log: Mouse down over UI object"), Logged("Log: Mouse down in general")));
         }
 
-        // C02: the helpers that work each frame: CopyTransform follows its source, CopyProjection takes its parent
+        // The helpers that work each frame: CopyTransform follows its source, CopyProjection takes its parent
         // camera's projection, RotateLoadingIcon turns, CanvasGroup_Norvanor blocks a faded group, FloorTiling tiles by
         // size, RuntimeViewDirectionChange hands the reflection probe's box to the shader.
         [Fact]
-        public void C02_FrameHelpersFollowTheirSources()
+        public void FrameHelpersFollowTheirSources()
         {
             var cam = BeginScene();
             cam.fieldOfView = 40f;
@@ -253,11 +253,11 @@ namespace AssemblyCSharp.Tests
                          (wallMat.GetVector("_BBoxMin"), wallMat.GetVector("_BBoxMax"), wallMat.GetVector("_EnviCubeMapPos")));
         }
 
-        // C02: the helpers that work at start: FillScreen sizes its plane to the view, IncreaseLightmaps makes room for
+        // The helpers that work at start: FillScreen sizes its plane to the view, IncreaseLightmaps makes room for
         // two more lightmaps, SetLMInfoComp refuses one info for both day and night, CamXface plays the front webcam
         // on its renderer.
         [Fact]
-        public void C02_StartHelpersSetUpTheirObjects()
+        public void StartHelpersSetUpTheirObjects()
         {
             var devices = WebCamTexture.devices;
             try
@@ -294,10 +294,10 @@ namespace AssemblyCSharp.Tests
             finally { WebCamTexture.devices = devices; }
         }
 
-        // C02: LightingManager renders its reflection probe again; VillaLightmapBehaviour keeps day and night lightmap
+        // LightingManager renders its reflection probe again; VillaLightmapBehaviour keeps day and night lightmap
         // infos of its models and switches between them.
         [Fact]
-        public void C02_LightingManagerAndVillaLightmapsSwitchDayAndNight()
+        public void LightingManagerAndVillaLightmapsSwitchDayAndNight()
         {
             BeginScene();
             var lighting = Add<LightingManager>("LightingManager");
@@ -333,11 +333,11 @@ namespace AssemblyCSharp.Tests
             return t;
         }
 
-        // C03: the price and data tables that callers ask, read from their files under Resources: new offerings'
+        // The price and data tables that callers ask, read from their files under Resources: new offerings'
         // prices by family, option, size, finish and material; the price of an additional shelf; soft-close hinges and
         // channels; texture tiling, whole or fractional; and the older wardrobe price model with its adjacency discount.
         [Fact]
-        public void C03_TablesGivePricesAndCounts()
+        public void TablesGivePricesAndCounts()
         {
             WardrobesScene.Load();
             EngineHost.RunSeconds(2f);
@@ -382,10 +382,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(calculator.TotalMarkedPrice - 1500f, calculator.TotalPrice);
         }
 
-        // C03: InteriorManager picks the interiors of a module's height class and door count (the scene's modules are
+        // InteriorManager picks the interiors of a module's height class and door count (the scene's modules are
         // lower than 7 ft: class Three).
         [Fact]
-        public void C03_InteriorManagerComputesTheInteriorsOfAModule()
+        public void InteriorManagerComputesTheInteriorsOfAModule()
         {
             ModulesScene.Load();
             EngineHost.RunSeconds(2f);
@@ -420,11 +420,11 @@ namespace AssemblyCSharp.Tests
             return "https://www.welnenia.example/bundles/";
         }
 
-        // C04: AssetBundleLoader downloads one bundle at a time from the server: a High one goes before the waiting
+        // AssetBundleLoader downloads one bundle at a time from the server: a High one goes before the waiting
         // ones, an Immediate one before all, each interrupting the one under way (which starts again later); a
         // cancelled one never comes.
         [Fact]
-        public void C04_AssetBundleLoaderQueuesByPriorityAndCancels()
+        public void AssetBundleLoaderQueuesByPriorityAndCancels()
         {
             using (var store = new TestStore())
             {
@@ -461,9 +461,9 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // C04: AssetBundleParallelLoader downloads bundles side by side; CancelDownload stops the ones under way.
+        // AssetBundleParallelLoader downloads bundles side by side; CancelDownload stops the ones under way.
         [Fact]
-        public void C04_AssetBundleParallelLoaderDownloadsSideBySide()
+        public void AssetBundleParallelLoaderDownloadsSideBySide()
         {
             using (var store = new TestStore())
             {
@@ -499,10 +499,10 @@ namespace AssemblyCSharp.Tests
                 .Invoke(tool, null);
         }
 
-        // C05: "Generate SKUs" writes Assets/WardrobeSKUData.csv: every width, height, depth and interior of the
+        // "Generate SKUs" writes Assets/WardrobeSKUData.csv: every width, height, depth and interior of the
         // swinging wardrobe with its SKUs priced from the server's list.
         [Fact]
-        public void C05_SKUDumpWritesEverySizeWithItsPricedSKUs()
+        public void SKUDumpWritesEverySizeWithItsPricedSKUs()
         {
             var cwd = Directory.GetCurrentDirectory();
             using (var store = new TestStore())
@@ -538,9 +538,9 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // C05: "Rename" renames the 1050 mm models of the scene to 1200 mm.
+        // "Rename" renames the 1050 mm models of the scene to 1200 mm.
         [Fact]
-        public void C05_BakeLightMapsRenamesTheModels()
+        public void BakeLightMapsRenamesTheModels()
         {
             BeginLoad();
             var tool = Add<BakeLightMaps>("BakeLightMaps");
@@ -551,10 +551,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(("Wardrobe_1200W_2100H", "Wardrobe_900W_2100H"), (model.name, other.name));
         }
 
-        // C05: the corner wardrobe's models get one finish material in place of the others of its list, and one
+        // The corner wardrobe's models get one finish material in place of the others of its list, and one
         // interior material.
         [Fact]
-        public void C05_CornerWardrobeSameMaterialConsolidatesMaterials()
+        public void CornerWardrobeSameMaterialConsolidatesMaterials()
         {
             BeginLoad();
             var template = Obj("CornerWardrobeModel");
@@ -586,9 +586,9 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(new[] { interior, interior }, inside.sharedMaterials);
         }
 
-        // C05: the lightmap offsets are added to the baked renderers under each parent and taken off again.
+        // The lightmap offsets are added to the baked renderers under each parent and taken off again.
         [Fact]
-        public void C05_LM_OffsetManagerAppliesAndRemovesOffsets()
+        public void LM_OffsetManagerAppliesAndRemovesOffsets()
         {
             BeginLoad();
             var manager = Add<LM_OffsetManager>("LM_OffsetManager");

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // C06: the small classes that callers use as they are.
+    // The small classes that callers use as they are.
     public class SmallClassesTests
     {
         [Fact]

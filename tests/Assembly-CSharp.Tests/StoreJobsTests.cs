@@ -24,10 +24,10 @@ namespace AssemblyCSharp.Tests
             return lines.Cast<Match>().Sum(m => float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) * int.Parse(m.Groups[3].Value));
         }
 
-        // W01/W19: the price list comes from the server at start; the label shows the priced bill, and the
+        // The price list comes from the server at start; the label shows the priced bill, and the
         // soft-close options (hinges, then channels) raise the bill and the label.
         [Fact]
-        public void W19_PriceLabelShowsTheBillPricedFromTheServer()
+        public void PriceLabelShowsTheBillPricedFromTheServer()
         {
             using (var store = new TestStore())
             {
@@ -67,10 +67,10 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W01: with the shop not reachable at start, and then without its price list, the app keeps asking, and
+        // With the shop not reachable at start, and then without its price list, the app keeps asking, and
         // prices the room as soon as the shop answers.
         [Fact]
-        public void W01_PriceListIsFetchedOnceTheShopAnswers()
+        public void PriceListIsFetchedOnceTheShopAnswers()
         {
             using (var store = new TestStore(startServer: false))
             {
@@ -90,11 +90,11 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W20: Order now posts the room's SKUs as a new order, uploads the configuration manifest to the render farm
+        // Order now posts the room's SKUs as a new order, uploads the configuration manifest to the render farm
         // and opens the checkout page in the web view; a second room is added to the same order as a line item and
         // the cart is shown; clearing the cart forgets the order; closing hides the web view.
         [Fact]
-        public void W20_OrderNowCreatesTheOrderUploadsTheManifestAndChecksOut()
+        public void OrderNowCreatesTheOrderUploadsTheManifestAndChecksOut()
         {
             using (var store = new TestStore())
             {
@@ -135,10 +135,10 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W20: Order now before the shop has given the app its access token (the shop out of reach): no order, the
+        // Order now before the shop has given the app its access token (the shop out of reach): no order, the
         // blocker goes and the user is told.
         [Fact]
-        public void W20_OrderNowWithoutTheAccessTokenSaysSo()
+        public void OrderNowWithoutTheAccessTokenSaysSo()
         {
             using (var store = new TestStore(startServer: false))
             {
@@ -154,10 +154,10 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W20: the order's images (UploadImage) go up as three uploads of one image and one type each (composite,
+        // The order's images (UploadImage) go up as three uploads of one image and one type each (composite,
         // interiors, exteriors), then the checkout opens; it opens too when the composite's upload fails.
         [Fact]
-        public void W20_OrderImagesUploadOneEachThenCheckOut()
+        public void OrderImagesUploadOneEachThenCheckOut()
         {
             using (var store = new TestStore())
             {
@@ -186,11 +186,11 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W21: Reach us takes the snapshots (interiors and exteriors of the walls in use), shows the contact form, and
+        // Reach us takes the snapshots (interiors and exteriors of the walls in use), shows the contact form, and
         // sends the configuration and the images to the mailer. Refusals: an invalid e-mail address (nothing is
         // sent), an empty room (no form).
         [Fact]
-        public void W21_ReachUsMailsTheConfigurationWithItsSnapshots()
+        public void ReachUsMailsTheConfigurationWithItsSnapshots()
         {
             using (var store = new TestStore())
             {
@@ -228,9 +228,9 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W21: with the mailer out of reach the form is sent, fails, and the user is told so.
+        // With the mailer out of reach the form is sent, fails, and the user is told so.
         [Fact]
-        public void W21_ReachUsWithoutTheMailerSaysSo()
+        public void ReachUsWithoutTheMailerSaysSo()
         {
             using (var store = new TestStore(startServer: false))
             {

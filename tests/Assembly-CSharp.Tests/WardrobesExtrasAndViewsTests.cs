@@ -52,12 +52,12 @@ namespace AssemblyCSharp.Tests
         static GameObject Mirror() { return F<GameObject>(MirrorManager.Instance, "m_DraggableMirror"); }
         const string Shutter = "WRSWDOH300W3PBN1", MirrorShutter = "WRSWDOH300W3PBB1";
 
-        // W10: Add mirror shows the mirror over the free (right) door of the selected wardrobe; dropped on the left
+        // Add mirror shows the mirror over the free (right) door of the selected wardrobe; dropped on the left
         // door it becomes the left mirror (the bill swaps a shutter for a mirror shutter); a second one dropped where
         // it is shown fills the right door; Remove mirror takes the left one off again, in the product's info too. A
         // sliding wardrobe's door takes the mirror straight from the button, and gives it back.
         [Fact]
-        public void W10_MirrorDroppedOnADoorAndRemoved()
+        public void MirrorDroppedOnADoorAndRemoved()
         {
             var w = Load();
             Select(w);
@@ -101,9 +101,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W10 refusal: a mirror dropped on a door that has one already is refused, and the wardrobe keeps one mirror.
+        // Refusal: a mirror dropped on a door that has one already is refused, and the wardrobe keeps one mirror.
         [Fact]
-        public void W10_MirrorOnADoorThatHasOneIsRefused()
+        public void MirrorOnADoorThatHasOneIsRefused()
         {
             var w = Load();
             Select(w);
@@ -117,9 +117,9 @@ namespace AssemblyCSharp.Tests
             Assert.Equal((1, 1), (Count(Shutter), Count(MirrorShutter)));
         }
 
-        // W11: the handle side of a single-door wardrobe: the door hinges on the other side, and back.
+        // The handle side of a single-door wardrobe: the door hinges on the other side, and back.
         [Fact]
-        public void W11_ChangeHandleSwapsTheDoorOfASingleDoorWardrobe()
+        public void ChangeHandleSwapsTheDoorOfASingleDoorWardrobe()
         {
             var w = Load();
             Select(w);
@@ -151,11 +151,11 @@ namespace AssemblyCSharp.Tests
             DragTo(drag, k.transform.position + new Vector3(dx, 0.3f, -0.5f));
         }
 
-        // W12: the decals of the kids wardrobe's finish fill the panel; a decal dragged to the right or left door is
+        // The decals of the kids wardrobe's finish fill the panel; a decal dragged to the right or left door is
         // placed there and its SKU goes on the bill; the decals stay on their doors through a change of interior
         // (DecalsManager.cs:403) and a resize to one door (KidsWardrobeBehaviour.cs:37); Remove takes them off.
         [Fact]
-        public void W12_DecalsPlacedOnKidsWardrobeDoorsAndBilled()
+        public void DecalsPlacedOnKidsWardrobeDoorsAndBilled()
         {
             Load();
             Gui.AddKidsWardrobe();
@@ -194,10 +194,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W12: a finish that drops a decal gives its door the next decal of the finish, on its own wardrobe even after
+        // A finish that drops a decal gives its door the next decal of the finish, on its own wardrobe even after
         // a decal was placed on another one.
         [Fact]
-        public void W12_FinishChangeSwapsTheDecalOnItsOwnWardrobe()
+        public void FinishChangeSwapsTheDecalOnItsOwnWardrobe()
         {
             Load();
             Gui.AddKidsWardrobe();
@@ -218,10 +218,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W12: the decal picked up on the left wall's kids wardrobe turns to face that wall; picked up next on the front
+        // The decal picked up on the left wall's kids wardrobe turns to face that wall; picked up next on the front
         // wall's it faces the front again.
         [Fact]
-        public void W12_DecalFacesTheWallOfItsWardrobe()
+        public void DecalFacesTheWallOfItsWardrobe()
         {
             Load();
             Gui.AddKidsWardrobe();
@@ -247,10 +247,10 @@ namespace AssemblyCSharp.Tests
         static GameObject Shelf() { return F<GameObject>(AdtnlShelvesManager.Instance, "m_DraggableShelf"); }
         const string Shelves = "WRSWSHH1D1W6PB00";
 
-        // W13: Add shelf shows the shelf at the first free slot; dragged up it snaps to the nearest slot and counts on
+        // Add shelf shows the shelf at the first free slot; dragged up it snaps to the nearest slot and counts on
         // the bill; its delete button takes it off.
         [Fact]
-        public void W13_AdditionalShelfSnapsToASlotAndCountsOnTheBill()
+        public void AdditionalShelfSnapsToASlotAndCountsOnTheBill()
         {
             var w = Load();
             Assert.Equal(4, Count(Shelves));
@@ -273,10 +273,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W13 refusals: with its three slots full the wardrobe takes no more shelves; on the split interior (2) of a
+        // Refusals: with its three slots full the wardrobe takes no more shelves; on the split interior (2) of a
         // two-door wardrobe no shelves are allowed.
         [Fact]
-        public void W13_NoMoreShelvesThanSlots()
+        public void NoMoreShelvesThanSlots()
         {
             var w = Load();
             Select(w);
@@ -297,10 +297,10 @@ namespace AssemblyCSharp.Tests
 
         static string[] Families() { return ConfigManager.Instance.GetProductList().Select(p => p.Info.Family.ToString()).OrderBy(s => s).ToArray(); }
 
-        // W14: deleting the selected wardrobe takes its loft too, deleting the TV unit its wall unit and loft; the
+        // Deleting the selected wardrobe takes its loft too, deleting the TV unit its wall unit and loft; the
         // rest moves to the middle of the wall. Reset (confirmed) leaves the default wardrobe.
         [Fact]
-        public void W14_DeleteTheSelectedProductWithItsLoftOrWallUnitAndReset()
+        public void DeleteTheSelectedProductWithItsLoftOrWallUnitAndReset()
         {
             var w = Load();
             Gui.AddLoft();
@@ -330,10 +330,10 @@ namespace AssemblyCSharp.Tests
         static DimsHandler Vertical() { return Dims("RoomDim").Single(d => F<GameObject>(d, "m_VerticalDim").activeSelf); }
         static string Label(DimsHandler d) { return F<Text>(d, "m_Width").text + " x " + F<Text>(d, "m_Height").text; }
 
-        // W15: Dimensions show the front wardrobes' width and height in ft in front of them and the room's walls in ft,
+        // Dimensions show the front wardrobes' width and height in ft in front of them and the room's walls in ft,
         // with the height on the wall in view; in the left view the left wall's; toggled again they go.
         [Fact]
-        public void W15_DimensionsShowLabelsInFeet()
+        public void DimensionsShowLabelsInFeet()
         {
             var w = Load();
             Gui.ToggleDims();
@@ -355,9 +355,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W16: Show all interiors opens every product's doors, Close all doors shuts them; in an empty room nothing opens.
+        // Show all interiors opens every product's doors, Close all doors shuts them; in an empty room nothing opens.
         [Fact]
-        public void W16_ShowAllInteriorsAndCloseAllDoors()
+        public void ShowAllInteriorsAndCloseAllDoors()
         {
             var w = Load();
             GameObject left = F<GameObject>(w, "m_LeftDoorParent"), right = F<GameObject>(w, "m_RightDoorParent");
@@ -396,11 +396,11 @@ namespace AssemblyCSharp.Tests
             return ray.GetPoint(enter);
         }
 
-        // W17: the arrows turn the camera to the left and front walls; dragging a wall slides the camera along it,
+        // The arrows turn the camera to the left and front walls; dragging a wall slides the camera along it,
         // dragged past the end it turns to the next wall; the 3D view orbits the wall's target (arrow keys, mouse drag)
         // and Edit brings the camera back; selecting a product centres the camera on it.
         [Fact]
-        public void W17_CameraArrowsWallDragOrbitAndFocus()
+        public void CameraArrowsWallDragOrbitAndFocus()
         {
             var w = Load();
             Gui.LeftArrowTapped();
@@ -452,9 +452,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W17: in the corner wardrobe's view a wall drag moves no camera, even after a drag in the front view.
+        // In the corner wardrobe's view a wall drag moves no camera, even after a drag in the front view.
         [Fact]
-        public void W17_NoWallDragInTheCornerView()
+        public void NoWallDragInTheCornerView()
         {
             Load();
             var front = RoomResize.Instance.FrontWall.transform.Find("FrontWallBG").gameObject;
@@ -473,9 +473,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W18: the wall swatches paint the four walls, the floor swatches the floor.
+        // The wall swatches paint the four walls, the floor swatches the floor.
         [Fact]
-        public void W18_WallAndFloorMaterials()
+        public void WallAndFloorMaterials()
         {
             Load();
             var walls = new[] { RoomResize.Instance.FrontWall, RoomResize.Instance.BackWall, RoomResize.Instance.LeftWall, RoomResize.Instance.RightWall };

@@ -7,7 +7,8 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Wardrobes jobs W02-W09, run from their UI handlers in the scene that examples/Player builds.
+    // Wardrobes jobs: adding, selecting, sizes, the room, interiors, finishes, door types and options; run from
+    // their UI handlers in the scene that examples/Player builds.
     public class WardrobesJobsTests
     {
         static GUIManager Gui { get { return GUIManager.Instance; } }
@@ -37,11 +38,11 @@ namespace AssemblyCSharp.Tests
 
         static void Tap(ProductBehaviour product) { EngineHost.Tap(product.ProductBtnUITrans.gameObject); EngineHost.RunSeconds(1.5f); }
 
-        // W02: each Add button adds its family in the largest width that fits, next to the others; study tables and
+        // Each Add button adds its family in the largest width that fits, next to the others; study tables and
         // TV units bring their wall units, lofts go on the sections, and a kids wardrobe replaces the wardrobes once
         // the switch is confirmed.
         [Fact]
-        public void W02_AddButtonsAddEachFamily()
+        public void AddButtonsAddEachFamily()
         {
             Load(20f);
             Act(Gui.AddDresser); Act(Gui.AddBookShelf); Act(Gui.AddStudyTable); Act(Gui.AddTVUnit);
@@ -63,10 +64,10 @@ namespace AssemblyCSharp.Tests
             NoExceptions();
         }
 
-        // W02: a section on a second wall makes the corner wardrobe; a loft on a wall with no sections hangs from it;
+        // A section on a second wall makes the corner wardrobe; a loft on a wall with no sections hangs from it;
         // lofts on the corner wall bring the corner loft.
         [Fact]
-        public void W02_CornerWardrobeAndLofts()
+        public void CornerWardrobeAndLofts()
         {
             Load(16f);
             Act(Gui.LeftArrowTapped);
@@ -80,9 +81,9 @@ namespace AssemblyCSharp.Tests
             NoExceptions();
         }
 
-        // W02 refusals: no room left on the wall, and a U-shape (sections on the left wall, adding on the right).
+        // Refusals: no room left on the wall, and a U-shape (sections on the left wall, adding on the right).
         [Fact]
-        public void W02_RefusesWhenNoRoomIsLeftOrForAUShape()
+        public void RefusesWhenNoRoomIsLeftOrForAUShape()
         {
             Load();
             Act(Gui.LeftArrowTapped); Act(Gui.AddDresser);
@@ -100,10 +101,10 @@ namespace AssemblyCSharp.Tests
             Assert.Equal("Please remove bottom sections or increase the size of the room to add new bottom sections", Message());
         }
 
-        // W03: a tap on a product's button selects it, opens its panel and its doors; a second tap closes the doors;
+        // A tap on a product's button selects it, opens its panel and its doors; a second tap closes the doors;
         // a tap on the background deselects it.
         [Fact]
-        public void W03_TapSelectsAndOpensThenBackgroundDeselects()
+        public void TapSelectsAndOpensThenBackgroundDeselects()
         {
             Load();
             var wardrobe = Products(ProductInfo.ProductFamily.Wardrobe)[0];
@@ -131,11 +132,11 @@ namespace AssemblyCSharp.Tests
 
         static string[] Skus() { return ProductManager.Instance.GetCombinedSKUs().Keys.OrderBy(k => k).ToArray(); }
 
-        // W04: the size toggles of the selected wardrobe change its width (and doors), every section's height, and
+        // The size toggles of the selected wardrobe change its width (and doors), every section's height, and
         // every section's depth; the wall is laid out again. Refusal: a width that no longer fits the room. With nothing
         // selected a width or depth does nothing.
         [Fact]
-        public void W04_SizeTogglesResizeTheSelectedProduct()
+        public void SizeTogglesResizeTheSelectedProduct()
         {
             Load();
             Act(Gui.AddWardrobe);
@@ -164,10 +165,10 @@ namespace AssemblyCSharp.Tests
             NoExceptions();
         }
 
-        // W05: the room sliders resize the room (walls and the camera's wall parents); a width smaller than the
+        // The room sliders resize the room (walls and the camera's wall parents); a width smaller than the
         // wardrobes on the wall is refused and the slider goes back.
         [Fact]
-        public void W05_RoomSlidersResizeTheRoom()
+        public void RoomSlidersResizeTheRoom()
         {
             Load();
             var width = (Slider)EngineHost.Get(Gui, "m_WidthSlider");
@@ -186,9 +187,9 @@ namespace AssemblyCSharp.Tests
             NoExceptions();
         }
 
-        // W06: the interior grid lists the selected wardrobe's interiors; tapping one puts it in and changes its SKUs.
+        // The interior grid lists the selected wardrobe's interiors; tapping one puts it in and changes its SKUs.
         [Fact]
-        public void W06_InteriorGridChangesTheInterior()
+        public void InteriorGridChangesTheInterior()
         {
             Load();
             var wardrobe = Products(ProductInfo.ProductFamily.Wardrobe)[0];
@@ -213,11 +214,11 @@ namespace AssemblyCSharp.Tests
                 .Single(e => e.FinishParentName == family && e.FinishInfo.FinishName == finish);
         }
 
-        // W07: the finishes grid of a wardrobe lists the wardrobe finishes with the current one on; a swatch changes
+        // The finishes grid of a wardrobe lists the wardrobe finishes with the current one on; a swatch changes
         // the wardrobe, its wardrobe group, and the mapped finish of a dresser; a Bonneville dresser (study table)
         // takes a second finish from Finishes2.
         [Fact]
-        public void W07_SwatchesChangeTheFinishOfTheProductAndItsGroup()
+        public void SwatchesChangeTheFinishOfTheProductAndItsGroup()
         {
             Load(16f);
             Act(Gui.AddWardrobe); Act(Gui.AddDresser);
@@ -248,10 +249,10 @@ namespace AssemblyCSharp.Tests
             NoExceptions();
         }
 
-        // W08: sliding doors turn the wall's wardrobes into a pair of sliding wardrobes, which the 6 to 9 ft buttons
+        // Sliding doors turn the wall's wardrobes into a pair of sliding wardrobes, which the 6 to 9 ft buttons
         // size; swinging doors turn them back.
         [Fact]
-        public void W08_SlidingAndSwingingDoors()
+        public void SlidingAndSwingingDoors()
         {
             Load();
             Tap(Products(ProductInfo.ProductFamily.Wardrobe)[0]);
@@ -268,10 +269,10 @@ namespace AssemblyCSharp.Tests
             NoExceptions();
         }
 
-        // W08: each wall keeps its own door type: the left wall's wardrobes turned sliding leave the front wall's
+        // Each wall keeps its own door type: the left wall's wardrobes turned sliding leave the front wall's
         // swinging, and its sliding button still works. The section under a point of a wall with no wardrobes is none.
         [Fact]
-        public void W08_EachWallKeepsItsDoorType()
+        public void EachWallKeepsItsDoorType()
         {
             Load(16f);
             Act(Gui.LeftArrowTapped);
@@ -288,9 +289,9 @@ namespace AssemblyCSharp.Tests
             NoExceptions();
         }
 
-        // W09: handle type, soft-close hinges and channels, and the material change the SKUs of the bill.
+        // Handle type, soft-close hinges and channels, and the material change the SKUs of the bill.
         [Fact]
-        public void W09_OptionsChangeTheSkus()
+        public void OptionsChangeTheSkus()
         {
             Load();
             Assert.Contains("HWHNNH0000000000", Skus());

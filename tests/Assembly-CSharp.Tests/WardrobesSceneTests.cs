@@ -9,10 +9,10 @@ namespace AssemblyCSharp.Tests
     // The Wardrobes scene (GUIManager world), loaded as examples/Player loads it.
     public class WardrobesSceneTests
     {
-        // W01: the room is sized from RoomResize's dimensions, the sliders show them in feet, and the default
+        // The room is sized from RoomResize's dimensions, the sliders show them in feet, and the default
         // 1200 mm swinging wardrobe stands against the front wall with the default finish.
         [Fact]
-        public void W01_StartSizesTheRoomAndCreatesTheDefaultWardrobe()
+        public void StartSizesTheRoomAndCreatesTheDefaultWardrobe()
         {
             WardrobesScene.Load();
             EngineHost.RunSeconds(3f);

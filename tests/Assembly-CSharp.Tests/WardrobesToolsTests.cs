@@ -18,11 +18,11 @@ namespace AssemblyCSharp.Tests
 
         static string ToastText() { return ((Text)EngineHost.Get(DlgManager.Instance, "m_ToastMsgDlgCaption")).text; }
 
-        // W22: Email share snapshots the front wall (interiors, then exteriors), writes them as Interiors.png and
+        // Email share snapshots the front wall (interiors, then exteriors), writes them as Interiors.png and
         // Exteriors.png in the data folder and opens the mail composer with the configuration as HTML body and both
         // images; with a second wall in use (four snapshots, the side wall's merged for iOS) the composer opens too.
         [Fact]
-        public void W22_EmailShareComposesTheMailWithTheSnapshots()
+        public void EmailShareComposesTheMailWithTheSnapshots()
         {
             using (var store = new TestStore(startServer: false))
             {
@@ -70,9 +70,9 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W22 refusal: an empty room is not shared: a toast asks for a section; no snapshot, no mail.
+        // Refusal: an empty room is not shared: a toast asks for a section; no snapshot, no mail.
         [Fact]
-        public void W22_EmptyRoomIsNotShared()
+        public void EmptyRoomIsNotShared()
         {
             using (var store = new TestStore(startServer: false))
             {
@@ -95,12 +95,12 @@ namespace AssemblyCSharp.Tests
         static string RowName(LoadElementUI row) { return ((Text)EngineHost.Get(row, "m_LoadName")).text; }
         static void TapRow(LoadElementUI row, string button) { EngineHost.Tap(row.transform.Find(button).gameObject); }
 
-        // W23: Save writes the room as JSON under savegames/ (the front and left walls' products, the floor and wall,
+        // Save writes the room as JSON under savegames/ (the front and left walls' products, the floor and wall,
         // the room width); Load lists the saves newest first, each row with its name and its thumbnail if there is one;
         // a row's Delete removes the save and its thumbnail and lists the rest; Clear removes them all. (A row's Load
         // reads the save, then rebuilds the Modules scene's room, which this scene does not hold.)
         [Fact]
-        public void W23_SaveListLoadDeleteAndClearConfigurations()
+        public void SaveListLoadDeleteAndClearConfigurations()
         {
             using (var store = new TestStore(startServer: false))
             {
@@ -149,10 +149,10 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W23 refusals: with no saves (no folder, or an empty one) Load says so and lists nothing; a save that is gone
+        // Refusals: with no saves (no folder, or an empty one) Load says so and lists nothing; a save that is gone
         // is neither loaded nor deleted.
         [Fact]
-        public void W23_NoSavesOrAMissingSaveAreRefused()
+        public void NoSavesOrAMissingSaveAreRefused()
         {
             using (var store = new TestStore(startServer: false))
             {
@@ -180,10 +180,10 @@ namespace AssemblyCSharp.Tests
             }
         }
 
-        // W24: the SKU report mail (no attachments) holds the configuration, the bill, and each product's SKUs with the
+        // The SKU report mail (no attachments) holds the configuration, the bill, and each product's SKUs with the
         // shop's price, quantity and running total, then the filler SKU.
         [Fact]
-        public void W24_SkuReportMailListsEveryPricedSku()
+        public void SkuReportMailListsEveryPricedSku()
         {
             using (var store = new TestStore())
             {
@@ -228,13 +228,13 @@ namespace AssemblyCSharp.Tests
             EngineHost.ResourceAssets["LMPrefabs/" + family + "/" + name + "_saved_LMInfo"] = renderers.Length > 0 ? info : null;
         }
 
-        // W25: a product built gets its lightmaps appended after the room's (exterior, then interior), their slots kept
+        // A product built gets its lightmaps appended after the room's (exterior, then interior), their slots kept
         // in LMInfoOffsetIndex_Ext / LMInfoOffsetIndex, and its baked info copied onto the model and applied at those
         // slots (a renderer baked without a lightmap keeps none); a resize loads the new size's lightmaps into the same
         // slots and applies its info; deleting the product empties its slots. A size whose exterior info the art lacks
         // still gets its interior's: a wardrobe, a dresser, a TV unit (which then gets its wall unit).
         [Fact]
-        public void W25_RuntimeLightmapsFollowBuildResizeAndDelete()
+        public void RuntimeLightmapsFollowBuildResizeAndDelete()
         {
             WardrobesScene.Load();
             Vector4 a = new Vector4(0.5f, 0.5f, 0f, 0f), b = new Vector4(0.5f, 0.5f, 0.5f, 0f), c = new Vector4(0.25f, 0.25f, 0f, 0.5f);
@@ -286,11 +286,11 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W27: the welcome toast at start, hidden after a second; a message with its OK callback; a confirm dialog,
+        // The welcome toast at start, hidden after a second; a message with its OK callback; a confirm dialog,
         // refused then accepted; the input blocker while each is open; a dialog opened by a callback stays open; Esc shows
         // the exit dialog, No closes it, Yes quits.
         [Fact]
-        public void W27_DialogsToastMessageConfirmAndExit()
+        public void DialogsToastMessageConfirmAndExit()
         {
             WardrobesScene.Load();
             EngineHost.Frame();
@@ -347,9 +347,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W28: Help shows the help panel, once (a second tap while it is shown sends nothing); Hide hides it, once.
+        // Help shows the help panel, once (a second tap while it is shown sends nothing); Hide hides it, once.
         [Fact]
-        public void W28_HelpPanelShowsAndHides()
+        public void HelpPanelShowsAndHides()
         {
             WardrobesScene.Load();
             EngineHost.Frame();
