@@ -12,10 +12,10 @@ namespace AssemblyCSharp.Tests
     public class WardrobesExtrasAndViewsTests
     {
         static GUIManager Gui { get { return GUIManager.Instance; } }
-        static T F<T>(object target, string field) { return (T)EngineHost.Get(target, field); }
+        static T Field<T>(object target, string field) { return (T)EngineHost.Get(target, field); }
         static Dictionary<string, int> Bill() { return ProductManager.Instance.GetCombinedSKUs(); }
         static int Count(string sku) { int n; return Bill().TryGetValue(sku, out n) ? n : 0; }
-        static string Message() { return F<Text>(DlgManager.Instance, "m_MsgDlgTitle").text + ": " + F<Text>(DlgManager.Instance, "m_MsgDlgCaption").text; }
+        static string Message() { return Field<Text>(DlgManager.Instance, "m_MsgDlgTitle").text + ": " + Field<Text>(DlgManager.Instance, "m_MsgDlgCaption").text; }
         static ProductBehaviour Product(ProductInfo.ProductFamily family) { return ConfigManager.Instance.GetProductListOfType(family).First(); }
 
         static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected.ToString("F3") + ", got " + actual.ToString("F3")); }
@@ -30,7 +30,7 @@ namespace AssemblyCSharp.Tests
         // A tap on the product's button, as a user selects it; the camera settles on it.
         static void Select(ProductBehaviour p)
         {
-            EngineHost.Tap(F<GameObject>(p, "m_ProductBtnUI"));
+            EngineHost.Tap(Field<GameObject>(p, "m_ProductBtnUI"));
             EngineHost.RunSeconds(1.5f);
         }
 
@@ -49,7 +49,7 @@ namespace AssemblyCSharp.Tests
             EngineHost.RunFrames(2);
         }
 
-        static GameObject Mirror() { return F<GameObject>(MirrorManager.Instance, "m_DraggableMirror"); }
+        static GameObject Mirror() { return Field<GameObject>(MirrorManager.Instance, "m_DraggableMirror"); }
         const string Shutter = "WRSWDOH300W3PBN1", MirrorShutter = "WRSWDOH300W3PBB1";
 
         // Add mirror shows the mirror over the free (right) door of the selected wardrobe; dropped on the left
@@ -71,7 +71,7 @@ namespace AssemblyCSharp.Tests
             DragTo(mirror, w.transform.position + new Vector3(-0.3f, 1f, -0.5f));
             Assert.False(mirror.activeSelf);
             Assert.Equal((1, true, false), (w.NumMirrors, w.HasLeftMirror, w.HasRightMirror));
-            Assert.StartsWith("Mirror", F<GameObject>(w, "m_LeftDoor").GetComponent<Renderer>().sharedMaterial.name);
+            Assert.StartsWith("Mirror", Field<GameObject>(w, "m_LeftDoor").GetComponent<Renderer>().sharedMaterial.name);
             Assert.Equal((1, 1), (Count(Shutter), Count(MirrorShutter)));
 
             Select(w);
@@ -92,7 +92,7 @@ namespace AssemblyCSharp.Tests
             Select(s);
             Gui.AddMirrorBtnTapped();
             Assert.Equal(1, s.NumMirrors);
-            Assert.StartsWith("Mirror", F<GameObject>(s, "m_SlidingDoor").GetComponent<Renderer>().sharedMaterial.name);
+            Assert.StartsWith("Mirror", Field<GameObject>(s, "m_SlidingDoor").GetComponent<Renderer>().sharedMaterial.name);
             Assert.Equal((1, 1), (Count("WRSLDOH300W4PBN1"), Count("WRSLDOH300W4PBB1")));
             Select(s);
             Gui.RemoveMirrorBtnTapped();
@@ -126,11 +126,11 @@ namespace AssemblyCSharp.Tests
             Gui.OnWidhtBtnTapped(600f);
             w = InteractionManager.Instance.CurrentSelectedProduct;
             Assert.False(w.Info.TwoDoor);
-            GameObject left = F<GameObject>(w, "m_LeftDoorParent"), right = F<GameObject>(w, "m_RightDoorParent");
+            GameObject left = Field<GameObject>(w, "m_LeftDoorParent"), right = Field<GameObject>(w, "m_RightDoorParent");
             Assert.Equal((false, true, false), (w.Info.HandleOnLeft, left.activeSelf, right.activeSelf));
             Gui.OnChangeHandleBtnTapped();
             Assert.Equal((true, false, true), (w.Info.HandleOnLeft, left.activeSelf, right.activeSelf));
-            Assert.True(F<GameObject>(w, "m_RightDoorHandle").activeSelf);
+            Assert.True(Field<GameObject>(w, "m_RightDoorHandle").activeSelf);
             Gui.OnChangeHandleBtnTapped();
             Assert.Equal((false, true, false), (w.Info.HandleOnLeft, left.activeSelf, right.activeSelf));
             Assert.Empty(EngineHost.Exceptions);
@@ -145,7 +145,7 @@ namespace AssemblyCSharp.Tests
         static void PlaceDecal(KidsWardrobeBehaviour k, string decal, float dx)
         {
             Gui.DecalsBtnTapped();
-            EngineHost.Tap(Object.FindObjectsOfType<DecalGridElem>().First(e => F<RawImage>(e, "m_DecalIcon").texture.name == decal).gameObject);
+            EngineHost.Tap(Object.FindObjectsOfType<DecalGridElem>().First(e => Field<RawImage>(e, "m_DecalIcon").texture.name == decal).gameObject);
             var drag = DecalsManager.Instance.decalDraggable.gameObject;
             Assert.True(drag.activeSelf);
             DragTo(drag, k.transform.position + new Vector3(dx, 0.3f, -0.5f));
@@ -164,13 +164,13 @@ namespace AssemblyCSharp.Tests
             var k = (KidsWardrobeBehaviour)Product(ProductInfo.ProductFamily.KidsWardrobe);
             Select(k);
             Gui.DecalsBtnTapped();
-            Assert.Equal(new[] { "Decal01", "Decal02", "Decal04" }, Object.FindObjectsOfType<DecalGridElem>().Select(e => F<RawImage>(e, "m_DecalIcon").texture.name).OrderBy(s => s));
+            Assert.Equal(new[] { "Decal01", "Decal02", "Decal04" }, Object.FindObjectsOfType<DecalGridElem>().Select(e => Field<RawImage>(e, "m_DecalIcon").texture.name).OrderBy(s => s));
 
             PlaceDecal(k, "Decal02", 0.6f);
             PlaceDecal(k, "Decal01", -0.6f);
             Assert.Equal(new[] { "left door outside:Decal01", "right door outside:Decal02" }, Decals(k));
             Assert.Equal((1, 1), (Count("WRDL010000000000"), Count("WRDL020000000000")));
-            Assert.True(F<GameObject>(Gui, "m_RemoveDecalbtn").activeSelf);
+            Assert.True(Field<GameObject>(Gui, "m_RemoveDecalbtn").activeSelf);
 
             Gui.KidsWardrobesInteriorsBtnTapped();
             EngineHost.RunSeconds(1.5f);
@@ -184,7 +184,7 @@ namespace AssemblyCSharp.Tests
             EngineHost.RunFrames(1);
             Assert.Empty(Decals(k));
             Assert.DoesNotContain(Bill().Keys, s => s.StartsWith("WRDL"));
-            Assert.False(F<GameObject>(Gui, "m_RemoveDecalbtn").activeSelf);
+            Assert.False(Field<GameObject>(Gui, "m_RemoveDecalbtn").activeSelf);
 
             PlaceDecal(k, "Decal02", 0.6f);
             Gui.OnWidhtBtnTapped(600f);
@@ -244,7 +244,7 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        static GameObject Shelf() { return F<GameObject>(AdtnlShelvesManager.Instance, "m_DraggableShelf"); }
+        static GameObject Shelf() { return Field<GameObject>(AdtnlShelvesManager.Instance, "m_DraggableShelf"); }
         const string Shelves = "WRSWSHH1D1W6PB00";
 
         // Add shelf shows the shelf at the first free slot; dragged up it snaps to the nearest slot and counts on
@@ -327,8 +327,8 @@ namespace AssemblyCSharp.Tests
         }
 
         static DimsHandler[] Dims(string name) { return Object.FindObjectsOfType<DimsHandler>().Where(d => d.name == name + "(Clone)").ToArray(); }
-        static DimsHandler Vertical() { return Dims("RoomDim").Single(d => F<GameObject>(d, "m_VerticalDim").activeSelf); }
-        static string Label(DimsHandler d) { return F<Text>(d, "m_Width").text + " x " + F<Text>(d, "m_Height").text; }
+        static DimsHandler Vertical() { return Dims("RoomDim").Single(d => Field<GameObject>(d, "m_VerticalDim").activeSelf); }
+        static string Label(DimsHandler d) { return Field<Text>(d, "m_Width").text + " x " + Field<Text>(d, "m_Height").text; }
 
         // Dimensions show the front wardrobes' width and height in ft in front of them and the room's walls in ft,
         // with the height on the wall in view; in the left view the left wall's; toggled again they go.
@@ -337,10 +337,10 @@ namespace AssemblyCSharp.Tests
         {
             var w = Load();
             Gui.ToggleDims();
-            Assert.True(F<GameObject>(Gui, "m_DimensionsPanel").activeSelf);
+            Assert.True(Field<GameObject>(Gui, "m_DimensionsPanel").activeSelf);
             var dim = Assert.Single(Dims("Dim"));
             Assert.Equal("3.94 ft x 6.89 ft", Label(dim));
-            Near(new Vector2(1.2f, 2.1f), F<RectTransform>(dim, "m_DimParent").sizeDelta);
+            Near(new Vector2(1.2f, 2.1f), Field<RectTransform>(dim, "m_DimParent").sizeDelta);
             Near(w.transform.position + new Vector3(0.6f, 0f, -0.5f), dim.transform.position);
             var room = Dims("RoomDim");
             Assert.Equal(new[] { "10 ft x 9 ft", "10 ft x 9 ft", "12 ft x 9 ft" }, room.Select(Label).OrderBy(s => s));
@@ -360,7 +360,7 @@ namespace AssemblyCSharp.Tests
         public void ShowAllInteriorsAndCloseAllDoors()
         {
             var w = Load();
-            GameObject left = F<GameObject>(w, "m_LeftDoorParent"), right = F<GameObject>(w, "m_RightDoorParent");
+            GameObject left = Field<GameObject>(w, "m_LeftDoorParent"), right = Field<GameObject>(w, "m_RightDoorParent");
             Gui.ShowAllInteriors();
             EngineHost.RunSeconds(1.5f);
             Assert.True(ProductManager.Instance.ShowingAllInteriors);
@@ -372,7 +372,7 @@ namespace AssemblyCSharp.Tests
 
             Select(w);
             Gui.OnDeleteProductTapped();
-            var toggle = F<Toggle>(Gui, "m_OpenDoorsToggle");
+            var toggle = Field<Toggle>(Gui, "m_OpenDoorsToggle");
             toggle.isOn = true;
             Gui.ShowAllInteriors();
             Assert.False(toggle.isOn);
@@ -429,7 +429,7 @@ namespace AssemblyCSharp.Tests
             var before = Camera.main.transform.position;
             Gui.ViewIn3DBtnTapped();
             EngineHost.RunSeconds(1.2f);
-            Assert.Equal("Edit", F<Text>(Gui, "m_View3DText").text);
+            Assert.Equal("Edit", Field<Text>(Gui, "m_View3DText").text);
             Assert.True(Camera.main.GetComponent<OrbitCam>().enabled);
             AssertPose(new Vector3(0f, 1f, 1.5f - 0.81f * RoomResize.Instance.RoomLength), Vector3.zero);
             for (int i = 0; i < 30; i++) { EngineHost.PressKey(KeyCode.LeftArrow); EngineHost.RunFrames(1); }
@@ -441,7 +441,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(356f, Camera.main.transform.eulerAngles.x, 2);
             Gui.ViewIn3DBtnTapped();
             EngineHost.RunSeconds(1.2f);
-            Assert.Equal("View", F<Text>(Gui, "m_View3DText").text);
+            Assert.Equal("View", Field<Text>(Gui, "m_View3DText").text);
             AssertPose(before, new Vector3(5f, 0f, 0f));
 
             Gui.AddTVUnit();
@@ -479,7 +479,7 @@ namespace AssemblyCSharp.Tests
         {
             Load();
             var walls = new[] { RoomResize.Instance.FrontWall, RoomResize.Instance.BackWall, RoomResize.Instance.LeftWall, RoomResize.Instance.RightWall };
-            var floor = F<Renderer>(FloorMaterialManager.Instance, "m_FloorMeshRenderer");
+            var floor = Field<Renderer>(FloorMaterialManager.Instance, "m_FloorMeshRenderer");
             Assert.All(walls, g => Assert.StartsWith("Wall0", g.GetComponent<Renderer>().sharedMaterial.name));
             Gui.OnWallMaterialTapped(2);
             Assert.All(walls, g => Assert.StartsWith("Wall2", g.GetComponent<Renderer>().sharedMaterial.name));
