@@ -46,7 +46,7 @@ namespace Player
             s_Canvas.gameObject.AddComponent<GraphicRaycaster>();
             Add<EventSystem>("EventSystem");
             var managers = Obj("Managers").transform;
-            T M<T>() where T : Component { return Add<T>(typeof(T).Name, managers); }
+            T Manager<T>() where T : Component { return Add<T>(typeof(T).Name, managers); }
 
             // camera and room
             var camObj = Obj("Main Camera");
@@ -89,8 +89,8 @@ namespace Player
 
             // product parents: bottom ones on the floor, top ones at the bottom sections' height (GUIManager moves them)
             Transform Parent(Transform wall, string name) { return Obj(name, wall).transform; }
-            var pm = M<ProductManager>();
-            var gui = M<GUIManager>();
+            var pm = Manager<ProductManager>();
+            var gui = Manager<GUIManager>();
             Set(pm, "m_ProductParentLeftBottom", Parent(leftParent, "LeftBottom"));
             Set(pm, "m_ProductParentFrontBottom", Parent(frontParent, "FrontBottom"));
             Set(pm, "m_ProductParentRightBottom", Parent(rightParent, "RightBottom"));
@@ -100,15 +100,15 @@ namespace Player
             Set(gui, "m_MainCamera", camObj.GetComponent<Camera>());
 
             // managers
-            var config = M<ConfigManager>();
+            var config = Manager<ConfigManager>();
             WardrobesData.FillConfig(config);
-            WardrobesData.FillSkuCodes(M<SKUCodeGenerator>());
-            var bundle = M<BundlePartsManager>(); WardrobesData.FillBundleParts(bundle);
-            var finishes = M<FinishManager>(); var mapping = M<FinishMapping>();
+            WardrobesData.FillSkuCodes(Manager<SKUCodeGenerator>());
+            var bundle = Manager<BundlePartsManager>(); WardrobesData.FillBundleParts(bundle);
+            var finishes = Manager<FinishManager>(); var mapping = Manager<FinishMapping>();
             WardrobesData.FillFinishes(finishes, mapping);
-            var decals = M<DecalsManager>(); WardrobesData.FillDecals(decals);
-            WardrobesData.FillTextureTiling(M<TextureTilingManager>());
-            var order = M<OrderPlacingManager>(); WardrobesData.FillPriceDetails(order);
+            var decals = Manager<DecalsManager>(); WardrobesData.FillDecals(decals);
+            WardrobesData.FillTextureTiling(Manager<TextureTilingManager>());
+            var order = Manager<OrderPlacingManager>(); WardrobesData.FillPriceDetails(order);
             foreach (var t in new[] { typeof(ProductArranger), typeof(InteractionManager), typeof(UsPriceCalculator), typeof(OrderNow), typeof(EmailSnaps),
                                       typeof(SocialNetworkingScript), typeof(UsSaveGameManager), typeof(DimsManager), typeof(MirrorManager), typeof(AdtnlShelvesManager),
                                       typeof(LightmapsManager), typeof(WardrobeFrameManager), typeof(DlgManager), typeof(DialogManager),
