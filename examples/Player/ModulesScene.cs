@@ -65,8 +65,7 @@ namespace Player
 
             // GuiInteractionManager first: its Start makes the options list that SelectionManager's Start clears.
             var gim = Add<GuiInteractionManager>("GuiInteractionManager");
-            var price = TextUI("PriceText", canvas.transform, "");
-            Set(gim, "m_PriceText", price);
+            Set(gim, "m_PriceText", TextUI("PriceText", canvas.transform, ""));
             Set(gim, "m_MainCamera", camGo);
             Set(gim, "m_ViewText", TextUI("ViewText", canvas.transform, "View"));
             foreach (var panel in new[] { "m_AddModulePanel", "m_MenuPanel", "m_CustomizationPanel", "m_OptionsPanel", "m_FinishesPanel", "m_CabinetOptionsPanel",

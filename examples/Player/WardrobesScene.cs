@@ -100,15 +100,14 @@ namespace Player
             Set(gui, "m_MainCamera", camObj.GetComponent<Camera>());
 
             // managers
-            var config = Manager<ConfigManager>();
-            WardrobesData.FillConfig(config);
+            WardrobesData.FillConfig(Manager<ConfigManager>());
             WardrobesData.FillSkuCodes(Manager<SKUCodeGenerator>());
-            var bundle = Manager<BundlePartsManager>(); WardrobesData.FillBundleParts(bundle);
-            var finishes = Manager<FinishManager>(); var mapping = Manager<FinishMapping>();
-            WardrobesData.FillFinishes(finishes, mapping);
+            WardrobesData.FillBundleParts(Manager<BundlePartsManager>());
+            var finishes = Manager<FinishManager>();
+            WardrobesData.FillFinishes(finishes, Manager<FinishMapping>());
             var decals = Manager<DecalsManager>(); WardrobesData.FillDecals(decals);
             WardrobesData.FillTextureTiling(Manager<TextureTilingManager>());
-            var order = Manager<OrderPlacingManager>(); WardrobesData.FillPriceDetails(order);
+            WardrobesData.FillPriceDetails(Manager<OrderPlacingManager>());
             foreach (var t in new[] { typeof(ProductArranger), typeof(InteractionManager), typeof(UsPriceCalculator), typeof(OrderNow), typeof(EmailSnaps),
                                       typeof(SocialNetworkingScript), typeof(UsSaveGameManager), typeof(DimsManager), typeof(MirrorManager), typeof(AdtnlShelvesManager),
                                       typeof(LightmapsManager), typeof(WardrobeFrameManager), typeof(DlgManager), typeof(DialogManager),
@@ -125,8 +124,7 @@ namespace Player
             BuildDialogsAndDrags(decals, finishes);
             BuildProducts(pm, Parent(room, "DefaultProducts"));
             BuildFrames(UnityEngine.Object.FindObjectOfType<WardrobeFrameManager>());
-            var roomFloor = floor.GetComponent<Renderer>();
-            Set(UnityEngine.Object.FindObjectOfType<FloorMaterialManager>(), "m_FloorMeshRenderer", roomFloor);
+            Set(UnityEngine.Object.FindObjectOfType<FloorMaterialManager>(), "m_FloorMeshRenderer", floor.GetComponent<Renderer>());
             Set(UnityEngine.Object.FindObjectOfType<FloorMaterialManager>(), "m_FloorMatList", Materials("Floor", 3).ToList());
             Set(UnityEngine.Object.FindObjectOfType<WallMaterialManager>(), "m_WallMeshRendererList", new[] { front, back, left, right }.Select(w => w.GetComponent<Renderer>()).ToList());
             Set(UnityEngine.Object.FindObjectOfType<WallMaterialManager>(), "m_WallMatList", Materials("Wall", 3).ToList());
@@ -215,8 +213,7 @@ namespace Player
             var help = UI("HelpPanel", s_Canvas).AddComponent<Animator>();
             help.StateAfterTrigger["show"] = "Displayed"; help.StateAfterTrigger["hide"] = "Hidden"; help.CurrentState = "Hidden";
             Set(gui, "m_HelpAnimator", help);
-            var productUI = UI("ProductUICanvas", null).transform;
-            Set(gui, "m_CanvasProductUI", productUI);
+            Set(gui, "m_CanvasProductUI", UI("ProductUICanvas", null).transform);
             Wire(gui, s_Canvas);
         }
 
