@@ -46,7 +46,7 @@ namespace Player
             s_Canvas.gameObject.AddComponent<GraphicRaycaster>();
             Add<EventSystem>("EventSystem");
             var managers = Obj("Managers").transform;
-            T M<T>() where T : Component { return Add<T>(typeof(T).Name, managers); }
+            T Manager<T>() where T : Component { return Add<T>(typeof(T).Name, managers); }
 
             // camera and room
             var camObj = Obj("Main Camera");
@@ -89,8 +89,8 @@ namespace Player
 
             // product parents: bottom ones on the floor, top ones at the bottom sections' height (GUIManager moves them)
             Transform Parent(Transform wall, string name) { return Obj(name, wall).transform; }
-            var pm = M<ProductManager>();
-            var gui = M<GUIManager>();
+            var pm = Manager<ProductManager>();
+            var gui = Manager<GUIManager>();
             Set(pm, "m_ProductParentLeftBottom", Parent(leftParent, "LeftBottom"));
             Set(pm, "m_ProductParentFrontBottom", Parent(frontParent, "FrontBottom"));
             Set(pm, "m_ProductParentRightBottom", Parent(rightParent, "RightBottom"));
@@ -100,15 +100,14 @@ namespace Player
             Set(gui, "m_MainCamera", camObj.GetComponent<Camera>());
 
             // managers
-            var config = M<ConfigManager>();
-            WardrobesData.FillConfig(config);
-            WardrobesData.FillSkuCodes(M<SKUCodeGenerator>());
-            var bundle = M<BundlePartsManager>(); WardrobesData.FillBundleParts(bundle);
-            var finishes = M<FinishManager>(); var mapping = M<FinishMapping>();
-            WardrobesData.FillFinishes(finishes, mapping);
-            var decals = M<DecalsManager>(); WardrobesData.FillDecals(decals);
-            WardrobesData.FillTextureTiling(M<TextureTilingManager>());
-            var order = M<OrderPlacingManager>(); WardrobesData.FillPriceDetails(order);
+            WardrobesData.FillConfig(Manager<ConfigManager>());
+            WardrobesData.FillSkuCodes(Manager<SKUCodeGenerator>());
+            WardrobesData.FillBundleParts(Manager<BundlePartsManager>());
+            var finishes = Manager<FinishManager>();
+            WardrobesData.FillFinishes(finishes, Manager<FinishMapping>());
+            var decals = Manager<DecalsManager>(); WardrobesData.FillDecals(decals);
+            WardrobesData.FillTextureTiling(Manager<TextureTilingManager>());
+            WardrobesData.FillPriceDetails(Manager<OrderPlacingManager>());
             foreach (var t in new[] { typeof(ProductArranger), typeof(InteractionManager), typeof(UsPriceCalculator), typeof(OrderNow), typeof(EmailSnaps),
                                       typeof(SocialNetworkingScript), typeof(UsSaveGameManager), typeof(DimsManager), typeof(MirrorManager), typeof(AdtnlShelvesManager),
                                       typeof(LightmapsManager), typeof(WardrobeFrameManager), typeof(DlgManager), typeof(DialogManager),
@@ -125,8 +124,7 @@ namespace Player
             BuildDialogsAndDrags(decals, finishes);
             BuildProducts(pm, Parent(room, "DefaultProducts"));
             BuildFrames(UnityEngine.Object.FindObjectOfType<WardrobeFrameManager>());
-            var roomFloor = floor.GetComponent<Renderer>();
-            Set(UnityEngine.Object.FindObjectOfType<FloorMaterialManager>(), "m_FloorMeshRenderer", roomFloor);
+            Set(UnityEngine.Object.FindObjectOfType<FloorMaterialManager>(), "m_FloorMeshRenderer", floor.GetComponent<Renderer>());
             Set(UnityEngine.Object.FindObjectOfType<FloorMaterialManager>(), "m_FloorMatList", Materials("Floor", 3).ToList());
             Set(UnityEngine.Object.FindObjectOfType<WallMaterialManager>(), "m_WallMeshRendererList", new[] { front, back, left, right }.Select(w => w.GetComponent<Renderer>()).ToList());
             Set(UnityEngine.Object.FindObjectOfType<WallMaterialManager>(), "m_WallMatList", Materials("Wall", 3).ToList());
@@ -215,8 +213,7 @@ namespace Player
             var help = UI("HelpPanel", s_Canvas).AddComponent<Animator>();
             help.StateAfterTrigger["show"] = "Displayed"; help.StateAfterTrigger["hide"] = "Hidden"; help.CurrentState = "Hidden";
             Set(gui, "m_HelpAnimator", help);
-            var productUI = UI("ProductUICanvas", null).transform;
-            Set(gui, "m_CanvasProductUI", productUI);
+            Set(gui, "m_CanvasProductUI", UI("ProductUICanvas", null).transform);
             Wire(gui, s_Canvas);
         }
 

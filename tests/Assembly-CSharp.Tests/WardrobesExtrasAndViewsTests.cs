@@ -7,14 +7,15 @@ using Xunit;
 
 namespace AssemblyCSharp.Tests
 {
-    // Wardrobes jobs W10-W18, each run from its UI handler in the scene that examples/Player loads.
-    public class WardrobesJobs2Tests
+    // Wardrobes jobs: mirrors, the handle side, decals, additional shelves, deleting, dimensions, open and closed doors,
+    // the camera, wall and floor materials; each run from its UI handler in the scene that examples/Player loads.
+    public class WardrobesExtrasAndViewsTests
     {
         static GUIManager Gui { get { return GUIManager.Instance; } }
-        static T F<T>(object target, string field) { return (T)EngineHost.Get(target, field); }
+        static T Field<T>(object target, string field) { return (T)EngineHost.Get(target, field); }
         static Dictionary<string, int> Bill() { return ProductManager.Instance.GetCombinedSKUs(); }
         static int Count(string sku) { int n; return Bill().TryGetValue(sku, out n) ? n : 0; }
-        static string Message() { return F<Text>(DlgManager.Instance, "m_MsgDlgTitle").text + ": " + F<Text>(DlgManager.Instance, "m_MsgDlgCaption").text; }
+        static string Message() { return Field<Text>(DlgManager.Instance, "m_MsgDlgTitle").text + ": " + Field<Text>(DlgManager.Instance, "m_MsgDlgCaption").text; }
         static ProductBehaviour Product(ProductInfo.ProductFamily family) { return ConfigManager.Instance.GetProductListOfType(family).First(); }
 
         static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 1e-3f, "expected " + expected.ToString("F3") + ", got " + actual.ToString("F3")); }
@@ -29,7 +30,7 @@ namespace AssemblyCSharp.Tests
         // A tap on the product's button, as a user selects it; the camera settles on it.
         static void Select(ProductBehaviour p)
         {
-            EngineHost.Tap(F<GameObject>(p, "m_ProductBtnUI"));
+            EngineHost.Tap(Field<GameObject>(p, "m_ProductBtnUI"));
             EngineHost.RunSeconds(1.5f);
         }
 
@@ -48,15 +49,15 @@ namespace AssemblyCSharp.Tests
             EngineHost.RunFrames(2);
         }
 
-        static GameObject Mirror() { return F<GameObject>(MirrorManager.Instance, "m_DraggableMirror"); }
+        static GameObject Mirror() { return Field<GameObject>(MirrorManager.Instance, "m_DraggableMirror"); }
         const string Shutter = "WRSWDOH300W3PBN1", MirrorShutter = "WRSWDOH300W3PBB1";
 
-        // W10: Add mirror shows the mirror over the free (right) door of the selected wardrobe; dropped on the left
+        // Add mirror shows the mirror over the free (right) door of the selected wardrobe; dropped on the left
         // door it becomes the left mirror (the bill swaps a shutter for a mirror shutter); a second one dropped where
         // it is shown fills the right door; Remove mirror takes the left one off again, in the product's info too. A
         // sliding wardrobe's door takes the mirror straight from the button, and gives it back.
         [Fact]
-        public void W10_MirrorDroppedOnADoorAndRemoved()
+        public void MirrorDroppedOnADoorAndRemoved()
         {
             var w = Load();
             Select(w);
@@ -70,7 +71,7 @@ namespace AssemblyCSharp.Tests
             DragTo(mirror, w.transform.position + new Vector3(-0.3f, 1f, -0.5f));
             Assert.False(mirror.activeSelf);
             Assert.Equal((1, true, false), (w.NumMirrors, w.HasLeftMirror, w.HasRightMirror));
-            Assert.StartsWith("Mirror", F<GameObject>(w, "m_LeftDoor").GetComponent<Renderer>().sharedMaterial.name);
+            Assert.StartsWith("Mirror", Field<GameObject>(w, "m_LeftDoor").GetComponent<Renderer>().sharedMaterial.name);
             Assert.Equal((1, 1), (Count(Shutter), Count(MirrorShutter)));
 
             Select(w);
@@ -91,7 +92,7 @@ namespace AssemblyCSharp.Tests
             Select(s);
             Gui.AddMirrorBtnTapped();
             Assert.Equal(1, s.NumMirrors);
-            Assert.StartsWith("Mirror", F<GameObject>(s, "m_SlidingDoor").GetComponent<Renderer>().sharedMaterial.name);
+            Assert.StartsWith("Mirror", Field<GameObject>(s, "m_SlidingDoor").GetComponent<Renderer>().sharedMaterial.name);
             Assert.Equal((1, 1), (Count("WRSLDOH300W4PBN1"), Count("WRSLDOH300W4PBB1")));
             Select(s);
             Gui.RemoveMirrorBtnTapped();
@@ -100,9 +101,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W10 refusal: a mirror dropped on a door that has one already is refused, and the wardrobe keeps one mirror.
+        // Refusal: a mirror dropped on a door that has one already is refused, and the wardrobe keeps one mirror.
         [Fact]
-        public void W10_MirrorOnADoorThatHasOneIsRefused()
+        public void MirrorOnADoorThatHasOneIsRefused()
         {
             var w = Load();
             Select(w);
@@ -116,20 +117,20 @@ namespace AssemblyCSharp.Tests
             Assert.Equal((1, 1), (Count(Shutter), Count(MirrorShutter)));
         }
 
-        // W11: the handle side of a single-door wardrobe: the door hinges on the other side, and back.
+        // The handle side of a single-door wardrobe: the door hinges on the other side, and back.
         [Fact]
-        public void W11_ChangeHandleSwapsTheDoorOfASingleDoorWardrobe()
+        public void ChangeHandleSwapsTheDoorOfASingleDoorWardrobe()
         {
             var w = Load();
             Select(w);
             Gui.OnWidhtBtnTapped(600f);
             w = InteractionManager.Instance.CurrentSelectedProduct;
             Assert.False(w.Info.TwoDoor);
-            GameObject left = F<GameObject>(w, "m_LeftDoorParent"), right = F<GameObject>(w, "m_RightDoorParent");
+            GameObject left = Field<GameObject>(w, "m_LeftDoorParent"), right = Field<GameObject>(w, "m_RightDoorParent");
             Assert.Equal((false, true, false), (w.Info.HandleOnLeft, left.activeSelf, right.activeSelf));
             Gui.OnChangeHandleBtnTapped();
             Assert.Equal((true, false, true), (w.Info.HandleOnLeft, left.activeSelf, right.activeSelf));
-            Assert.True(F<GameObject>(w, "m_RightDoorHandle").activeSelf);
+            Assert.True(Field<GameObject>(w, "m_RightDoorHandle").activeSelf);
             Gui.OnChangeHandleBtnTapped();
             Assert.Equal((false, true, false), (w.Info.HandleOnLeft, left.activeSelf, right.activeSelf));
             Assert.Empty(EngineHost.Exceptions);
@@ -144,17 +145,17 @@ namespace AssemblyCSharp.Tests
         static void PlaceDecal(KidsWardrobeBehaviour k, string decal, float dx)
         {
             Gui.DecalsBtnTapped();
-            EngineHost.Tap(Object.FindObjectsOfType<DecalGridElem>().First(e => F<RawImage>(e, "m_DecalIcon").texture.name == decal).gameObject);
+            EngineHost.Tap(Object.FindObjectsOfType<DecalGridElem>().First(e => Field<RawImage>(e, "m_DecalIcon").texture.name == decal).gameObject);
             var drag = DecalsManager.Instance.decalDraggable.gameObject;
             Assert.True(drag.activeSelf);
             DragTo(drag, k.transform.position + new Vector3(dx, 0.3f, -0.5f));
         }
 
-        // W12: the decals of the kids wardrobe's finish fill the panel; a decal dragged to the right or left door is
+        // The decals of the kids wardrobe's finish fill the panel; a decal dragged to the right or left door is
         // placed there and its SKU goes on the bill; the decals stay on their doors through a change of interior
         // (DecalsManager.cs:403) and a resize to one door (KidsWardrobeBehaviour.cs:37); Remove takes them off.
         [Fact]
-        public void W12_DecalsPlacedOnKidsWardrobeDoorsAndBilled()
+        public void DecalsPlacedOnKidsWardrobeDoorsAndBilled()
         {
             Load();
             Gui.AddKidsWardrobe();
@@ -163,13 +164,13 @@ namespace AssemblyCSharp.Tests
             var k = (KidsWardrobeBehaviour)Product(ProductInfo.ProductFamily.KidsWardrobe);
             Select(k);
             Gui.DecalsBtnTapped();
-            Assert.Equal(new[] { "Decal01", "Decal02", "Decal04" }, Object.FindObjectsOfType<DecalGridElem>().Select(e => F<RawImage>(e, "m_DecalIcon").texture.name).OrderBy(s => s));
+            Assert.Equal(new[] { "Decal01", "Decal02", "Decal04" }, Object.FindObjectsOfType<DecalGridElem>().Select(e => Field<RawImage>(e, "m_DecalIcon").texture.name).OrderBy(s => s));
 
             PlaceDecal(k, "Decal02", 0.6f);
             PlaceDecal(k, "Decal01", -0.6f);
             Assert.Equal(new[] { "left door outside:Decal01", "right door outside:Decal02" }, Decals(k));
             Assert.Equal((1, 1), (Count("WRDL010000000000"), Count("WRDL020000000000")));
-            Assert.True(F<GameObject>(Gui, "m_RemoveDecalbtn").activeSelf);
+            Assert.True(Field<GameObject>(Gui, "m_RemoveDecalbtn").activeSelf);
 
             Gui.KidsWardrobesInteriorsBtnTapped();
             EngineHost.RunSeconds(1.5f);
@@ -183,7 +184,7 @@ namespace AssemblyCSharp.Tests
             EngineHost.RunFrames(1);
             Assert.Empty(Decals(k));
             Assert.DoesNotContain(Bill().Keys, s => s.StartsWith("WRDL"));
-            Assert.False(F<GameObject>(Gui, "m_RemoveDecalbtn").activeSelf);
+            Assert.False(Field<GameObject>(Gui, "m_RemoveDecalbtn").activeSelf);
 
             PlaceDecal(k, "Decal02", 0.6f);
             Gui.OnWidhtBtnTapped(600f);
@@ -193,10 +194,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W12: a finish that drops a decal gives its door the next decal of the finish, on its own wardrobe even after
+        // A finish that drops a decal gives its door the next decal of the finish, on its own wardrobe even after
         // a decal was placed on another one.
         [Fact]
-        public void W12_FinishChangeSwapsTheDecalOnItsOwnWardrobe()
+        public void FinishChangeSwapsTheDecalOnItsOwnWardrobe()
         {
             Load();
             Gui.AddKidsWardrobe();
@@ -217,10 +218,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W12: the decal picked up on the left wall's kids wardrobe turns to face that wall; picked up next on the front
+        // The decal picked up on the left wall's kids wardrobe turns to face that wall; picked up next on the front
         // wall's it faces the front again.
         [Fact]
-        public void W12_DecalFacesTheWallOfItsWardrobe()
+        public void DecalFacesTheWallOfItsWardrobe()
         {
             Load();
             Gui.AddKidsWardrobe();
@@ -243,13 +244,13 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        static GameObject Shelf() { return F<GameObject>(AdtnlShelvesManager.Instance, "m_DraggableShelf"); }
+        static GameObject Shelf() { return Field<GameObject>(AdtnlShelvesManager.Instance, "m_DraggableShelf"); }
         const string Shelves = "WRSWSHH1D1W6PB00";
 
-        // W13: Add shelf shows the shelf at the first free slot; dragged up it snaps to the nearest slot and counts on
+        // Add shelf shows the shelf at the first free slot; dragged up it snaps to the nearest slot and counts on
         // the bill; its delete button takes it off.
         [Fact]
-        public void W13_AdditionalShelfSnapsToASlotAndCountsOnTheBill()
+        public void AdditionalShelfSnapsToASlotAndCountsOnTheBill()
         {
             var w = Load();
             Assert.Equal(4, Count(Shelves));
@@ -272,10 +273,10 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W13 refusals: with its three slots full the wardrobe takes no more shelves; on the split interior (2) of a
+        // Refusals: with its three slots full the wardrobe takes no more shelves; on the split interior (2) of a
         // two-door wardrobe no shelves are allowed.
         [Fact]
-        public void W13_NoMoreShelvesThanSlots()
+        public void NoMoreShelvesThanSlots()
         {
             var w = Load();
             Select(w);
@@ -296,10 +297,10 @@ namespace AssemblyCSharp.Tests
 
         static string[] Families() { return ConfigManager.Instance.GetProductList().Select(p => p.Info.Family.ToString()).OrderBy(s => s).ToArray(); }
 
-        // W14: deleting the selected wardrobe takes its loft too, deleting the TV unit its wall unit and loft; the
+        // Deleting the selected wardrobe takes its loft too, deleting the TV unit its wall unit and loft; the
         // rest moves to the middle of the wall. Reset (confirmed) leaves the default wardrobe.
         [Fact]
-        public void W14_DeleteTheSelectedProductWithItsLoftOrWallUnitAndReset()
+        public void DeleteTheSelectedProductWithItsLoftOrWallUnitAndReset()
         {
             var w = Load();
             Gui.AddLoft();
@@ -326,20 +327,20 @@ namespace AssemblyCSharp.Tests
         }
 
         static DimsHandler[] Dims(string name) { return Object.FindObjectsOfType<DimsHandler>().Where(d => d.name == name + "(Clone)").ToArray(); }
-        static DimsHandler Vertical() { return Dims("RoomDim").Single(d => F<GameObject>(d, "m_VerticalDim").activeSelf); }
-        static string Label(DimsHandler d) { return F<Text>(d, "m_Width").text + " x " + F<Text>(d, "m_Height").text; }
+        static DimsHandler Vertical() { return Dims("RoomDim").Single(d => Field<GameObject>(d, "m_VerticalDim").activeSelf); }
+        static string Label(DimsHandler d) { return Field<Text>(d, "m_Width").text + " x " + Field<Text>(d, "m_Height").text; }
 
-        // W15: Dimensions show the front wardrobes' width and height in ft in front of them and the room's walls in ft,
+        // Dimensions show the front wardrobes' width and height in ft in front of them and the room's walls in ft,
         // with the height on the wall in view; in the left view the left wall's; toggled again they go.
         [Fact]
-        public void W15_DimensionsShowLabelsInFeet()
+        public void DimensionsShowLabelsInFeet()
         {
             var w = Load();
             Gui.ToggleDims();
-            Assert.True(F<GameObject>(Gui, "m_DimensionsPanel").activeSelf);
+            Assert.True(Field<GameObject>(Gui, "m_DimensionsPanel").activeSelf);
             var dim = Assert.Single(Dims("Dim"));
             Assert.Equal("3.94 ft x 6.89 ft", Label(dim));
-            Near(new Vector2(1.2f, 2.1f), F<RectTransform>(dim, "m_DimParent").sizeDelta);
+            Near(new Vector2(1.2f, 2.1f), Field<RectTransform>(dim, "m_DimParent").sizeDelta);
             Near(w.transform.position + new Vector3(0.6f, 0f, -0.5f), dim.transform.position);
             var room = Dims("RoomDim");
             Assert.Equal(new[] { "10 ft x 9 ft", "10 ft x 9 ft", "12 ft x 9 ft" }, room.Select(Label).OrderBy(s => s));
@@ -354,12 +355,12 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W16: Show all interiors opens every product's doors, Close all doors shuts them; in an empty room nothing opens.
+        // Show all interiors opens every product's doors, Close all doors shuts them; in an empty room nothing opens.
         [Fact]
-        public void W16_ShowAllInteriorsAndCloseAllDoors()
+        public void ShowAllInteriorsAndCloseAllDoors()
         {
             var w = Load();
-            GameObject left = F<GameObject>(w, "m_LeftDoorParent"), right = F<GameObject>(w, "m_RightDoorParent");
+            GameObject left = Field<GameObject>(w, "m_LeftDoorParent"), right = Field<GameObject>(w, "m_RightDoorParent");
             Gui.ShowAllInteriors();
             EngineHost.RunSeconds(1.5f);
             Assert.True(ProductManager.Instance.ShowingAllInteriors);
@@ -371,7 +372,7 @@ namespace AssemblyCSharp.Tests
 
             Select(w);
             Gui.OnDeleteProductTapped();
-            var toggle = F<Toggle>(Gui, "m_OpenDoorsToggle");
+            var toggle = Field<Toggle>(Gui, "m_OpenDoorsToggle");
             toggle.isOn = true;
             Gui.ShowAllInteriors();
             Assert.False(toggle.isOn);
@@ -395,11 +396,11 @@ namespace AssemblyCSharp.Tests
             return ray.GetPoint(enter);
         }
 
-        // W17: the arrows turn the camera to the left and front walls; dragging a wall slides the camera along it,
+        // The arrows turn the camera to the left and front walls; dragging a wall slides the camera along it,
         // dragged past the end it turns to the next wall; the 3D view orbits the wall's target (arrow keys, mouse drag)
         // and Edit brings the camera back; selecting a product centres the camera on it.
         [Fact]
-        public void W17_CameraArrowsWallDragOrbitAndFocus()
+        public void CameraArrowsWallDragOrbitAndFocus()
         {
             var w = Load();
             Gui.LeftArrowTapped();
@@ -428,7 +429,7 @@ namespace AssemblyCSharp.Tests
             var before = Camera.main.transform.position;
             Gui.ViewIn3DBtnTapped();
             EngineHost.RunSeconds(1.2f);
-            Assert.Equal("Edit", F<Text>(Gui, "m_View3DText").text);
+            Assert.Equal("Edit", Field<Text>(Gui, "m_View3DText").text);
             Assert.True(Camera.main.GetComponent<OrbitCam>().enabled);
             AssertPose(new Vector3(0f, 1f, 1.5f - 0.81f * RoomResize.Instance.RoomLength), Vector3.zero);
             for (int i = 0; i < 30; i++) { EngineHost.PressKey(KeyCode.LeftArrow); EngineHost.RunFrames(1); }
@@ -440,7 +441,7 @@ namespace AssemblyCSharp.Tests
             Assert.Equal(356f, Camera.main.transform.eulerAngles.x, 2);
             Gui.ViewIn3DBtnTapped();
             EngineHost.RunSeconds(1.2f);
-            Assert.Equal("View", F<Text>(Gui, "m_View3DText").text);
+            Assert.Equal("View", Field<Text>(Gui, "m_View3DText").text);
             AssertPose(before, new Vector3(5f, 0f, 0f));
 
             Gui.AddTVUnit();
@@ -451,9 +452,9 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W17: in the corner wardrobe's view a wall drag moves no camera, even after a drag in the front view.
+        // In the corner wardrobe's view a wall drag moves no camera, even after a drag in the front view.
         [Fact]
-        public void W17_NoWallDragInTheCornerView()
+        public void NoWallDragInTheCornerView()
         {
             Load();
             var front = RoomResize.Instance.FrontWall.transform.Find("FrontWallBG").gameObject;
@@ -472,13 +473,13 @@ namespace AssemblyCSharp.Tests
             Assert.Empty(EngineHost.Exceptions);
         }
 
-        // W18: the wall swatches paint the four walls, the floor swatches the floor.
+        // The wall swatches paint the four walls, the floor swatches the floor.
         [Fact]
-        public void W18_WallAndFloorMaterials()
+        public void WallAndFloorMaterials()
         {
             Load();
             var walls = new[] { RoomResize.Instance.FrontWall, RoomResize.Instance.BackWall, RoomResize.Instance.LeftWall, RoomResize.Instance.RightWall };
-            var floor = F<Renderer>(FloorMaterialManager.Instance, "m_FloorMeshRenderer");
+            var floor = Field<Renderer>(FloorMaterialManager.Instance, "m_FloorMeshRenderer");
             Assert.All(walls, g => Assert.StartsWith("Wall0", g.GetComponent<Renderer>().sharedMaterial.name));
             Gui.OnWallMaterialTapped(2);
             Assert.All(walls, g => Assert.StartsWith("Wall2", g.GetComponent<Renderer>().sharedMaterial.name));
