@@ -1343,7 +1343,7 @@ public class GUIManager : Singleton<GUIManager> {
 		//height
 		foreach(var h in ch) {
 			//instantiate
-			GameObject sizeTogElem = (GameObject)Instantiate(m_SizePanelGridElementPrefab);
+			GameObject sizeTogElem = Instantiate(m_SizePanelGridElementPrefab);
 			sizeTogElem.transform.SetParent(m_SizePanelHeightParent.transform);
 			sizeTogElem.SetActive(true);
 			sizeTogElem.transform.localScale = Vector3.one;
@@ -1375,7 +1375,7 @@ public class GUIManager : Singleton<GUIManager> {
 
 		foreach(var w in cw) {
 			//instantiate
-			GameObject sizeTogElem = (GameObject)Instantiate(m_SizePanelGridElementPrefab);
+			GameObject sizeTogElem = Instantiate(m_SizePanelGridElementPrefab);
 			sizeTogElem.transform.SetParent(m_SizePanelWidthParent.transform);
 			sizeTogElem.SetActive(true);
 			sizeTogElem.transform.localScale = Vector3.one;
@@ -1404,7 +1404,7 @@ public class GUIManager : Singleton<GUIManager> {
 
 		foreach(var d in cd) {
 			//instantiate
-			GameObject sizeTogElem = (GameObject)Instantiate(m_SizePanelGridElementPrefab);
+			GameObject sizeTogElem = Instantiate(m_SizePanelGridElementPrefab);
 			sizeTogElem.transform.SetParent(m_SizePanelDepthParent.transform);
 			sizeTogElem.SetActive(true);
 			sizeTogElem.transform.localScale = Vector3.one;

@@ -19,7 +19,7 @@ public class DecalInfo
 
 	public DecalInfo(bool infoOnly) {
 		if (!infoOnly) {
-			m_Quad = Object.Instantiate(Singleton<DecalsManager>.Instance.quadPrefab) as GameObject;
+			m_Quad = Object.Instantiate(Singleton<DecalsManager>.Instance.quadPrefab);
 			m_Quad.SetActive(true);
 		}
 	}

@@ -126,7 +126,7 @@ public class DecalsManager : Singleton<DecalsManager>
         {
             if (decalDetails.isActive )   //sanity check
             {
-                GameObject g = Instantiate(m_DecalsPrefab) as GameObject;
+                GameObject g = Instantiate(m_DecalsPrefab);
                 g.SetActive(true);
                 g.transform.SetParent(m_DecalsGridParent);
                 g.transform.localScale = Vector3.one;

@@ -124,7 +124,7 @@ public class DimsManager : Singleton<DimsManager>
 			// Left Bottom
 			if(ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom, ProductInfo.ProductPlacement.Left).Length > 0)
 			{
-				GameObject g = Instantiate(m_DimPrefab) as GameObject;
+				GameObject g = Instantiate(m_DimPrefab);
 				Vector3 leftBottomDimPos = new Vector3(m_LeftWallParent.localPosition.x + ConfigManager.Instance.CurrentDepth * ConfigManager.Instance.MmToMtFactor, 
 				                                       0, 
 				                                       m_LeftWallParent.localPosition.z);
@@ -141,7 +141,7 @@ public class DimsManager : Singleton<DimsManager>
 			// Left Top
 			if(ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Top, ProductInfo.ProductPlacement.Left).Length > 0)
 			{
-				GameObject g = Instantiate(m_DimPrefab) as GameObject;
+				GameObject g = Instantiate(m_DimPrefab);
 				ProductBehaviour[] products = ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Top, ProductInfo.ProductPlacement.Left);
 				Vector3 leftTopDimPos = new Vector3(m_LeftWallParent.localPosition.x + ConfigManager.Instance.CurrentDepth * ConfigManager.Instance.MmToMtFactor, 
 				                                    ConfigManager.Instance.BottomSectionHeight * ConfigManager.Instance.MmToMtFactor, 
@@ -158,7 +158,7 @@ public class DimsManager : Singleton<DimsManager>
 			// Front Bottom
 			if(ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom, ProductInfo.ProductPlacement.Front).Length > 0)
 			{
-				GameObject g = Instantiate(m_DimPrefab) as GameObject;
+				GameObject g = Instantiate(m_DimPrefab);
 				Vector3 frontBottomDimPos = new Vector3(m_FrontWallParent.localPosition.x + ConfigManager.Instance.TotalWidthFront * ConfigManager.Instance.MmToMtFactor * 0.5f, 
 				                                        0, 
 				                                        m_FrontWallParent.localPosition.z - ConfigManager.Instance.CurrentDepth * ConfigManager.Instance.MmToMtFactor);
@@ -182,7 +182,7 @@ public class DimsManager : Singleton<DimsManager>
 			// Front Top
 			if(ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Top, ProductInfo.ProductPlacement.Front).Length > 0)
 			{
-				GameObject g = Instantiate(m_DimPrefab) as GameObject;
+				GameObject g = Instantiate(m_DimPrefab);
 				ProductBehaviour[] products = ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Top, ProductInfo.ProductPlacement.Front);
 				Vector3 frontTopDimPos = new Vector3(m_FrontWallParent.localPosition.x + ConfigManager.Instance.TotalWidthFront * ConfigManager.Instance.MmToMtFactor * 0.5f, 
 				                                     ConfigManager.Instance.BottomSectionHeight * ConfigManager.Instance.MmToMtFactor, 
@@ -206,7 +206,7 @@ public class DimsManager : Singleton<DimsManager>
 			//Right Bottom
 			if(ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Bottom, ProductInfo.ProductPlacement.Right).Length > 0)
 			{
-				GameObject g = Instantiate(m_DimPrefab) as GameObject;
+				GameObject g = Instantiate(m_DimPrefab);
                 float maxWidth = Mathf.Max(ConfigManager.Instance.TotalWidthRightBottom,
                                            ConfigManager.Instance.TotalWidthRightTop);
 
@@ -228,7 +228,7 @@ public class DimsManager : Singleton<DimsManager>
 			// Right Top
 			if(ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Top, ProductInfo.ProductPlacement.Right).Length > 0)
 			{
-				GameObject g = Instantiate(m_DimPrefab) as GameObject;
+				GameObject g = Instantiate(m_DimPrefab);
 				ProductBehaviour[] products = ConfigManager.Instance.GetProductListByPosition(ProductInfo.ProductPosition.Top, ProductInfo.ProductPlacement.Right);
                 float maxWidth = Mathf.Max(ConfigManager.Instance.TotalWidthRightBottom,
                                            ConfigManager.Instance.TotalWidthRightTop);
@@ -261,7 +261,7 @@ public class DimsManager : Singleton<DimsManager>
 		}
 
 		if(show) {
-			GameObject g = Instantiate(m_RoomDimPrefab) as GameObject;
+			GameObject g = Instantiate(m_RoomDimPrefab);
 			g.transform.SetParent(m_RoomDimsCanvas);
 			float z = Singleton<RoomResize>.Instance.NewLength * ConfigManager.Instance.MmToMtFactor * 0.5f;
 			Vector3 pos = new Vector3(Singleton<RoomResize>.Instance.NewWidth * ConfigManager.Instance.MmToMtFactor * 0.5f, 0, z);
@@ -271,7 +271,7 @@ public class DimsManager : Singleton<DimsManager>
 			g.GetComponent<DimsHandler>().SetDimensions(dim, Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Front);
 			m_RoomDimsList.Add(g);
 
-			g = Instantiate(m_RoomDimPrefab) as GameObject;
+			g = Instantiate(m_RoomDimPrefab);
 			g.transform.SetParent(m_RoomDimsCanvas);
 			z = Singleton<RoomResize>.Instance.NewLength * ConfigManager.Instance.MmToMtFactor * 0.5f;
 			pos = new Vector3(-Singleton<RoomResize>.Instance.NewWidth * ConfigManager.Instance.MmToMtFactor * 0.5f, 0, z);
@@ -282,7 +282,7 @@ public class DimsManager : Singleton<DimsManager>
 			g.GetComponent<DimsHandler>().SetDimensions(dim, Singleton<RoomResize>.Instance.CameraFacing == RoomResize.CamFacing.Left);
 			m_RoomDimsList.Add(g);
 
-			g = Instantiate(m_RoomDimPrefab) as GameObject;
+			g = Instantiate(m_RoomDimPrefab);
 			g.transform.SetParent(m_RoomDimsCanvas);
 			z = -Singleton<RoomResize>.Instance.NewLength * ConfigManager.Instance.MmToMtFactor * 0.5f;
 			pos = new Vector3(Singleton<RoomResize>.Instance.NewWidth * ConfigManager.Instance.MmToMtFactor * 0.5f, 0, z);

@@ -110,7 +110,7 @@ public class AdtnlShelfDrag : MonoBehaviour {
         Vector3 localPos = _adtnlShelvesInfo.FindClosestAvailableShelf(pointInSection);
         transform.position = _SectionOver.transform.TransformPoint( localPos );
 
-        GameObject shelfObj = Instantiate(m_ShelvObj.gameObject) as GameObject;
+        GameObject shelfObj = Instantiate(m_ShelvObj.gameObject);
         shelfObj.tag = "AdtnlShelf";
         shelfObj.transform.SetParent(_SectionOver.transform, true);
         shelfObj.transform.position = transform.position;

@@ -104,7 +104,7 @@ public class AdtnlShelvesInfo : MonoBehaviour
 		{
 			if(!_adtnlShelvesFilledList[i])
 			{
-				GameObject adtnlShelfObj = Instantiate(Singleton<AdtnlShelvesManager>.Instance.AdntlShelfIndicator) as GameObject;
+				GameObject adtnlShelfObj = Instantiate(Singleton<AdtnlShelvesManager>.Instance.AdntlShelfIndicator);
 				_adtnlShelvesMarkers.Add(adtnlShelfObj);
 				adtnlShelfObj.transform.SetParent(Singleton<AdtnlShelvesManager>.Instance.AdntlShelfIndicator.transform.parent, false);
 				adtnlShelfObj.transform.position = _product.transform.TransformPoint( _adtnlShelvesPositionList[i] );
@@ -125,7 +125,7 @@ public class AdtnlShelvesInfo : MonoBehaviour
 			}
 			else
 			{
-				GameObject adtnlShelfObj = Instantiate(Singleton<AdtnlShelvesManager>.Instance.AdntlShelfDelete) as GameObject;
+				GameObject adtnlShelfObj = Instantiate(Singleton<AdtnlShelvesManager>.Instance.AdntlShelfDelete);
 				_adtnlShelvesMarkers.Add(adtnlShelfObj);
 				adtnlShelfObj.transform.SetParent(Singleton<AdtnlShelvesManager>.Instance.AdntlShelfDelete.transform.parent, false);
 				if(m_SplitWardrobe)
